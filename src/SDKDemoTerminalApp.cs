@@ -15,7 +15,6 @@ using System.Security.Cryptography;
 using System.IO;
 using Terminal.Gui.Trees;
 using Newtonsoft.Json;
-using SDKDemoTerminal;
 
 namespace USDKDemo
 {
@@ -373,7 +372,7 @@ namespace USDKDemo
                 {
                     buildTreeView(4);
                 }
-                IDT_Device.setCallbackIP(commands.MessageCallBack, "");
+                IDT_Device.setCallbackIP((type, state, data, cardData, emvCallback, rc, ident) => Application.MainLoop.Invoke(() => commands.MessageCallBack(type, state, data, cardData, emvCallback, rc, ident)), "");
                 IDT_Device.startUSBMonitoring();
                 isLoading = false;
             }
@@ -1388,7 +1387,7 @@ namespace USDKDemo
             /// </summary>
             /// <param name="data">byte array to be cleared</param>
             /// <param name="cardData">IDTTransactionData structure to be cleared</param>
-            private void clearCallbackData(ref byte[] data, ref IDTTransactionData cardData)
+            internal void clearCallbackData(ref byte[] data, ref IDTTransactionData cardData)
             {
                 if (data != null)
                 {
@@ -1528,7 +1527,7 @@ namespace USDKDemo
                 }
                 if (label.Length == 0)
                 {
-                    tab._log.Text = "";
+                    tab._message.Text = "";
                     return;
                 }
 
@@ -1554,9 +1553,9 @@ namespace USDKDemo
                     return;
                 }
 
-                if (text.Length == 0)
+                if (string.IsNullOrEmpty(text))
                 {
-                    tab._log.Text = "";
+                    tab._message.Text = "";
                     return;
                 }
                 tab._message.Text = text;
@@ -2012,6 +2011,7 @@ namespace USDKDemo
             {
                 if (TreeListView != null)
                     TreeListView.SelectionChanged -= TreeView_SelectionChanged;
+                LeftPane.Remove(TreeListView);
                 TreeListView = new TreeView()
                 {
                     X = 0,
@@ -2390,7 +2390,7 @@ namespace USDKDemo
                     string value = Controls.tbTime.Text.ToString();
                     if (value.Length != 4)
                     {
-                        MessageBox.Show("Time Error", "Invalid reboot time. Time must be HHMM, with HH = 00-23 and MM = 00 - 59", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show("Invalid reboot time. Time must be HHMM, with HH = 00-23 and MM = 00 - 59", "Time Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
                     }
                     string hour = value.Substring(0, 2);
@@ -2404,13 +2404,13 @@ namespace USDKDemo
                     }
                     catch (Exception)
                     {
-                        MessageBox.Show("Time Error", "Invalid reboot time. Time must be HHMM, with HH = 00-23 and MM = 00 - 59", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show("Invalid reboot time. Time must be HHMM, with HH = 00-23 and MM = 00 - 59", "Time Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
                     }
 
                     if (hourval < 0 || hourval > 23 || minuteval < 0 || minuteval > 59)
                     {
-                        MessageBox.Show("Time Error", "Invalid reboot time. Time must be HHMM, with HH = 00-23 and MM = 00 - 59", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show("Invalid reboot time. Time must be HHMM, with HH = 00-23 and MM = 00 - 59", "Time Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
                     }
 

@@ -3,13 +3,9 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using IDTechSDK;
-using static IDTechSDK.ddi;
 using System.Net;
 using System.IO;
 using System.Net.Http;
-using IDTech.VidIntegrationLayer.ModelObjects;
-using static IDTechSDK.Win.isoReader;
-using IDTechSDK_RemoteClientModel;
 
 namespace USDKDemo
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using IDTechSDK;
-using static SDKDemoTerminalApp.UICatalogTopLevel;
 
 namespace USDKDemo
 {

@@ -5,10 +5,9 @@ using System.Text;
 using Microsoft.VisualBasic;
 
 using IDTechSDK;
-using SDKDemoTerminalApp;
 using static IDTechSDK.IDT_Device;
 using Terminal.Gui;
-using static UCOMTestApp.Controls;
+using static USDKDemo.Controls;
 
 namespace USDKDemo
 {

@@ -1,10 +1,7 @@
 namespace USDKDemo
 {
-    using Ccp;
     using IDTechSDK;
     using NStack;
-    using SDKDemoTerminal;
-    using SDKDemoTerminalApp;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -309,7 +306,7 @@ namespace USDKDemo
                     case EMV_RESULT_CODE.EMV_RESULT_CODE_FALLBACK_TO_MSR:
                         str = str + "EMV RESULT: EMV_RESULT_CODE_FALLBACK_TO_MSR\r\n";
                         this.SetOutputTextLCD("", ident, false);
-                        this.SetOutputTextLCD(this.getLCDDisplayMessage(new byte[] { 0x45, 0x4e }, 0x23), ident, false);
+                        this.SetOutputTextLCD(getLCDDisplayMessage(new byte[] { 0x45, 0x4e }, 0x23), ident, false);
                         break;
                     case EMV_RESULT_CODE.EMV_RESULT_CODE_TIMEOUT:
                         str = str + "EMV RESULT: EMV_RESULT_CODE_TIMEOUT\r\n";

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Diagnostics;
 using IDTechSDK;
-using SDKDemoTerminalApp;
 using System.IO;
 using Terminal.Gui;
 using System.Net.Sockets;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using IDTechSDK;
-using SDKDemoTerminalApp;
 using Terminal.Gui;
 
 namespace USDKDemo

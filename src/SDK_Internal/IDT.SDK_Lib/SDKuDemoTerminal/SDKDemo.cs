@@ -3,13 +3,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using IDTechSDK;
-using IDTech.UsbHid;
 using Newtonsoft.Json;
 using NStack;
 using Terminal.Gui;
 using Attribute = Terminal.Gui.Attribute;
-using IDTech.DirectCom;
-using IDTech.CommUtil;
 using System.Runtime.Intrinsics.X86;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 

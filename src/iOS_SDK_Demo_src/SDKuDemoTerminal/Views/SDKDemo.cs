@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using Terminal.Gui;
 using IDTechSDK;
-using Identifiers = System.Collections.Generic.Dictionary<int, (string topic, uDeviceRemoteLib.UDeviceRemoteLibClient view)>;
 using Newtonsoft.Json;
 using System.Text;
-using UDevice;
 using System.Threading;
-using uDeviceRemoteLib;
-using uDeviceRemoteLib.Messages;
-using uDeviceRemoteLib.Topics;
 using System.Linq.Expressions;
 
 namespace USDKDemo

@@ -733,7 +733,6 @@ namespace USDKDemo
                     ms.Write(data, 0, Convert.ToInt32(data.Length));
                     try
                     {
-                        new Bitmap(ms);
                         ms.Dispose();
                     }
                     catch
