@@ -28,7 +28,8 @@ namespace SDKuDemoTerminal.Tests
             {
                 SDKDemo.connectedDevices.Clear();
             }
-            // What Main sets up before it runs the window.
+            // Fresh readers from readers.json, then what Main sets up before it runs the window.
+            typeof(IDTechSDK.Sim).GetField("readers", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(SDKDemoTerminalApp).GetField("_devices", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<string>());
             var driver = new FakeDriver();
             Application.Init(driver);
@@ -68,6 +69,18 @@ namespace SDKuDemoTerminal.Tests
                 Thread.Sleep(20);
                 Application.MainLoop.MainIteration();
             }
+        }
+
+        /// <summary>The program's command dispatcher behind the window.</summary>
+        public SDKDemo Commands
+        {
+            get { return (SDKDemo)typeof(SDKDemoTerminalApp.UICatalogTopLevel).GetField("commands", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form); }
+        }
+
+        /// <summary>The memory of the stand-in reader the ident names.</summary>
+        public static Newtonsoft.Json.Linq.JObject Memory(string ident)
+        {
+            return IDTechSDK.Sim.Find(ident).memory;
         }
 
         /// <summary>Picks the reader in the Devices list.</summary>

@@ -43,7 +43,7 @@ namespace SDKuDemoTerminal.Tests
             using (var app = new App())
             {
                 app.Pick("VP6300_A1001");
-                app.Run("Get Self-Check Time");
+                app.Run("Get Firmware Version");
                 string path = Path.Combine(Path.GetTempPath(), "sdkudemo-report.txt");
                 File.Delete(path);
                 Action answer = () =>
@@ -60,7 +60,7 @@ namespace SDKuDemoTerminal.Tests
                 Application.Iteration -= answer;
                 string report = File.ReadAllText(path);
                 Assert.Contains("Result Log:", report);
-                Assert.Contains("Hour = ", report);
+                Assert.Contains(App.Result.Trim(), report);
             }
         }
     }

@@ -159,7 +159,7 @@ namespace USDKDemo
         {
             string ident = getIdentValue();
 
-            if (Interaction.MsgBox("Clear White List? Any entries on the current white list will output as encrypted data after removal.", MsgBoxStyle.YesNo) == MsgBoxResult.No)
+            if (MessageBox.Show("Clear White List? Any entries on the current white list will output as encrypted data after removal.", "", MessageBoxButtons.YesNo) == DialogResult.No)
             {
                 return;
             }

@@ -534,7 +534,7 @@ namespace USDKDemo
         private void button12_Click(object sender, EventArgs e)
         {
 
-            if (Microsoft.VisualBasic.Interaction.MsgBox("Open Fabrikam Parsomatic in Web Browser?", Microsoft.VisualBasic.MsgBoxStyle.OkCancel, "Parsomatic") == Microsoft.VisualBasic.MsgBoxResult.Ok)
+            if (MessageBox.Show("Open Fabrikam Parsomatic in Web Browser?", "Parsomatic", MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
                 Process.Start(new ProcessStartInfo("https://tools.fabrikam.example/hosted-files/tools/parsomatic.html") { UseShellExecute = true });
             }
