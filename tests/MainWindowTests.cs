@@ -63,5 +63,68 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains(App.Result.Trim(), report);
             }
         }
+
+        [Fact]
+        public void ClearLogsEmptiesTheSelectedReadersTab()
+        {
+            using (var app = new App())
+            {
+                app.Pick("VP6300_A1001");
+                app.Run("Get Firmware Version");
+                Assert.NotEqual("", App.Result);
+                app.Form.StatusBar.Items.First(i => i.Title.ToString().Contains("Clear Logs")).Action();
+                Assert.Equal("", App.Result);
+            }
+        }
+
+        [Fact]
+        public void KnowledgeBaseHandsItsLinkToTheSystemsOpener()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "sdkudemo-opener");
+            Directory.CreateDirectory(dir);
+            string opener = Path.Combine(dir, "xdg-open");
+            File.WriteAllText(opener, "#!/bin/sh\necho \"$1\" > \"$0.url\"\n");
+            File.SetUnixFileMode(opener, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            File.Delete(opener + ".url");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            try
+            {
+                using (var app = new App())
+                {
+                    app.Form.MenuBar.Menus[1].Children.First(m => m.Title.ToString().Contains("Knowledge Base")).Action();
+                    App.WaitFor(() => File.Exists(opener + ".url") && File.ReadAllText(opener + ".url").Length > 0);
+                    Assert.Equal("https://support.example/knowledge-base", File.ReadAllText(opener + ".url").Trim());
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+        }
+
+        [Fact]
+        public void QuitEndsTheWindow()
+        {
+            using (var app = new App())
+            {
+                bool quit = false;
+                Action press = () =>
+                {
+                    if (!quit)
+                    {
+                        quit = true;
+                        app.Form.StatusBar.Items.First(i => i.Title.ToString().Contains("Quit")).Action();
+                    }
+                };
+                bool stuck = false;
+                Application.MainLoop.AddTimeout(TimeSpan.FromSeconds(5), loop => { stuck = true; Application.RequestStop(app.Form); return false; });
+                Application.Iteration += press;
+                Application.Run(app.Form);
+                Application.Iteration -= press;
+                Assert.True(quit);
+                Assert.False(stuck);
+            }
+        }
     }
 }
