@@ -46,7 +46,7 @@ namespace USDKDemo
                 tbOutputAppendText("BLE Name = " + _outValue + "\r\n", identValue);
             else
             {
-                tbOutputAppendText("Set BLE Name failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + getErrorString(rt) + "\r\n", identValue, color_error);
+                tbOutputAppendText("Get BLE Name failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + getErrorString(rt) + "\r\n", identValue, color_error);
                 checkLastExtendedErrorCode(identValue);
             }
         }

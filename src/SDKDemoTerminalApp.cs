@@ -1528,6 +1528,7 @@ namespace USDKDemo
                 if (label.Length == 0)
                 {
                     tab._message.Text = "";
+                    lastPercent = -1;
                     return;
                 }
 
@@ -2380,8 +2381,11 @@ namespace USDKDemo
 
             private void executeVC()
             {
+                commands.rules = null;
+                commands.memo = null;
                 if (Controls.cbSetDateTime.Checked || Controls.cbSelfCheckTime.Checked || Controls.cbAidCTLS.Checked || Controls.cbCAPKCtls.Checked || Controls.cbConfigGroups.Checked || Controls.cbFinalize.Checked ||
-                    Controls.cbAids.Checked || Controls.cb9F1E.Checked || Controls.cbCAPK.Checked || Controls.cbCRL.Checked || Controls.cbTerminalData.Checked || Controls.cbImages.Checked || Controls.cbReset.Checked || Controls.cbDFED22.Checked)
+                    Controls.cbAids.Checked || Controls.cb9F1E.Checked || Controls.cbCAPK.Checked || Controls.cbCRL.Checked || Controls.cbTerminalData.Checked || Controls.cbImages.Checked || Controls.cbReset.Checked || Controls.cbDFED22.Checked ||
+                    Controls.cbFinalizeHID.Checked || Controls.cbImageFolder.Checked)
                 {
                     commands.rules = new InstallRules();
                 }

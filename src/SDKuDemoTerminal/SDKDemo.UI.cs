@@ -396,7 +396,7 @@ namespace USDKDemo
         {
             string ident = getIdentValue();
             byte msgID = 0;
-            string input = InputBox("Message ID", "Please Enter Message ID", "", -1, -1, true, "Link MessageID to Screen", 1, 1);
+            string input = InputBox("Message ID", "Please Enter Message ID", "", -1, -1, true, "Link MessageID to Screen", 1, 2);
             if( input == "BYPASS" )
                 return;
             if (input == null)
@@ -412,7 +412,9 @@ namespace USDKDemo
                 return;
             }
 
-            string msgIDStr = InputBox("Screen Name", "Please Enter Screen Name", "1", -1, -1, true, "", 0, 0);
+            string msgIDStr = InputBox("Screen Name", "Please Enter Screen Name", "1", -1, -1, true, "Link MessageID to Screen", 2, 2);
+            if( msgIDStr == "BYPASS" )
+                return;
             RETURN_CODE ret_code = IDT_Device.SharedController.lcd_linkUIWithTransactionMessageId(msgID, msgIDStr, ident);
 
             if (ret_code == RETURN_CODE.RETURN_CODE_DO_SUCCESS)

@@ -226,7 +226,7 @@ namespace USDKDemo
             RETURN_CODE rt = IDT_Device.SharedController.ctls_getAllConfigurationGroups(out Configs, guidInfo);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Removing All Configuration Groups Successful  \r\n", guidInfo);
+                tbOutputAppendText("Removing All Configuration Groups...  \r\n", guidInfo);
                 if (Configs != null && Configs.Count() > 0) {
                     foreach (var Config in Configs)
                     {
@@ -531,7 +531,7 @@ namespace USDKDemo
             }
             else
             {
-                tbOutputAppendText("Set Track failed Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", guidInfo, color_error);
+                tbOutputAppendText("Get Track failed Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", guidInfo, color_error);
                 checkLastExtendedErrorCode(guidInfo);
             }
         }

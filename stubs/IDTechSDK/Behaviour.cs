@@ -14,7 +14,7 @@ namespace IDTechSDK
     {
         // Keyed stores: AID (tag 9F06 or given), CAPK (RID + index = first 6 bytes), CRL entries (9 bytes each), configuration group (tag FFE4).
         static string Tag(byte[] tlv, string tag) => Common.processTLVUnencrypted(tlv, false).TryGetValue(tag, out string v) ? v : null;
-        public RETURN_CODE emv_setApplicationData(byte[] p0, byte[] p1, string p2) => Put(p2, K("emv_ApplicationData", p0 ?? Common.getByteArray(Tag(p1, "9F06"))), p1);
+        public RETURN_CODE emv_setApplicationData(byte[] p0, byte[] p1, string p2) => (p0 != null && p0.Length > 0 ? p0 : Common.getByteArray(Tag(p1, "9F06"))) is byte[] aid && aid.Length > 0 ? Put(p2, K("emv_ApplicationData", aid), p1) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
         public RETURN_CODE ctls_setApplicationData(byte[] p0, string p1) => Tag(p0, "9F06") is string aid ? Put(p1, K("ctls_ApplicationData", aid), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
         public RETURN_CODE emv_setCAPK(byte[] p0, string p1) => p0 != null && p0.Length >= 6 ? Put(p1, K("emv_CAPK", p0.Take(6).ToArray()), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
         public RETURN_CODE ctls_setCAPK(byte[] p0, string p1) => p0 != null && p0.Length >= 6 ? Put(p1, K("ctls_CAPK", p0.Take(6).ToArray()), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
@@ -59,30 +59,48 @@ namespace IDTechSDK
         public RETURN_CODE msr_getSetting(byte p0, ref byte p1, string p2) => GetOne(p2, K("msr_Setting", p0), ref p1);
         public RETURN_CODE msr_setSettings(byte p0, byte[] p1, string p2) => Put(p2, K("msr_Settings", p0), p1);
         public RETURN_CODE msr_getSettings(byte p0, ref byte[] p1, string p2) => GetOne(p2, K("msr_Settings", p0), ref p1);
+        // MSR options kept as the reader reports them: one bit a track; the function status [enabled, buffer mode, notification].
+        static byte Bits(params bool[] on) => (byte)on.Select((b, i) => b ? 1 << i : 0).Sum();
+        RETURN_CODE Status(string ident, string action, int at, params bool[] v) => On(ident, r =>
+        {
+            Log(r, action, v.Cast<object>().ToArray());
+            var s = r.memory["msr_FunctionStatus"] as JArray ?? new JArray(false, false, false);
+            for (int i = 0; i < v.Length; i++) s[at + i] = v[i];
+            r.memory["msr_FunctionStatus"] = s;
+            return OK;
+        });
         public RETURN_CODE msr_getTerminalData(byte[] p0, ref byte[] p1, string p2) => GetOne(p2, "msr_TerminalData", ref p1);
         public RETURN_CODE emv_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, bool p3, string p4) { p1 = new byte[0]; p2 = new byte[0]; return Put(p4, "emv_TerminalData", p0); }
         public RETURN_CODE ctls_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, string p3) { p1 = new byte[0]; p2 = new byte[0]; return Put(p3, "ctls_TerminalData", p0); }
 
-        // The last transaction's result: what is stored under "card".
+        // The last transaction's result: what is stored under "card" (buffered MSR data: "msr_MSRData", which msr_clearMSRData removes).
         public RETURN_CODE device_getTransactionResults(ref IDTTransactionData p0, string p1) => GetOne(p1, "card", ref p0);
-        public RETURN_CODE msr_getMSRData(ref IDTTransactionData p0, string p1) => GetOne(p1, "card", ref p0);
+        public RETURN_CODE msr_getMSRData(ref IDTTransactionData p0, string p1) => GetOne(p1, "msr_MSRData", ref p0);
         public RETURN_CODE emv_retrieveTransactionResult(byte[] p0, ref IDTTransactionData p1, string p2) => GetOne(p2, "card", ref p1);
 
         // Raw commands: reply stored under "VivoCommand:CCSS[:data]" (command, sub-command in hex) or "DataCommand:<command hex>".
         RETURN_CODE Vivo(string ident, int cmd, int sub, byte[] data, ref byte[] resp)
         {
-            string key = K("VivoCommand", cmd.ToString("X2") + sub.ToString("X2"));
-            var rc = Cmd(ident, data != null && data.Length > 0 && Has(ident, K(key, data)) ? K(key, data) : key, 1, out var v);
-            resp = To<byte[]>(At(v, 0));
+            string key = K("VivoCommand", cmd.ToString("X2") + sub.ToString("X2")), sent = data != null && data.Length > 0 ? K(key, data) : key;
+            JToken reply = null;
+            // The log keeps the bytes sent; replies stored as an array are the reader's next answers, one a call (the last one stays).
+            var rc = On(ident, r => { Log(r, sent); reply = r.memory[sent] ?? r.memory[key]; if (reply is JArray q && q.Count > 1) { reply = q[0]; q.RemoveAt(0); } return OK; });
+            resp = To<byte[]>(reply?.DeepClone());
             return rc;
         }
-        static bool Has(string ident, string key) => Sim.Find(ident)?.memory.ContainsKey(key) == true;
         public RETURN_CODE device_sendVivoCommandP2(int p0, int p1, byte[] p2, ref byte[] p3, string p4) => Vivo(p4, p0, p1, p2, ref p3);
         public RETURN_CODE device_sendVivoCommandP2_ext(byte p0, byte p1, byte[] p2, ref byte[] p3, int p4, bool p5, string p6) => Vivo(p6, p0, p1, p2, ref p3);
         public RETURN_CODE device_sendVivoCommandP3_ext(byte p0, byte p1, byte[] p2, ref byte[] p3, int p4, bool p5, string p6) => Vivo(p6, p0, p1, p2, ref p3);
         public RETURN_CODE device_sendVivoCommandP4_ext(byte p0, byte p1, byte[] p2, ref byte[] p3, int p4, bool p5, string p6) => Vivo(p6, p0, p1, p2, ref p3);
         public RETURN_CODE device_sendDataCommand(string p0, bool p1, ref byte[] p2) => device_sendDataCommand_ext(p0, p1, ref p2, 0, false, "");
-        public RETURN_CODE device_sendDataCommand_ext(string p0, bool p1, ref byte[] p2, int p3, bool p4, string p5) { var rc = Cmd(p5, K("DataCommand", Common.getByteArray(p0)), 1, out var v); p2 = To<byte[]>(At(v, 0)); return rc; }
+        public RETURN_CODE device_sendDataCommand_ext(string p0, bool p1, ref byte[] p2, int p3, bool p4, string p5)
+        {
+            var rc = Cmd(p5, K("DataCommand", Common.getByteArray(p0)), 1, out var v);
+            p2 = To<byte[]>(At(v, 0));
+            // a reader with nothing to say lets the caller's timeout run out (unless no response is expected)
+            if (rc == OK && v == null && p3 > 0 && !p4) { System.Threading.Thread.Sleep(p3); rc = RETURN_CODE.RETURN_CODE_NO_DATA; }
+            return rc;
+        }
 
         // Files: "file:<path>" holds {size, time}.
         static string FileKey(string dir, string name, bool sd) => "file:" + (sd ? "sd/" : "") + Path.Combine(dir ?? "", name ?? "").Replace('\\', '/').TrimStart('/');
@@ -162,7 +180,7 @@ namespace IDTechSDK
             var cfg = r.memory["device_Configuration"];
             var rc = cfg == null ? RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_FAILED : RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_SUCCESS;
             if (cfg != null) r.memory["device_ConfigurationFromMemory"] = cfg.DeepClone();
-            Log(r, "device_readConfigurationToMemory", p0);
+            Log(r, "device_readConfigurationToMemory", p0, p1);
             Sim.Post(r, DeviceState.DV_UPLOAD_MESSAGE, Encoding.UTF8.GetBytes(errorCode.getErrorString(rc) + "\r\n"), null, null, rc);
             return OK;
         });

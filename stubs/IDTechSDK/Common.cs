@@ -48,7 +48,8 @@ namespace IDTechSDK
             while (i < n)
             {
                 int t0 = i;
-                if ((tlv[i++] & 0x1F) == 0x1F) while (i < n && (tlv[i++] & 0x80) != 0) { }
+                if (tlv[i] == 0xFF && i + 1 < n && tlv[i + 1] >= 0xE0) i += 2; // ID TECH's own FFE0-FFFF tags have two bytes
+                else if ((tlv[i++] & 0x1F) == 0x1F) while (i < n && (tlv[i++] & 0x80) != 0) { }
                 if (i >= n) yield break;
                 byte[] tag = tlv[t0..i];
                 int len = tlv[i++];

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using IDTechSDK.Configs;
+using Newtonsoft.Json.Linq;
 
 namespace IDTechSDK
 {
@@ -41,23 +42,23 @@ namespace IDTechSDK
         public RETURN_CODE config_getSwipeandDone(ref byte p0, ref byte p1, ref byte p2, string p3) { var rc = Get(p3, K("config_SwipeandDone"), 3, out var v); p0 = v == null ? p0 : To<byte>(v[0]); p1 = v == null ? p1 : To<byte>(v[1]); p2 = v == null ? p2 : To<byte>(v[2]); return rc; }
         public RETURN_CODE config_getTime(ref int p0, ref int p1, string p2) { var rc = Get(p2, K("config_Time"), 2, out var v); p0 = v == null ? p0 : To<int>(v[0]); p1 = v == null ? p1 : To<int>(v[1]); return rc; }
         public RETURN_CODE config_getTrackFormat(out byte p0, string p1) { var rc = Get(p1, K("config_TrackFormat"), 1, out var v); p0 = To<byte>(At(v, 0)); return rc; }
-        public RETURN_CODE config_getWhiteList(out Dictionary<string, string> p0, string p1) { var rc = Get(p1, K("config_WhiteList"), 1, out var v); p0 = To<Dictionary<string, string>>(At(v, 0)); return rc; }
+        public RETURN_CODE config_getWhiteList(out Dictionary<string, string> p0, string p1) { var rc = Get(p1, K("config_WhiteList"), 1, out var v); p0 = Common.processTLVUnencrypted(To<byte[]>(At(v, 0)), false); return rc; }
         public RETURN_CODE config_getWiFiMACAddress(ref byte[] p0, string p1) { var rc = Get(p1, K("config_WiFiMACAddress"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE config_getWifiConfig(ref int p0, ref string p1, ref string p2, ref string p3, ref string p4, ref string p5, ref string p6, ref string p7, string p8) { var rc = Get(p8, K("config_WifiConfig"), 8, out var v); p0 = v == null ? p0 : To<int>(v[0]); p1 = v == null ? p1 : To<string>(v[1]); p2 = v == null ? p2 : To<string>(v[2]); p3 = v == null ? p3 : To<string>(v[3]); p4 = v == null ? p4 : To<string>(v[4]); p5 = v == null ? p5 : To<string>(v[5]); p6 = v == null ? p6 : To<string>(v[6]); p7 = v == null ? p7 : To<string>(v[7]); return rc; }
         public RETURN_CODE config_getWirelessWorkMode(ref int p0, string p1) { var rc = Get(p1, K("config_WirelessWorkMode"), 1, out var v); p0 = v == null ? p0 : To<int>(v[0]); return rc; }
         public RETURN_CODE config_sendSSLRequestWiFi(string p0, int p1, string p2) => Do(p2, "config_sendSSLRequestWiFi", p0, p1);
         public RETURN_CODE config_setBaudRate(int p0, string p1) => Put(p1, "config_BaudRate", p0);
         public RETURN_CODE config_setBeeperController(bool p0, string p1) => Put(p1, "config_BeeperController", p0);
-        public RETURN_CODE config_setBluetoothParameters(string p0, string p1, string p2, string p3) => Put(p3, "config_BluetoothParameters", p0, p1, p2);
+        public RETURN_CODE config_setBluetoothParameters(string p0, string p1, string p2, string p3) => On(p3, r => { if (p0 != null) r.memory["device_BLEName"] = p0; r.memory["config_BluetoothParameters"] = new JArray(Sim.From(p0), Sim.From(p1), Sim.From(p2)); return OK; });
         public RETURN_CODE config_setDEKVariantType(byte p0, string p1) => Put(p1, "config_DEKVariantType", p0);
         public RETURN_CODE config_setDUKPTEncryptionType(byte p0, string p1) => Put(p1, "config_DUKPTEncryptionType", p0);
-        public RETURN_CODE config_setDUKPT_DEK_Attribution_AES(byte p0, byte p1, byte p2, string p3) => Put(p3, "config_DUKPT_DEK_Attribution_AES", p0, p1, p2);
-        public RETURN_CODE config_setDUKPT_DEK_Attribution_TDES(byte p0, byte p1, byte p2, string p3) => Put(p3, "config_DUKPT_DEK_Attribution_TDES", p0, p1, p2);
+        public RETURN_CODE config_setDUKPT_DEK_Attribution_AES(byte p0, byte p1, byte p2, string p3) => Put(p3, K("config_DUKPT_DEK_Attribution", p0), 1, p1, p2);
+        public RETURN_CODE config_setDUKPT_DEK_Attribution_TDES(byte p0, byte p1, byte p2, string p3) => Put(p3, K("config_DUKPT_DEK_Attribution", p0), 0, p1, p2);
         public RETURN_CODE config_setDataKeySlot(int p0, string p1) => Put(p1, "config_DataKeySlot", p0);
         public RETURN_CODE config_setDate(int p0, short p1, short p2, string p3) => Put(p3, "config_Date", p0, p1, p2);
         public RETURN_CODE config_setEncryptionControl(bool p0, bool p1, string p2) => Put(p2, "config_EncryptionControl", p0, p1);
         public RETURN_CODE config_setEthernetMACAddress(byte[] p0, string p1) => Put(p1, "config_EthernetMACAddress", p0);
-        public RETURN_CODE config_setKeyslot_PEK_DEK(bool p0, byte p1, string p2) => Put(p2, "config_Keyslot_PEK_DEK", p0, p1);
+        public RETURN_CODE config_setKeyslot_PEK_DEK(bool p0, byte p1, string p2) => On(p2, r => { var a = r.memory["config_Keyslot_PEK_DEK"] as JArray ?? new JArray(0xFF, 0xFF); a[p0 ? 0 : 1] = p1; r.memory["config_Keyslot_PEK_DEK"] = a; return OK; });
         public RETURN_CODE config_setLEDController(bool p0, bool p1, string p2) => Put(p2, "config_LEDController", p0, p1);
         public RETURN_CODE config_setMasking(byte p0, byte p1, byte p2, byte p3, bool p4, string p5) => Put(p5, "config_Masking", p0, p1, p2, p3, p4);
         public RETURN_CODE config_setNetworkConfiguration(bool p0, string p1, string p2, string p3, string p4, string p5) => Put(p5, "config_NetworkConfiguration", p0, p1, p2, p3, p4);
@@ -68,7 +69,7 @@ namespace IDTechSDK
         public RETURN_CODE config_setTime(int p0, int p1, string p2) => Put(p2, "config_Time", p0, p1);
         public RETURN_CODE config_setTrackFormat(byte p0, string p1) => Put(p1, "config_TrackFormat", p0);
         public RETURN_CODE config_setWhiteList(byte[] p0, string p1) => Put(p1, "config_WhiteList", p0);
-        public RETURN_CODE config_setWifiConfig(int p0, string p1, string p2, string p3, string p4, string p5, string p6, string p7, string p8) => Put(p8, "config_WifiConfig", p0, p1, p2, p3, p4, p5, p6, p7);
+        public RETURN_CODE config_setWifiConfig(int p0, string p1, string p2, string p3, string p4, string p5, string p6, string p7, string p8) => Put(p6, "config_WifiConfig", p0, p1, p2, p3, p4, p5, p7, p8);
         public RETURN_CODE config_setWirelessWorkMode(short p0, string p1) => Put(p1, "config_WirelessWorkMode", p0);
         public RETURN_CODE ctls_activateTransaction(int p0, byte[] p1, bool p2, bool p3, string p4) => Start(p4, "ctls_activateTransaction", "card", p0, p1, p2, p3);
         public RETURN_CODE ctls_cancelTransaction(string p0) => Cancel(p0, "ctls_cancelTransaction");
@@ -98,7 +99,7 @@ namespace IDTechSDK
         public RETURN_CODE device_capturePINFromLast12(byte p0, byte p1, byte p2, string p3, string p4) => Start(p4, "device_capturePINFromLast12", null, p0, p1, p2, p3);
         public RETURN_CODE device_cardNotification(bool p0, byte p1, bool p2, string p3) => Do(p3, "device_cardNotification", p0, p1, p2);
         public RETURN_CODE device_certificateType(ref int p0, string p1) { var rc = Cmd(p1, K("device_certificateType"), 1, out var v); p0 = v == null ? p0 : To<int>(v[0]); return rc; }
-        public RETURN_CODE device_clearWhiteList(string p0) => Del(p0, K("device_WhiteList"), false);
+        public RETURN_CODE device_clearWhiteList(string p0) => Del(p0, K("config_WhiteList"), false);
         public RETURN_CODE device_controlBeep(int p0, int p1, int p2, string p3) => Do(p3, "device_controlBeep", p0, p1, p2);
         public RETURN_CODE device_controlIndicator(int p0, bool p1, string p2) => Do(p2, "device_controlIndicator", p0, p1);
         public RETURN_CODE device_controlLED(int p0, int p1, int p2, int p3, string p4) => Do(p4, "device_controlLED", p0, p1, p2, p3);
@@ -176,12 +177,12 @@ namespace IDTechSDK
         public RETURN_CODE device_sendPAE(string p0, ref string p1, int p2, string p3) { var rc = Cmd(p3, K("device_sendPAE", p0, p2), 1, out var v); p1 = v == null ? p1 : To<string>(v[0]); return rc; }
         public RETURN_CODE device_setBurstMode(int p0, string p1) => Put(p1, "device_BurstMode", p0);
         public RETURN_CODE device_setBuzzerLED(byte p0, byte p1, bool p2, string p3) => Put(p3, "device_BuzzerLED", p0, p1, p2);
-        public RETURN_CODE device_setDateTime(string p0) => Put(p0, "device_DateTime");
+        public RETURN_CODE device_setDateTime(string p0) => Put(p0, "device_DateTime", Common.getByteArray(DateTime.Now.ToString("yyMMddHHmmss")));
         public RETURN_CODE device_setKeyFormatForICCDUKPT(int p0, string p1) => Put(p1, "device_KeyFormatForICCDUKPT", p0);
         public RETURN_CODE device_setLanguage(int p0, string p1) => Put(p1, "device_Language", p0);
         public RETURN_CODE device_setMerchantRecord(int p0, bool p1, string p2, object p3, string p4) => Put(p4, "device_MerchantRecord", p0, p1, p2, p3);
-        public RETURN_CODE device_setOutputType(bool p0, int p1, string p2) => Put(p2, "device_OutputType", p0, p1);
-        public RETURN_CODE device_setPIPMode(int p0, ref string p1) { var rc = Cmd("", K("device_setPIPMode", p0), 1, out var v); p1 = v == null ? p1 : To<string>(v[0]); return rc; }
+        public RETURN_CODE device_setOutputType(bool p0, int p1, string p2) => Put(p2, K("device_OutputType", p0), p1);
+        public RETURN_CODE device_setPIPMode(int p0, ref string p1) => Put(p1, "device_PIPMode", p0);
         public RETURN_CODE device_setPollMode(byte p0, string p1) => Put(p1, "device_PollMode", p0);
         public RETURN_CODE device_setQuickChipHIDMode(byte p0, string p1) => Put(p1, "device_QuickChipHIDMode", p0);
         public RETURN_CODE device_setQuickChipMode(bool p0, string p1) => Put(p1, "device_QuickChipMode", p0);
@@ -228,13 +229,6 @@ namespace IDTechSDK
         public RETURN_CODE emv_setTerminalDataVP8800(byte[] p0, int p1, string p2) => Put(p2, "emv_TerminalDataVP8800", p0, p1);
         public RETURN_CODE emv_setTerminalMajorConfiguration(int p0, string p1) => Put(p1, "emv_TerminalMajorConfiguration", p0);
         public RETURN_CODE emv_startTransaction(double p0, int p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "emv_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7);
-        public RETURN_CODE felica_SendCommand(byte[] p0, ref byte[] p1, string p2) { var rc = Cmd(p2, K("felica_SendCommand", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE felica_authentication(byte[] p0, string p1) => Do(p1, "felica_authentication", p0);
-        public RETURN_CODE felica_read(byte[] p0, int p1, byte[] p2, ref byte[] p3, string p4) { var rc = Cmd(p4, K("felica_read", p0, p1, p2), 1, out var v); p3 = v == null ? p3 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE felica_readWithMac(int p0, byte[] p1, ref byte[] p2, string p3) { var rc = Get(p3, K("felica_WithMac", p0, p1), 1, out var v); p2 = v == null ? p2 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE felica_requestService(byte[] p0, ref byte[] p1, string p2) { var rc = Cmd(p2, K("felica_requestService", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE felica_write(byte[] p0, int p1, byte[] p2, byte[] p3, ref byte[] p4, string p5) { var rc = Cmd(p5, K("felica_write", p0, p1, p2, p3), 1, out var v); p4 = v == null ? p4 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE felica_writeWithMac(int p0, byte[] p1, string p2) => Do(p2, "felica_writeWithMac", p0, p1);
         public RETURN_CODE icc_disable(string p0) => Do(p0, "icc_disable");
         public RETURN_CODE icc_enable(bool p0, string p1) => Do(p1, "icc_enable", p0);
         public RETURN_CODE icc_exchangeAPDU(string p0, ref byte[] p1, string p2) { var rc = Cmd(p2, K("icc_exchangeAPDU", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
@@ -247,51 +241,27 @@ namespace IDTechSDK
         public RETURN_CODE icc_getKeyFormatForICCDUKPT(ref byte p0, string p1) { var rc = Get(p1, K("icc_KeyFormatForICCDUKPT"), 1, out var v); p0 = v == null ? p0 : To<byte>(v[0]); return rc; }
         public RETURN_CODE icc_getKeyTypeForICCDUKPT(ref byte p0, string p1) { var rc = Get(p1, K("icc_KeyTypeForICCDUKPT"), 1, out var v); p0 = v == null ? p0 : To<byte>(v[0]); return rc; }
         public RETURN_CODE icc_powerOffICC(string p0) => Do(p0, "icc_powerOffICC");
-        public RETURN_CODE icc_powerOnICC(ref byte[] p0, byte p1, string p2) { var rc = Cmd(p2, K("icc_powerOnICC", p1), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
+        public RETURN_CODE icc_powerOnICC(ref byte[] p0, byte p1, string p2) { var rc = Cmd(p2, K("icc_powerOnICC", p1), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc == OK && v == null ? RETURN_CODE.RETURN_CODE_NO_DATA : rc; }
         public RETURN_CODE icc_setClearPANID(byte p0, byte p1, string p2) => Put(p2, "icc_ClearPANID", p0, p1);
         public RETURN_CODE icc_setKeyTypeForICCDUKPT(byte p0, string p1) => Put(p1, "icc_KeyTypeForICCDUKPT", p0);
         public RETURN_CODE icc_setReadingCharacteristics(int p0, string p1) => Put(p1, "icc_ReadingCharacteristics", p0);
         public RETURN_CODE isCombinedInterface(out bool p0, string p1) { var rc = Cmd(p1, K("isCombinedInterface"), 1, out var v); p0 = To<bool>(At(v, 0)); return rc; }
-        public RETURN_CODE lcd_addButton(string p0, string p1, byte p2, byte p3, ushort p4, ushort p5, string p6, ref lcdItem p7, object p8, string p9) { var rc = Cmd(p9, K("lcd_addButton", p0, p1, p2, p3, p4, p5, p6, p8), 1, out var v); p7 = v == null ? p7 : To<lcdItem>(v[0]); return rc; }
-        public RETURN_CODE lcd_addEthernet(string p0, string p1, byte p2, ushort p3, ushort p4, out lcdItem p5, string p6) { var rc = Cmd(p6, K("lcd_addEthernet", p0, p1, p2, p3, p4), 1, out var v); p5 = To<lcdItem>(At(v, 0)); return rc; }
-        public RETURN_CODE lcd_addImage(string p0, string p1, byte p2, ushort p3, ushort p4, string p5, ref lcdItem p6, string p7) { var rc = Cmd(p7, K("lcd_addImage", p0, p1, p2, p3, p4, p5), 1, out var v); p6 = v == null ? p6 : To<lcdItem>(v[0]); return rc; }
-        public RETURN_CODE lcd_addLED(string p0, string p1, byte p2, ushort p3, ushort p4, out lcdItem p5, byte[] p6, string p7) { var rc = Cmd(p7, K("lcd_addLED", p0, p1, p2, p3, p4, p6), 1, out var v); p5 = To<lcdItem>(At(v, 0)); return rc; }
-        public RETURN_CODE lcd_addText(string p0, string p1, byte p2, ushort p3, ushort p4, ushort p5, ushort p6, byte p7, byte[] p8, string p9, ref lcdItem p10, string p11) { var rc = Cmd(p11, K("lcd_addText", p0, p1, p2, p3, p4, p5, p6, p7, p8, p9), 1, out var v); p10 = v == null ? p10 : To<lcdItem>(v[0]); return rc; }
         public RETURN_CODE lcd_captureSignature(int p0, byte p1, string p2) => Start(p2, "lcd_captureSignature", null, p0, p1);
-        public RETURN_CODE lcd_clearAllLines(string p0) => Del(p0, "lcd_Lines", true);
-        public RETURN_CODE lcd_clearDisplay(int p0, string p1) => Del(p1, K("lcd_Display", p0), false);
         public RETURN_CODE lcd_clearInputEvents(string p0) => Del(p0, K("lcd_InputEvents"), false);
-        public RETURN_CODE lcd_clearScreenInfo(string p0) => Del(p0, K("lcd_ScreenInfo"), false);
-        public RETURN_CODE lcd_cloneScreen(string p0, string p1, out ushort p2, string p3) { var rc = Cmd(p3, K("lcd_cloneScreen", p0, p1), 1, out var v); p2 = To<ushort>(At(v, 0)); return rc; }
-        public RETURN_CODE lcd_createScreen(string p0, out ushort p1, string p2) { var rc = Cmd(p2, K("lcd_createScreen", p0), 1, out var v); p1 = To<ushort>(At(v, 0)); return rc; }
         public RETURN_CODE lcd_customDisplayMode(bool p0, string p1) => Do(p1, "lcd_customDisplayMode", p0);
-        public RETURN_CODE lcd_destroyScreen(string p0, string p1) => Do(p1, "lcd_destroyScreen", p0);
         public RETURN_CODE lcd_displayButton(ushort p0, ushort p1, ushort p2, ushort p3, int p4, ushort p5, ushort p6, string p7, ref byte[] p8, object p9, object p10, string p11) { var rc = Cmd(p11, K("lcd_displayButton", p0, p1, p2, p3, p4, p5, p6, p7, p9, p10), 1, out var v); p8 = v == null ? p8 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE lcd_displayMessage(int p0, string p1, string p2) => Do(p2, "lcd_displayMessage", p0, p1);
-        public RETURN_CODE lcd_displayPrompt(int p0, int p1, string p2) => Do(p2, "lcd_displayPrompt", p0, p1);
         public RETURN_CODE lcd_displayText(ushort p0, ushort p1, int p2, int p3, int p4, ushort p5, ushort p6, string p7, ref byte[] p8, string p9) { var rc = Cmd(p9, K("lcd_displayText", p0, p1, p2, p3, p4, p5, p6, p7), 1, out var v); p8 = v == null ? p8 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE lcd_enableBacklight(bool p0, string p1) => Do(p1, "lcd_enableBacklight", p0);
         public RETURN_CODE lcd_getActiveScreen(out string p0, string p1) { var rc = Get(p1, K("lcd_ActiveScreen"), 1, out var v); p0 = To<string>(At(v, 0)); return rc; }
-        public RETURN_CODE lcd_getAllObjects(string p0, ref byte p1, ref Dictionary<ushort, string> p2, string p3) { var rc = Get(p3, K("lcd_AllObjects", p0), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<Dictionary<ushort, string>>(v[1]); return rc; }
-        public RETURN_CODE lcd_getAllScreens(ref byte p0, ref Dictionary<ushort, string> p1, string p2) { var rc = Get(p2, K("lcd_AllScreens"), 2, out var v); p0 = v == null ? p0 : To<byte>(v[0]); p1 = v == null ? p1 : To<Dictionary<ushort, string>>(v[1]); return rc; }
         public RETURN_CODE lcd_getBacklightStatus(ref bool p0, string p1) { var rc = Get(p1, K("lcd_BacklightStatus"), 1, out var v); p0 = v == null ? p0 : To<bool>(v[0]); return rc; }
         public RETURN_CODE lcd_getButtonEvent(ref ushort p0, ref ushort p1, ref string p2, ref string p3, ref bool p4, string p5) { var rc = Get(p5, K("lcd_ButtonEvent"), 5, out var v); p0 = v == null ? p0 : To<ushort>(v[0]); p1 = v == null ? p1 : To<ushort>(v[1]); p2 = v == null ? p2 : To<string>(v[2]); p3 = v == null ? p3 : To<string>(v[3]); p4 = v == null ? p4 : To<bool>(v[4]); return rc; }
         public RETURN_CODE lcd_getInputEvent(byte p0, string p1) => Start(p1, "lcd_getInputEvent", null, p0);
         public RETURN_CODE lcd_linkUIWithTransactionMessageId(byte p0, string p1, string p2) => Do(p2, "lcd_linkUIWithTransactionMessageId", p0, p1);
-        public RETURN_CODE lcd_loadScreenInfo(string p0) => Do(p0, "lcd_loadScreenInfo");
         public RETURN_CODE lcd_playAudio(string p0, int p1, string p2) => Do(p2, "lcd_playAudio", p0, p1);
-        public RETURN_CODE lcd_queryObjectbyID(ushort p0, ref byte p1, ref List<string> p2, string p3) { var rc = Get(p3, K("lcd_ObjectbyID", p0), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<List<string>>(v[1]); return rc; }
-        public RETURN_CODE lcd_queryObjectbyName(string p0, ref byte p1, ref List<string> p2, string p3) { var rc = Get(p3, K("lcd_ObjectbyName", p0), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<List<string>>(v[1]); return rc; }
-        public RETURN_CODE lcd_queryScreenbyID(ushort p0, ref byte p1, ref string p2, string p3) { var rc = Get(p3, K("lcd_ScreenbyID", p0), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<string>(v[1]); return rc; }
-        public RETURN_CODE lcd_queryScreenbyName(string p0, ref byte p1, string p2) { var rc = Get(p2, K("lcd_ScreenbyName", p0), 1, out var v); p1 = v == null ? p1 : To<byte>(v[0]); return rc; }
-        public RETURN_CODE lcd_removeItem(string p0, string p1, string p2) => Del(p2, K("lcd_Item", p0, p1), false);
         public RETURN_CODE lcd_resetInitialState(string p0) => Do(p0, "lcd_resetInitialState");
-        public RETURN_CODE lcd_savePrompt(int p0, string p1, string p2) => Put(p2, "lcd_Prompt", p0, p1);
         public RETURN_CODE lcd_setBackgroundImage(string p0, bool p1, string p2) => Put(p2, "lcd_BackgroundImage", p0, p1);
         public RETURN_CODE lcd_setBacklight(bool p0, byte p1, string p2) => Put(p2, "lcd_Backlight", p0, p1);
         public RETURN_CODE lcd_setDisplayImage(string p0, int p1, int p2, int p3, bool p4, bool p5, string p6) => Put(p6, "lcd_DisplayImage", p0, p1, p2, p3, p4, p5);
         public RETURN_CODE lcd_setForeBackColor(byte[] p0, byte[] p1, string p2) => Put(p2, "lcd_ForeBackColor", p0, p1);
-        public RETURN_CODE lcd_showScreen(string p0, string p1) => Do(p1, "lcd_showScreen", p0);
         public RETURN_CODE lcd_startCameraCapture(int p0, string p1) => Start(p1, "lcd_startCameraCapture", null, p0);
         public RETURN_CODE lcd_startScanQR(int p0, string p1) => Start(p1, "lcd_startScanQR", null, p0);
         public RETURN_CODE lcd_startScreenSaver(string p0, string p1) => Do(p1, "lcd_startScreenSaver", p0);
@@ -299,17 +269,13 @@ namespace IDTechSDK
         public RETURN_CODE lcd_stopAudio(string p0) => Do(p0, "lcd_stopAudio");
         public RETURN_CODE lcd_stopCameraCapture(string p0) => Cancel(p0, "lcd_stopCameraCapture");
         public RETURN_CODE lcd_stopScanQR(string p0) => Cancel(p0, "lcd_stopScanQR");
-        public RETURN_CODE lcd_storeScreenInfo(string p0) => Put(p0, "lcd_ScreenInfo");
-        public RETURN_CODE lcd_updateColor(string p0, string p1, byte[] p2, string p3) => Do(p3, "lcd_updateColor", p0, p1, p2);
-        public RETURN_CODE lcd_updateLabel(string p0, string p1, string p2, string p3) => Do(p3, "lcd_updateLabel", p0, p1, p2);
-        public RETURN_CODE lcd_updatePosition(string p0, string p1, byte p2, ushort p3, ushort p4, string p5) => Do(p5, "lcd_updatePosition", p0, p1, p2, p3, p4);
         public RETURN_CODE msr_RetrieveWhiteList(ref byte[] p0, string p1) { var rc = Get(p1, K("msr_WhiteList"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE msr_cancelMSRSwipe(string p0) => Cancel(p0, "msr_cancelMSRSwipe");
         public RETURN_CODE msr_cancelTransaction(string p0) => Cancel(p0, "msr_cancelTransaction");
-        public RETURN_CODE msr_captureMode(bool p0, bool p1, string p2) => Do(p2, "msr_captureMode", p0, p1);
+        public RETURN_CODE msr_captureMode(bool p0, bool p1, string p2) => Status(p2, "msr_captureMode", 1, p0, p1);
         public RETURN_CODE msr_clearMSRData(string p0) => Del(p0, K("msr_MSRData"), false);
-        public RETURN_CODE msr_disable(string p0) => Do(p0, "msr_disable");
-        public RETURN_CODE msr_enable(string p0) => Do(p0, "msr_enable");
+        public RETURN_CODE msr_disable(string p0) => Status(p0, "msr_disable", 0, false);
+        public RETURN_CODE msr_enable(string p0) => Status(p0, "msr_enable", 0, true);
         public RETURN_CODE msr_flushTrackData(string p0) => Do(p0, "msr_flushTrackData");
         public RETURN_CODE msr_getClearPANID(ref byte p0, string p1) { var rc = Get(p1, K("msr_ClearPANID"), 1, out var v); p0 = v == null ? p0 : To<byte>(v[0]); return rc; }
         public RETURN_CODE msr_getConfiguration(out byte[] p0, string p1) { var rc = Get(p1, K("msr_Configuration"), 1, out var v); p0 = To<byte[]>(At(v, 0)); return rc; }
@@ -322,18 +288,18 @@ namespace IDTechSDK
         public RETURN_CODE msr_resetTerminalData(string p0) => Do(p0, "msr_resetTerminalData");
         public RETURN_CODE msr_setClearPANID(byte p0, string p1) => Put(p1, "msr_ClearPANID", p0);
         public RETURN_CODE msr_setConfiguration(byte[] p0, string p1) => Put(p1, "msr_Configuration", p0);
-        public RETURN_CODE msr_setExpirationMask(bool p0, string p1) => Put(p1, "msr_ExpirationMask", p0);
+        public RETURN_CODE msr_setExpirationMask(bool p0, string p1) => Put(p1, "msr_ExpirationMask", (byte)(p0 ? 0x30 : 0x31));
         public RETURN_CODE msr_setMSRTrack(int p0, string p1) => Put(p1, "msr_MSRTrack", p0);
-        public RETURN_CODE msr_setSwipeEncryption(int p0, string p1) => Put(p1, "msr_SwipeEncryption", p0);
-        public RETURN_CODE msr_setSwipeForcedEncryptionOption(bool p0, bool p1, bool p2, bool p3, string p4) => Put(p4, "msr_SwipeForcedEncryptionOption", p0, p1, p2, p3);
-        public RETURN_CODE msr_setSwipeMaskOption(bool p0, bool p1, bool p2, string p3) => Put(p3, "msr_SwipeMaskOption", p0, p1, p2);
+        public RETURN_CODE msr_setSwipeEncryption(int p0, string p1) => Put(p1, "msr_SwipeEncryption", (byte)(0x30 + p0));
+        public RETURN_CODE msr_setSwipeForcedEncryptionOption(bool p0, bool p1, bool p2, bool p3, string p4) => Put(p4, "msr_SwipeForcedEncryptionOption", Bits(p0, p1, p2, p3));
+        public RETURN_CODE msr_setSwipeMaskOption(bool p0, bool p1, bool p2, string p3) => Put(p3, "msr_SwipeMaskOption", Bits(p0, p1, p2));
         public RETURN_CODE msr_setTerminalData(byte[] p0, string p1) => Put(p1, "msr_TerminalData", p0);
-        public RETURN_CODE msr_setWhiteList(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteList", p0, p1);
-        public RETURN_CODE msr_setWhiteListFromBDK(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteListFromBDK", p0, p1);
+        public RETURN_CODE msr_setWhiteList(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteList", p0);
+        public RETURN_CODE msr_setWhiteListFromBDK(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteList", p0);
         public RETURN_CODE msr_startKeyedTransaction(int p0, bool p1, bool p2, bool p3, bool p4, string p5) => Start(p5, "msr_startKeyedTransaction", "card", p0, p1, p2, p3, p4);
         public RETURN_CODE msr_startMSRSwipe_ext(int p0, string p1) => Start(p1, "msr_startMSRSwipe_ext", "card", p0);
         public RETURN_CODE msr_startSwipeTransaction(int p0, byte[] p1, string p2) => Start(p2, "msr_startSwipeTransaction", "card", p0, p1);
-        public RETURN_CODE msr_switchUSBInterfaceMode(bool p0, ref string p1) { var rc = Cmd("", K("msr_switchUSBInterfaceMode", p0), 1, out var v); p1 = v == null ? p1 : To<string>(v[0]); return rc; }
+        public RETURN_CODE msr_switchUSBInterfaceMode(bool p0, ref string p1) => Do(p1, "msr_switchUSBInterfaceMode", p0);
         public RETURN_CODE pin_cancelPINEntry(string p0) => Cancel(p0, "pin_cancelPINEntry");
         public RETURN_CODE pin_capturePinExt(int p0, byte p1, string p2, int p3, int p4, string p5, string p6, string p7, string p8, string p9) => Start(p9, "pin_capturePinExt", null, p0, p1, p2, p3, p4, p5, p6, p7, p8);
         public RETURN_CODE pin_capturePin_ext(int p0, int p1, string p2, int p3, int p4, object p5, string p6) => Start(p6, "pin_capturePin_ext", null, p0, p1, p2, p3, p4, p5);

@@ -46,7 +46,7 @@ namespace IDTechSDK
 
         public static RETURN_CODE calcNextITP(bool p0, string p1) => SharedController.Do(p1, "calcNextITP", p0);
         public static RETURN_CODE calcNextNGA(bool p0, string p1) => SharedController.Do(p1, "calcNextNGA", p0);
-        public static RETURN_CODE device_wakeDevice(string p0, string p1) => SharedController.Do(p1, "device_wakeDevice", p0);
+        public static RETURN_CODE device_wakeDevice(string p0, string p1) => Keep("device_wakeDevice", new[] { p0, p1 });
         public static RETURN_CODE emv_allowFallback(bool p0, string p1) => SharedController.Put(p1, "emv_allowFallback", p0);
         public static RETURN_CODE emv_autoAuthenticate(bool p0, string p1) => SharedController.Put(p1, "emv_autoAuthenticate", p0);
         public static RETURN_CODE emv_forceOnline(bool p0, string p1) => SharedController.Put(p1, "emv_forceOnline", p0);
@@ -72,7 +72,8 @@ namespace IDTechSDK
             return true;
         }
 
-        public RETURN_CODE ip_autoConnectToSocket() => Keep("ip_autoConnectToSocket", true);
+        /// <summary>Connects to the attached readers whose ident is an IP address (the stand-in's list of IP devices).</summary>
+        public RETURN_CODE ip_autoConnectToSocket() { foreach (var r in Sim.Readers.Where(r => System.Net.IPAddress.TryParse(r.ident, out _))) Keep("socket:" + r.ident, true); return Keep("ip_autoConnectToSocket", true); }
         public RETURN_CODE ip_monitorSocketConnectionStatus(bool p0, bool p1, int p2, int p3) => Keep("ip_monitorSocketConnectionStatus", new object[] { p0, p1, p2, p3 });
     }
 

@@ -187,7 +187,7 @@ namespace USDKDemo
             RETURN_CODE rt = IDT_Device.SharedController.config_getDUKPT_DEK_Attribution(byKeySlot, ref byKeyManage, ref byEncryptionType, ref byKeyUsage, strDevice);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Get DUKPT Attribute AES Successful\r\n", strDevice);
+                tbOutputAppendText("Get DUKPT Attribute Successful\r\n", strDevice);
 
                 if (byKeyManage == 0)
                 {
@@ -223,7 +223,7 @@ namespace USDKDemo
              }
             else
             {
-                tbOutputAppendText("Get DUKPT Attribute AES failed Error Code: 0x" + string.Format("{0:X}", (UInt16)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", strDevice, color_error);
+                tbOutputAppendText("Get DUKPT Attribute failed Error Code: 0x" + string.Format("{0:X}", (UInt16)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", strDevice, color_error);
                 checkLastExtendedErrorCode(strDevice);
             }
         }
@@ -450,11 +450,11 @@ namespace USDKDemo
             RETURN_CODE rt = IDT_Device.SharedController.device_setPollMode(byPowerStatus, strDevice);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Set Poll Mode Auto Successful\r\n", strDevice);
+                tbOutputAppendText("Set Poll Mode Successful\r\n", strDevice);
             }
             else
             {
-                tbOutputAppendText("Set Poll Mode Auto failed Error Code: 0x" + string.Format("{0:X}", (UInt16)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", strDevice, color_error);
+                tbOutputAppendText("Set Poll Mode failed Error Code: 0x" + string.Format("{0:X}", (UInt16)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", strDevice, color_error);
                 checkLastExtendedErrorCode(strDevice);
             }
         }

@@ -124,8 +124,8 @@ namespace USDKDemo
             if (ascii == null) return "Unknown";
             switch (ascii)
             {
-                case "HW,VPVendi<CR> < LF > K21F Rev9": return "Vendi";
-                case "HW,VP3300 Audio Jack<CR> < LF > K21F Rev9": return "Unipay III";
+                case "HW,VPVendi<CR><LF>K21F Rev9": return "Vendi";
+                case "HW,VP3300 Audio Jack<CR><LF>K21F Rev9": return "Unipay III";
                 case "HW,VPUnipay1.5<CR><LF>K21F Rev9": return "UniPay 1.5 TTK";
                 case "HW,VP3300 USB<CR><LF>K21F Rev9": return "VP3300 USB, VP3300 USB OEM ";
                 case "HW,VP3300 USB-E<CR><LF>K21F Rev9": return "VP3300 USB-E";

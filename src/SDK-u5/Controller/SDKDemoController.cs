@@ -46,11 +46,11 @@ namespace USDKDemo
             RETURN_CODE rt = IDT_Device.SharedController.config_setEncryptionControl(btnSetmsrchecked, btnSetemvchecked, ident);
             if ((int)rt == 0)
             {
-                tbOutputAppendText("MSR Set Buffer Mode successfully" + "\r\n", ident);
+                tbOutputAppendText("Set Encryption Control successfully" + "\r\n", ident);
             }
             else
             {
-                tbOutputAppendText("MSR Set Buffer Mode failed Error Code: 0x" + (((ushort)rt).ToString("X", System.Globalization.CultureInfo.CurrentCulture))+": " + errorCode.getErrorString(rt) + "\r\n", ident, color_error);
+                tbOutputAppendText("Set Encryption Control failed Error Code: 0x" + (((ushort)rt).ToString("X", System.Globalization.CultureInfo.CurrentCulture))+": " + errorCode.getErrorString(rt) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
         }

@@ -46,7 +46,7 @@ namespace USDKDemo
             string ident = getIdentValue();
 
             string command = "Start";
-            if (state == ADF_APP_CONTROL.STOP)
+            if (state == ADF_APP_CONTROL.ADF_APP_STOP)
                 command = "Stop";
 
             if (IDT_Device.SharedController.adf_ApplicationControl(state, ident) != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
@@ -80,7 +80,7 @@ namespace USDKDemo
         {
             string ident = getIdentValue();
             string s = "SDK";
-            if (type == ADF_TYPE.APP)
+            if (type == ADF_TYPE.ADF_APP_RAW)
                 s = "App";
             tbOutputAppendText("Erasing " + s + " Flash... \r\n", ident);
             RETURN_CODE rt = IDT_Device.SharedController.adf_eraseFlash(type, ident);
@@ -744,7 +744,7 @@ namespace USDKDemo
             }
             catch
             {
-                tbOutputAppendText("Invalid Minute\r\n", ident);
+                tbOutputAppendText("Invalid Work Mode\r\n", ident);
                 return;
             }
 

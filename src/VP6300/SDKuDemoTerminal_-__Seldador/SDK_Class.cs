@@ -274,7 +274,7 @@ namespace USDKDemo
             {
                 str = str + "Session ID: " + Common.getHexStringFromBytes(cardData.msr_sessionID) + "\r\n";
             }
-            str = str + "Key Mgmt: " + cardData.msr_keyManagement.ToString();
+            str = str + "Key Mgmt: " + cardData.msr_keyManagement.ToString() + "\r\n";
             if (cardData.Event == EVENT_TRANSACTION_DATA_Types.EVENT_TRANSACTION_DATA_EMV_DATA)
             {
                 switch (cardData.emv_resultCode)

@@ -64,11 +64,11 @@ namespace USDKDemo
             rt = IDT_Device.SharedController.ctls_displayOnlineAuthResult(false, null, ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Display Online Result OK Successful:  " + "\r\n", ident);
+                tbOutputAppendText("Display Online Result Not OK Successful:  " + "\r\n", ident);
             }
             else
             {
-                tbOutputAppendText("Display Online Result OK  failed Error Code: 0x" + string.Format("{0:X}", (UInt16)rt) + ": " + IDTechSDK.errorCode.getErrorString(rt) + "\r\n", ident, color_error);
+                tbOutputAppendText("Display Online Result Not OK  failed Error Code: 0x" + string.Format("{0:X}", (UInt16)rt) + ": " + IDTechSDK.errorCode.getErrorString(rt) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
         }

@@ -336,7 +336,7 @@ namespace USDKDemo
             if (inputResult.Equals("BYPASS")) return;
             if (inputResult.Length > 0)
             {
-                tmpEMV = '¥'.ToString();
+                tmpEMV = '$'.ToString();
 
                 amounttmpstr = inputResult;
             }

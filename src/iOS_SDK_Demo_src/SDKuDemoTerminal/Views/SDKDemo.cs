@@ -79,9 +79,9 @@ namespace USDKDemo
             if (Controls.tbCommand.Text.ToString().Length == 0)
                 return;
 
-            Controls.tbCommand.Text.ToString().Replace(" ", "");
+            string command = Controls.tbCommand.Text.ToString().Replace(" ", "");
             if (Controls.tbCommandAscii.Text.ToString().Length > 0)
-                Controls.tbCommandAscii.Text.ToString();
+                command = Common.getHexStringFromBytes(Encoding.ASCII.GetBytes(Controls.tbCommandAscii.Text.ToString()));
 
 
             Boolean strIsNGA = false, strIsITP = false;
@@ -94,7 +94,7 @@ namespace USDKDemo
 
             IDT_Device.calcNextITP(strIsITP, ident);
             IDT_Device.calcNextNGA(strIsNGA, ident);
-            RETURN_CODE rt = IDT_Device.SharedController.device_sendDataCommand_ext(Controls.tbCommand.Text.ToString(), (strIsITP || strIsNGA), ref resp,
+            RETURN_CODE rt = IDT_Device.SharedController.device_sendDataCommand_ext(command, (strIsITP || strIsNGA), ref resp,
                 Convert.ToInt32(Controls.tbTimout.Text.ToString()), Controls.cbNoResponse.Checked, ident);
             if (rt != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {

@@ -124,7 +124,7 @@ namespace USDKDemo
         {
             string ident = getIdentValue();
             IDT_Device.SharedController.device_listenForNotifications(false, ident);
-            SetOutputText("Start listening for notifications OFF-\r\n", ident);
+            SetOutputText("Stop listening for notifications OFF-\r\n", ident);
         }
 
         private void clearInputEvent()
@@ -461,7 +461,7 @@ namespace USDKDemo
                 return;
             }
 
-            ans = InputBox("Enter Masking Character as Hex Value (0x20 - 0x7f)", "Enter Masking", "2A", -1, -1, 1, "Set Masking", 34, 5);
+            ans = InputBox("Enter Masking Character as Hex Value (0x20 - 0x7f)", "Enter Masking", "2A", -1, -1, 1, "Set Masking", 3, 5);
 
             if (ans.Equals("BYPASS")) { return; }
 
@@ -560,7 +560,7 @@ namespace USDKDemo
             }
             else
             {
-                tbOutputAppendText("Get Track Options Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + (errorCode.getErrorString(rt) + "\r\n"), ident, color_error);
+                tbOutputAppendText("Get Masking Options Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + (errorCode.getErrorString(rt) + "\r\n"), ident, color_error);
             }
         }
 

@@ -576,13 +576,17 @@ namespace USDKDemo
                                     clearCallbackData(ref data, ref cardData);
 
                                 }
+                                else if (cardData.Event == EVENT_TRANSACTION_DATA_Types.EVENT_TRANSACTION_PIN_DATA)
+                                {
+                                    displayCardData(cardData, ident);
+                                }
                                 else
                                 if (cardData.Event == EVENT_TRANSACTION_DATA_Types.CARD_SWIPED
                                         || cardData.Event == EVENT_TRANSACTION_DATA_Types.CTLS_PAYPASS
                                                 || cardData.Event == EVENT_TRANSACTION_DATA_Types.CTLS_PAYWAVE)
                                 {
-                                    bool ctlsPayWave = false;
-                                    bool ctlsSwiped = false;
+                                    bool ctlsPayWave = cardData.Event != EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
+                                    bool ctlsSwiped = cardData.Event == EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
                                     if (cardData.Event != EVENT_TRANSACTION_DATA_Types.CTLS_PAYWAVE)
                                     {
                                         SoftwareController.MSR_LED_GREEN_SOLID();
@@ -746,6 +750,8 @@ namespace USDKDemo
                     {
                         case RETURN_CODE.FIRMWARE_UPDATE_START:
                             SetOutputText(" Starting Firmware Update\n", ident);
+                            lastPercent = -1;
+                            Form.SetOutputTextLCDData("", 0, 0, ident);
                             break;
 
                         case RETURN_CODE.RETURN_CODE_DO_SUCCESS:

@@ -348,6 +348,7 @@ namespace USDKDemo
             catch
             {
                 tbOutputAppendText("Invalid value entered" + "\r\n", ident, null);
+                return;
             }
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.device_setSleepModeTime(time, ident);
             if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
