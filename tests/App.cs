@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -42,6 +43,25 @@ namespace SDKuDemoTerminal.Tests
             {
                 Application.Shutdown();
                 throw;
+            }
+        }
+
+        /// <summary>The window with the readers of a readers file (the file IDTECH_READERS names) instead of the shipped ones.</summary>
+        public static App With(string readers)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "sdkudemo-readers-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, readers);
+            Environment.SetEnvironmentVariable("IDTECH_READERS", path);
+            try
+            {
+                var app = new App();
+                WaitFor(() => Devices.Count == Newtonsoft.Json.Linq.JArray.Parse(readers).Count);
+                return app;
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("IDTECH_READERS", null);
+                File.Delete(path);
             }
         }
 

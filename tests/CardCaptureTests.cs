@@ -29,22 +29,12 @@ namespace SDKuDemoTerminal.Tests
    ""pin_promptForInput_ext"": { ""Event"": ""EVENT_TRANSACTION_PIN_DATA"", ""pin_KeyEntry"": ""42"" } } },
  { ""ident"": ""AUGUSTA_B2002"", ""type"": ""IDT_DEVICE_AUGUSTA"", ""connectionInfo"": { ""pid"": 14368 }, ""memory"": {} } ]";
 
-        /// <summary>The window with the SREDKey2 picked (IDTECH_READERS names a readers file only while it starts).</summary>
+        /// <summary>The window with the SREDKey2 picked.</summary>
         static App Open()
         {
-            string path = Path.Combine(Path.GetTempPath(), "sdkudemo-cardcapture.json");
-            File.WriteAllText(path, Readers);
-            Environment.SetEnvironmentVariable("IDTECH_READERS", path);
-            try
-            {
-                var app = new App();
-                app.Pick(Pad);
-                return app;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("IDTECH_READERS", null);
-            }
+            var app = App.With(Readers);
+            app.Pick(Pad);
+            return app;
         }
 
         /// <summary>Presses Execute Command for the command whose panel is shown.</summary>

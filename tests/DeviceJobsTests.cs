@@ -29,20 +29,7 @@ namespace SDKuDemoTerminal.Tests
 
         static App Open()
         {
-            string path = Path.Combine(Path.GetTempPath(), "h5-readers-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(path, Readers.Replace('\'', '"'));
-            Environment.SetEnvironmentVariable("IDTECH_READERS", path);
-            try
-            {
-                var app = new App();
-                App.WaitFor(() => App.Devices.Count == 10);
-                return app;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("IDTECH_READERS", null);
-                File.Delete(path);
-            }
+            return App.With(Readers.Replace('\'', '"'));
         }
 
         /// <summary>Runs a command whose confirm box gets the button labelled choice; returns what the box said.</summary>

@@ -86,18 +86,8 @@ namespace SDKuDemoTerminal.Tests
         /// <summary>A main window whose readers are a SecureMag and a SpectrumPro (readers file named by IDTECH_READERS).</summary>
         static App OtherReaders()
         {
-            string file = MakeFile("readers.json", System.Text.Encoding.UTF8.GetBytes(
-                "[{\"ident\":\"SECUREMAG_C3003\",\"type\":\"IDT_DEVICE_SECUREMAG\",\"memory\":{}}," +
-                "{\"ident\":\"SPECTRUMPRO_D4004\",\"type\":\"IDT_DEVICE_SPECTRUMPRO\",\"memory\":{}}]"));
-            Environment.SetEnvironmentVariable("IDTECH_READERS", file);
-            try
-            {
-                return new App();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("IDTECH_READERS", null);
-            }
+            return App.With("[{\"ident\":\"SECUREMAG_C3003\",\"type\":\"IDT_DEVICE_SECUREMAG\",\"memory\":{}}," +
+                "{\"ident\":\"SPECTRUMPRO_D4004\",\"type\":\"IDT_DEVICE_SPECTRUMPRO\",\"memory\":{}}]");
         }
 
         static TextView Pane(string ident, string pane)

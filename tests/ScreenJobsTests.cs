@@ -15,21 +15,10 @@ namespace SDKuDemoTerminal.Tests
         /// <summary>The main window with a PIN pad, a SpectrumPro and a VP8800 attached (readers file named by IDTECH_READERS).</summary>
         static App Open(string pick)
         {
-            string file = Path.Combine(Path.GetTempPath(), "ScreenJobsTests.readers.json");
             Func<string, string, object> reader = (ident, type) => new { ident, type, connectionInfo = new { Gen = 3 } };
-            File.WriteAllText(file, JArray.FromObject(new[] { reader(Pad, "IDT_DEVICE_K100"), reader(Spectrum, "IDT_DEVICE_SPECTRUMPRO"), reader(Vp, "IDT_DEVICE_VP8800") }).ToString());
-            Environment.SetEnvironmentVariable("IDTECH_READERS", file);
-            try
-            {
-                var app = new App();
-                App.WaitFor(() => App.Devices.Count == 3);
-                app.Pick(pick);
-                return app;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("IDTECH_READERS", null);
-            }
+            var app = App.With(JArray.FromObject(new[] { reader(Pad, "IDT_DEVICE_K100"), reader(Spectrum, "IDT_DEVICE_SPECTRUMPRO"), reader(Vp, "IDT_DEVICE_VP8800") }).ToString());
+            app.Pick(pick);
+            return app;
         }
 
         static void Run(App app, string label, params string[] answers)
