@@ -80,6 +80,17 @@ namespace SDKuDemoTerminal.Tests
             get { return SDKDemoTerminalApp.sel; }
         }
 
+        /// <summary>Lets the main loop run for a while: callbacks arrive through it.</summary>
+        public static void Pump(int ms)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end)
+            {
+                Thread.Sleep(20);
+                Application.MainLoop.MainIteration();
+            }
+        }
+
         public static void WaitFor(Func<bool> condition, int ms = 5000)
         {
             DateTime end = DateTime.Now.AddMilliseconds(ms);
@@ -123,11 +134,13 @@ namespace SDKuDemoTerminal.Tests
             SDKDemoTerminalApp.UICatalogTopLevel.TreeListView.SelectedObject = node;
         }
 
-        /// <summary>Picks a command and presses Execute Command.</summary>
-        public void Run(string label)
+        /// <summary>Picks a command, presses Execute Command and answers its dialogs with OK.</summary>
+        public void Run(string label, params string[] answers)
         {
             Select(label);
             Click(Form, "Execute Command");
+            foreach (string answer in answers)
+                Answer(answer);
         }
 
         /// <summary>Types the answer into the open dialog and presses OK (or CANCEL).</summary>
@@ -155,14 +168,24 @@ namespace SDKuDemoTerminal.Tests
             return null;
         }
 
-        /// <summary>The text of one pane ("_result", "_message" or "_log") of the reader's tab, or null without a tab.</summary>
-        public static string Tab(string ident, string pane = "_result")
+        /// <summary>One pane ("_result", "_message" or "_log") of the reader's tab, or null without a tab.</summary>
+        public static TextView Pane(string ident, string pane = "_result")
         {
             var tabView = (TabView)typeof(SDKDemoTerminalApp.UICatalogTopLevel).GetField("tabView", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             TabView.Tab tab = tabView.Tabs.FirstOrDefault(t => t.Text.ToString() == ident);
-            if (tab == null)
-                return null;
-            return ((TextView)tab.GetType().GetField(pane).GetValue(tab)).Text.ToString();
+            return tab == null ? null : (TextView)tab.GetType().GetField(pane).GetValue(tab);
+        }
+
+        /// <summary>The text of one pane of the reader's tab, or null without a tab.</summary>
+        public static string Tab(string ident, string pane = "_result")
+        {
+            return Pane(ident, pane)?.Text.ToString();
+        }
+
+        /// <summary>The SDK calls the stand-in reader has logged, as JSON text.</summary>
+        public static string Log(string ident)
+        {
+            return Memory(ident)["log"]?.ToString(Newtonsoft.Json.Formatting.None) ?? "";
         }
 
         public static string Result

@@ -51,16 +51,6 @@ namespace SDKuDemoTerminal.Tests
             }
         }
 
-        static void Pause(int ms)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (DateTime.Now < end)
-            {
-                System.Threading.Thread.Sleep(20);
-                Application.MainLoop.MainIteration();
-            }
-        }
-
         [Fact]
         public void SwipeAndKeyedEntryPrintWhatTheReaderCaptured()
         {
@@ -91,7 +81,7 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("Cancel Swipe Transaction");
                 app.Run("Turn On MSR");
                 app.Run("Turn Off MSR");
-                Pause(900);
+                App.Pump(900);
                 Assert.Contains("Cancel Transaction Successful", App.Result);
                 Assert.Contains("MSR Turned On successfully; Ready to swipe\nMSR Turned Off successfully", App.Result);
                 Assert.DoesNotContain("Track", App.Result);
@@ -270,7 +260,7 @@ namespace SDKuDemoTerminal.Tests
                 app.Answer("TDES");
                 app.Answer("4111111111111111");
                 app.Run("Cancel PIN Entry");
-                Pause(900);
+                App.Pump(900);
                 Assert.DoesNotContain("PINBLOCK", App.Result);
 
                 App.Memory(Pad)["delayMs"] = 10;

@@ -56,11 +56,6 @@ namespace SDKuDemoTerminal.Tests
             return said;
         }
 
-        static string Log(string ident)
-        {
-            return App.Memory(ident)["log"]?.ToString(Newtonsoft.Json.Formatting.None) ?? "";
-        }
-
         [Fact]
         public void J1_ReadsIdentityAndNamesTheHardware()
         {
@@ -131,7 +126,7 @@ namespace SDKuDemoTerminal.Tests
                 Controls.tbDuration.Text = "150";
                 app.Run("Send Beep");
                 Assert.Contains("Beep  successful", App.Result);
-                Assert.Contains("[\"pin_sendBeep\",2000,150]", Log("K100_H8008"));
+                Assert.Contains("[\"pin_sendBeep\",2000,150]", App.Log("K100_H8008"));
 
                 app.Pick("VP6300_A1001");
                 app.Run("Enable Blue LED Sequence");
@@ -144,8 +139,8 @@ namespace SDKuDemoTerminal.Tests
                 Controls.tbInterfaceControl.Text = "0A0101";
                 app.Run("Interface Control");
                 Assert.Contains("Interface Control successful", App.Result);
-                Assert.Contains("[\"device_enaBlueLED\",\"030101F401F4\"]", Log("VP6300_A1001"));
-                Assert.Contains("[\"device_controlUserInterface\",\"0A0101\"]", Log("VP6300_A1001"));
+                Assert.Contains("[\"device_enaBlueLED\",\"030101F401F4\"]", App.Log("VP6300_A1001"));
+                Assert.Contains("[\"device_controlUserInterface\",\"0A0101\"]", App.Log("VP6300_A1001"));
             }
         }
 
@@ -217,7 +212,7 @@ namespace SDKuDemoTerminal.Tests
                 app.Pick("AUGUSTA_B2002");
                 Confirm(app, "Switch To USB KB", "_Ok");
                 Assert.Contains("MSR Enter into USB KB Successful.", App.Result);
-                Assert.Contains("[\"msr_switchUSBInterfaceMode\",true]", Log("AUGUSTA_B2002"));
+                Assert.Contains("[\"msr_switchUSBInterfaceMode\",true]", App.Log("AUGUSTA_B2002"));
 
                 app.Pick("PIP_G7007");
                 app.Run("Set KB Mode");

@@ -90,13 +90,6 @@ namespace SDKuDemoTerminal.Tests
                 "{\"ident\":\"SPECTRUMPRO_D4004\",\"type\":\"IDT_DEVICE_SPECTRUMPRO\",\"memory\":{}}]");
         }
 
-        static TextView Pane(string ident, string pane)
-        {
-            var tabs = (TabView)typeof(SDKDemoTerminalApp.UICatalogTopLevel).GetField("tabView", Private & ~System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static).GetValue(null);
-            TabView.Tab tab = tabs.Tabs.First(t => t.Text.ToString() == ident);
-            return (TextView)tab.GetType().GetField(pane).GetValue(tab);
-        }
-
         static List<JArray> Calls(string ident, string member)
         {
             return ((JArray)App.Memory(ident)["log"] ?? new JArray()).OfType<JArray>().Where(c => (string)c[0] == member).ToList();
@@ -109,7 +102,7 @@ namespace SDKuDemoTerminal.Tests
             {
                 app.Pick(Neo);
                 var shown = new System.Collections.Concurrent.ConcurrentQueue<string>();
-                TextView lcd = Pane(Neo, "_message");
+                TextView lcd = App.Pane(Neo, "_message");
                 lcd.TextChanged += () => shown.Enqueue(lcd.Text.ToString());
                 string zip = MakeFile("fw.zip", Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray());
                 using (new Modals(zip))

@@ -20,25 +20,13 @@ namespace SDKuDemoTerminal.Tests
         static string Run(App app, string label, params string[] answers)
         {
             int before = App.Result.Length;
-            app.Run(label);
-            foreach (string a in answers)
-                app.Answer(a);
+            app.Run(label, answers);
             return App.Result.Substring(Math.Min(before, App.Result.Length));
         }
 
         static int Count(string text, string part)
         {
             return Regex.Matches(text, Regex.Escape(part)).Count;
-        }
-
-        static void Pump(int ms)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (DateTime.Now < end)
-            {
-                System.Threading.Thread.Sleep(20);
-                Application.MainLoop.MainIteration();
-            }
         }
 
         static void Trans(string amount, bool autoComplete, bool autoCompleteCtls)
@@ -99,7 +87,7 @@ namespace SDKuDemoTerminal.Tests
                 int found = Count(App.Result, "Transaction Data Found");
                 Run(app, "Start EMV Trans");
                 Assert.Contains("Cancel Transaction Successful", Run(app, "Cancel EMV Trans"));
-                Pump(600);
+                App.Pump(600);
                 Assert.Equal(found, Count(App.Result, "Transaction Data Found"));
             }
         }
@@ -116,7 +104,7 @@ namespace SDKuDemoTerminal.Tests
                 App.WaitFor(() => App.Result.Contains("ApproveOnline successful"));
                 Assert.Contains("emv_resultCode = EMV_RESULT_CODE_APPROVED", App.Result);
                 Assert.Contains(App.Memory(Neo)["log"], e => (string)e[0] == "ctls_updateBalance");
-                Pump(2200);
+                App.Pump(2200);
                 Controls.cbAutoCompleteCtls.Checked = false;
                 Assert.Contains("Display Online Result Not OK Successful", Run(app, "Online Auth Result Not OK"));
             }

@@ -21,18 +21,6 @@ namespace SDKuDemoTerminal.Tests
             return app;
         }
 
-        static void Run(App app, string label, params string[] answers)
-        {
-            app.Run(label);
-            foreach (string a in answers)
-                app.Answer(a);
-        }
-
-        static string Log(string ident)
-        {
-            return App.Memory(ident)["log"].ToString(Newtonsoft.Json.Formatting.None);
-        }
-
         [Fact]
         public void LineLcdShowsMessagesAndPromptsClearsThemAndSwitchesTheBacklight()
         {
@@ -41,22 +29,22 @@ namespace SDKuDemoTerminal.Tests
                 Controls.tblcdLine.Text = "2";
                 Controls.tbLCDPrompt.Text = "3";
                 Controls.tbLCDMessage.Text = "ENTER PIN";
-                Run(app, "Display Message");
-                Run(app, "Save Prompt");
+                app.Run("Display Message");
+                app.Run("Save Prompt");
                 Controls.tblcdLine.Text = "1";
-                Run(app, "Display Prompt");
+                app.Run("Display Prompt");
                 Assert.Equal("ENTER PIN", (string)App.Memory(Pad)["lcd_Display:1"]);
-                Run(app, "Clear Line #");
+                app.Run("Clear Line #");
                 Assert.Null(App.Memory(Pad)["lcd_Display:1"]);
                 Assert.NotNull(App.Memory(Pad)["lcd_Display:2"]);
-                Run(app, "Clear All Lines");
+                app.Run("Clear All Lines");
                 Assert.Null(App.Memory(Pad)["lcd_Display:2"]);
-                Run(app, "Enable Backlight");
-                Run(app, "Get Backlight Status");
-                Run(app, "Disable Backlight");
-                Run(app, "Get Backlight Status");
+                app.Run("Enable Backlight");
+                app.Run("Get Backlight Status");
+                app.Run("Disable Backlight");
+                app.Run("Get Backlight Status");
                 Controls.tblcdLine.Text = "one";
-                Run(app, "Clear Line #");
+                app.Run("Clear Line #");
                 Assert.Equal("Display Message Successful\nSave Prompt Successful\nDisplay Prompt Successful\nClear Line Number Successful\nClear Display Successful\n"
                     + "Backlight Enabled Successful\nBacklight status: ENABLED\nBacklight Disabled Successful\nBacklight status: DISABLED\nInvalid Parameters\n", App.Result);
             }
@@ -67,7 +55,7 @@ namespace SDKuDemoTerminal.Tests
         {
             using (var app = Open(Vp))
             {
-                Run(app, "Create Screen", "main");
+                app.Run("Create Screen", "main");
                 app.Select("Add Button");
                 Controls.screenIDT.Text = "main";
                 Controls.objectIDt.Text = "ok";
@@ -76,21 +64,21 @@ namespace SDKuDemoTerminal.Tests
                 Controls.yt.Text = "20";
                 Controls.labelt.Text = "OK";
                 app.Run("Add Button");
-                Run(app, "Clone Screen", "main", "copy");
-                Run(app, "Query Object by ID", "1");
-                Run(app, "Store Screen Info");
+                app.Run("Clone Screen", "main", "copy");
+                app.Run("Query Object by ID", "1");
+                app.Run("Store Screen Info");
                 Controls.labelt.Text = "Pay";
-                Run(app, "Update Label");
+                app.Run("Update Label");
                 Assert.Equal("Pay", (string)App.Memory(Vp)["lcd_Screens"]["main"]["objects"]["ok"]["label"]);
-                Run(app, "Show Screen", "copy");
-                Run(app, "Get Active Screen");
-                Run(app, "Remove Object", "main", "ok");
-                Run(app, "Query Object by Name", "ok");
-                Run(app, "Destroy Screen", "copy");
-                Run(app, "Query Screen by Name", "copy");
-                Run(app, "Get All Screens");
-                Run(app, "Load Screen Info");
-                Run(app, "Get All Objects on Screen", "copy");
+                app.Run("Show Screen", "copy");
+                app.Run("Get Active Screen");
+                app.Run("Remove Object", "main", "ok");
+                app.Run("Query Object by Name", "ok");
+                app.Run("Destroy Screen", "copy");
+                app.Run("Query Screen by Name", "copy");
+                app.Run("Get All Screens");
+                app.Run("Load Screen Info");
+                app.Run("Get All Objects on Screen", "copy");
                 Assert.Equal("Create Screen Successful.  Screen ID: 1\nCreate button successful.  Assigned Screen: 1 / ID: 1\nClone Screen Successful.  Screen ID: 2\n"
                     + "Number of Object ID 1 existing: 2 \nScreens containing Object ID 1:\nScreen main\nScreen copy\nStore Screen Info Successful\nUpdate Label successful.\n"
                     + "Show Screen Successful\nGet Active Screen Successful.\nScreen Name: copy\nRemove Item Successful\nNumber of Object ok existing: 1 \nScreen copy\n"
@@ -111,11 +99,11 @@ namespace SDKuDemoTerminal.Tests
                 Controls.colort.Text = "FFFFFF";
                 Controls.labelt.Text = "Hi";
                 app.Run("Add Text");
-                Run(app, "Remove Object", "nowhere", "t");
+                app.Run("Remove Object", "nowhere", "t");
                 Controls.ledt.Text = "01";
                 app.Run("Add LED");
-                Run(app, "Clear Screen Info");
-                Run(app, "Load Screen Info");
+                app.Run("Clear Screen Info");
+                app.Run("Load Screen Info");
                 Assert.Equal("Create Text failed Error Code: 0x3C: No data: the reader holds nothing for this request\nRemove Item failed Error Code: 0x3C: No data: the reader holds nothing for this request\nParameters not valid.\n"
                     + "Clear Screen Info Successful\nLoad Screen Info failed Error Code: 0x3C: No data: the reader holds nothing for this request\n", App.Result);
                 Assert.Null(App.Memory(Vp)["lcd_Screens"]["nowhere"]);
@@ -127,12 +115,12 @@ namespace SDKuDemoTerminal.Tests
         {
             using (var app = Open(Vp))
             {
-                Run(app, "Link MessageID to Screen", "5");
+                app.Run("Link MessageID to Screen", "5");
                 Assert.Equal("Link MessageID to Screen", app.Form.dialogCommand);
                 Assert.DoesNotContain("lcd_linkUIWithTransactionMessageId", App.Memory(Vp).ToString());
                 app.Answer("main");
                 Assert.Equal("Set Message ID Success\n", App.Result);
-                Assert.Contains("[\"lcd_linkUIWithTransactionMessageId\",5,\"main\"]", Log(Vp));
+                Assert.Contains("[\"lcd_linkUIWithTransactionMessageId\",5,\"main\"]", App.Log(Vp));
             }
         }
 
@@ -143,25 +131,25 @@ namespace SDKuDemoTerminal.Tests
             {
                 App.Memory(Vp)["lcd_captureSignature"] = JObject.FromObject(new { state = "SIGNATURE", data = "424D00" });
                 App.Memory(Vp)["lcd_startCameraCapture"] = JObject.FromObject(new { state = "CAMERA_EVENT_EVENT", data = "414243" });
-                Run(app, "Display Image", "logo.png");
-                Run(app, "Set Background", "bg.png");
-                Run(app, "Set Colors", "FF0000", "00FF00");
-                Run(app, "Set Backlight", "150");
-                Run(app, "Set Backlight", "40");
-                Run(app, "Start Slideshow", "ads", "5");
-                Run(app, "Start Screen Saver", "swipe1.avi");
-                Run(app, "Play Audio", "beep.wav");
-                Run(app, "Capture Signature", "2");
+                app.Run("Display Image", "logo.png");
+                app.Run("Set Background", "bg.png");
+                app.Run("Set Colors", "FF0000", "00FF00");
+                app.Run("Set Backlight", "150");
+                app.Run("Set Backlight", "40");
+                app.Run("Start Slideshow", "ads", "5");
+                app.Run("Start Screen Saver", "swipe1.avi");
+                app.Run("Play Audio", "beep.wav");
+                app.Run("Capture Signature", "2");
                 App.WaitFor(() => App.Result.Contains("\n Signature"));
-                Run(app, "Start Camera");
+                app.Run("Start Camera");
                 App.WaitFor(() => App.Result.Contains("ASCII Data: ABC"));
-                Run(app, "Set Default Slideshow");
+                app.Run("Set Default Slideshow");
                 Assert.Equal("[\"logo.png\",0,0,2,false,true]", App.Memory(Vp)["lcd_DisplayImage"].ToString(Newtonsoft.Json.Formatting.None));
                 Assert.Equal("[\"FF0000\",\"00FF00\"]", App.Memory(Vp)["lcd_ForeBackColor"].ToString(Newtonsoft.Json.Formatting.None));
                 Assert.Equal("[true,40]", App.Memory(Vp)["lcd_Backlight"].ToString(Newtonsoft.Json.Formatting.None));
                 Assert.Equal("[\"bg.png\",true]", App.Memory(Vp)["lcd_BackgroundImage"].ToString(Newtonsoft.Json.Formatting.None));
                 foreach (string call in new[] { "[\"lcd_startSlideShow\",\"ads/\",0,0,2,true,false,true,5,0,true]", "[\"lcd_startScreenSaver\",\"swipe1.avi\"]", "[\"lcd_playAudio\",\"beep.wav\",1]", "[\"lcd_captureSignature\",60,2]", "[\"lcd_startCameraCapture\",30]" })
-                    Assert.Contains(call, Log(Vp));
+                    Assert.Contains(call, App.Log(Vp));
                 Assert.Equal("Display Image Success  \nBackground Image Success  \nSet Color Success  \nInvalid value specified. Must be a value between 0 and 100  \nSet Backlight Successful\n"
                     + "Start Slideshow Success  \nStart Screen Saver Success: \nStart Audio Success: \nCapture Signature started successful\n Signature\nStart Camera Success: \n"
                     + " Camera Event Data:\nHex Data: 414243\nASCII Data: ABC \nCommand not supported on terminal version of uDemo\n", App.Result);
@@ -181,7 +169,7 @@ namespace SDKuDemoTerminal.Tests
                 memory["VivoCommand:8306:00"] = new JArray("", touch, "", enter, "", enter, "", cancel);
                 memory["VivoCommand:8315"] = new JArray("00003600", "00003200");
                 app.Run("VP8800 Demo");
-                string log = Log(Vp), text = IDTechSDK.Common.getHexStringFromBytes(System.Text.Encoding.ASCII.GetBytes("TODO LCD->Capture Signature"));
+                string log = App.Log(Vp), text = IDTechSDK.Common.getHexStringFromBytes(System.Text.Encoding.ASCII.GetBytes("TODO LCD->Capture Signature"));
                 int results = log.IndexOf("VivoCommand:8328:37003535003330340032393200310034003200" + text, StringComparison.OrdinalIgnoreCase);
                 Assert.True(log.IndexOf("4c4344204d656e75", StringComparison.OrdinalIgnoreCase) > 0 && results > 0, log);
                 Assert.True(log.LastIndexOf("4c4344204d656e75", StringComparison.OrdinalIgnoreCase) > results, "back to the LCD menu");
@@ -192,7 +180,7 @@ namespace SDKuDemoTerminal.Tests
                 memory["VivoCommand:8306:00"] = enter;
                 memory["VivoCommand:8315"] = "00003100";
                 app.Run("VP8800 Demo");
-                Assert.EndsWith("[\"lcd_customDisplayMode\",false],[\"lcd_resetInitialState\"]]", Log(Vp));
+                Assert.EndsWith("[\"lcd_customDisplayMode\",false],[\"lcd_resetInitialState\"]]", App.Log(Vp));
                 Assert.Equal("", App.Result);
             }
         }
@@ -223,7 +211,7 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Equal("Felica Write Successful\nFelica Read Successful\n00112233445566778899AABBCCDDEEFF\nFelica Write with Mac Successful\n"
                     + "Felica Read with Mac Successful\n00112233445566778899AABBCCDDEEFF\nFelica Read failed Error Code: 0x3D: Invalid parameter\nInvalid Block List \n"
                     + "Felica Command Successful\n07AABB\nFelica Authentication Successful\n", App.Result);
-                Assert.Contains("[\"felica_authentication\",\"0600\"]", Log(Vp));
+                Assert.Contains("[\"felica_authentication\",\"0600\"]", App.Log(Vp));
             }
         }
     }
