@@ -169,10 +169,10 @@ namespace SDKuDemoTerminal.Tests
                 Controls.Baud_RG.SelectedItem = 0;
                 app.Run("Set Baud");
                 Assert.Contains("Invalid Baud Rate Selected", App.Result);
-                Controls.Baud_RG.SelectedItem = 5;
+                Controls.Baud_RG.SelectedItem = 7;
                 app.Run("Set Baud");
                 app.Run("Get Baud");
-                Assert.Contains("Baud Rate 19200", App.Result);
+                Assert.Contains("Baud Rate 57600", App.Result);
 
                 // The reader's clock is set from the computer's, then read back.
                 app.Pick("SPECPRO_F6006");

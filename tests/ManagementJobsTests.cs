@@ -121,6 +121,16 @@ namespace SDKuDemoTerminal.Tests
                 App.WaitFor(() => App.Result.Contains(" Firmware Update Successful"));
                 Assert.Equal(new JArray("device_updateFirmwareType", "DEVICE_SRED", 3000), Calls(Neo, "device_updateFirmwareType").Single());
                 App.WaitFor(() => shown.Any(t => t.EndsWith("100%") && t.Contains("sred")));
+
+                // the kernel file and the SDK file are sent with the type the prompt numbers them by
+                using (new Modals(MakeFile("tree.fm", new byte[700]), MakeFile("adf.fm", new byte[900])))
+                {
+                    app.Run("Update Firmware/Kernels", "17");
+                    app.Run("Download SDK");
+                }
+                App.WaitFor(() => Calls(Neo, "device_updateFirmwareType").Count == 3);
+                Assert.Equal(new JArray("device_updateFirmwareType", "BOOTLOADER_UNIFIED_TREE", 700), Calls(Neo, "device_updateFirmwareType")[1]);
+                Assert.Equal(new JArray("device_updateFirmwareType", "12", 900), Calls(Neo, "device_updateFirmwareType")[2]);
             }
         }
 

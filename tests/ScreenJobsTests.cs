@@ -12,11 +12,11 @@ namespace SDKuDemoTerminal.Tests
     {
         const string Pad = "K100_P4004", Spectrum = "SPECTRUMPRO_S5005", Vp = "VP8800_C3003";
 
-        /// <summary>The main window with a PIN pad, a SpectrumPro and a VP8800 attached (readers file named by IDTECH_READERS).</summary>
+        /// <summary>The main window with a SpectrumPro, a PIN pad and a VP8800 attached (readers file named by IDTECH_READERS).</summary>
         static App Open(string pick)
         {
             Func<string, string, object> reader = (ident, type) => new { ident, type, connectionInfo = new { Gen = 3 } };
-            var app = App.With(JArray.FromObject(new[] { reader(Pad, "IDT_DEVICE_K100"), reader(Spectrum, "IDT_DEVICE_SPECTRUMPRO"), reader(Vp, "IDT_DEVICE_VP8800") }).ToString());
+            var app = App.With(JArray.FromObject(new[] { reader(Spectrum, "IDT_DEVICE_SPECTRUMPRO"), reader(Pad, "IDT_DEVICE_K100"), reader(Vp, "IDT_DEVICE_VP8800") }).ToString());
             app.Pick(pick);
             return app;
         }

@@ -574,7 +574,7 @@ namespace USDKDemo
         private void btnRemoveTransactionAmountLog_Click(object sender, EventArgs e)
         {
             string identification = getIdentValue();
-            RETURN_CODE rt = IDT_Device.SharedController.emv_removeTransactionAmountLog("");
+            RETURN_CODE rt = IDT_Device.SharedController.emv_removeTransactionAmountLog(identification);
             if (rt == RETURN_CODE.SUCCESS)
             {
                 tbOutputAppendText("Remove Transaction Amount Log Successfully\r\n", identification);

@@ -482,7 +482,7 @@ namespace USDKDemo
             if (pinMode)
             {
                 pinMode = false;
-                IDT_Device.SharedController.emv_callbackResponsePIN(EMV_PIN_MODE.EMV_PIN_MODE_NONE, null, null, "");
+                IDT_Device.SharedController.emv_callbackResponsePIN(EMV_PIN_MODE.EMV_PIN_MODE_NONE, null, null, ident);
                 IDTechSoftwareDevice.m_posOnlinePIN = "";
                 codes = new StringBuilder();
                 SetOutputTextLCD(null, ident);
@@ -718,7 +718,7 @@ namespace USDKDemo
             }
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
             rt = IDT_Device.SharedController.lcd_displayPrompt(Convert.ToInt32(Controls.tbLCDPrompt.Text.ToString()),
-                                                                   Convert.ToInt32(Controls.tblcdLine.Text.ToString()), "");
+                                                                   Convert.ToInt32(Controls.tblcdLine.Text.ToString()), ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Display Prompt Successful\r\n", ident);

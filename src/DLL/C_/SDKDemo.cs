@@ -468,6 +468,7 @@ namespace USDKDemo
                 RETURN_CODE rc = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
 
                 byte[] fileContents = System.IO.File.ReadAllBytes(filename);
+                rc = IDT_Device.SharedController.device_updateFirmwareType(dataType, fileContents, ident);
 
                 if (rc == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {

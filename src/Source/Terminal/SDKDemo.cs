@@ -344,7 +344,7 @@ namespace USDKDemo
 
         void readFileFromSD(Object sender, System.EventArgs e)
         {
-            tbOutputAppendText("Read from file not available on Terminal app\r\n", "");
+            tbOutputAppendText("Read from file not available on Terminal app\r\n", getIdentValue());
         }
 
         void queryDirectory(Object sender, System.EventArgs e)

@@ -269,9 +269,9 @@ namespace USDKDemo
             {
                 this.displayPreviousMenu();
             }
-            retCode = IDT_Device.SharedController.lcd_clearDisplay(1, "");
+            retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             // Display First Screen
-            retCode = IDT_Device.SharedController.lcd_clearDisplay(1, "");
+            retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             byte[] rData = null;
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("30003135000000310039003000526573706f6e736500"), ref rData, _ident);
             byte[] menuId = null;

@@ -422,7 +422,7 @@ namespace USDKDemo
             IDT_Device.SharedController.device_sendVivoCommandP2(0x83, 0x11, Common.getByteArray(styleTagHex + "3e3e204765742053444b2056657273696f6e00312e380000000000"), ref unusedResponse, identString);
 
             IDT_Device.SharedController.device_sendVivoCommandP2(0x83, 0x06, Common.getByteArray("00"), ref unusedResponse, identString);
-            IDT_Device.SharedController.device_sendVivoCommandP2(0x83, 0x0C, null, ref unusedResponse, "");
+            IDT_Device.SharedController.device_sendVivoCommandP2(0x83, 0x0C, null, ref unusedResponse, identString);
 
             Boolean loop = true;
             while (loop)
@@ -553,8 +553,8 @@ namespace USDKDemo
             {
                 piscesDeviceMenu();
             }
-            IDT_Device.SharedController.lcd_clearDisplay(1, "");
-            IDT_Device.SharedController.lcd_clearDisplay(1, "");
+            IDT_Device.SharedController.lcd_clearDisplay(1, identString);
+            IDT_Device.SharedController.lcd_clearDisplay(1, identString);
 
             byte[] unusedResponse = null;
             

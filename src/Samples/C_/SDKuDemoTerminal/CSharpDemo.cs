@@ -243,6 +243,7 @@ namespace USDKDemo
                     case 4: tbOutputAppendText("Baud Rate 9600" + "\r\n", identValue); break;
                     case 6: tbOutputAppendText("Baud Rate 19200" + "\r\n", identValue); break;
                     case 7: tbOutputAppendText("Baud Rate 38400" + "\r\n", identValue); break;
+                    case 8: tbOutputAppendText("Baud Rate 57600" + "\r\n", identValue); break;
                     case 9: tbOutputAppendText("Baud Rate 115200" + "\r\n", identValue); break;
                 }
             }
