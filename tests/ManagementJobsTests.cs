@@ -219,6 +219,9 @@ namespace SDKuDemoTerminal.Tests
                     Assert.Equal(new[] { "Proceed with RKI?" }, modals.Seen);
                 }
                 Assert.Single(Calls(Neo, "device_RemoteKeyInjection"));
+                app.Run("Symmetric RKI A - DEMO", "MYKEY");
+                app.Run("Symmetric RKI B - DEMO", "MYKEY");
+                Assert.Contains("\nRKI Successful Staring RKI Process.  Please Wait...\n\nRKI Successful Staring PKI RKI Process.  Please Wait...", App.Result);
             }
         }
 
@@ -317,6 +320,9 @@ namespace SDKuDemoTerminal.Tests
                 Controls.tbp2data.Text = "0102";
                 app.Run("Send NEO Command");
                 Assert.Contains("Send P2 Command successful:48692E\nASCII: Hi.", App.Result);
+                app.Run("Set Merchant Record");
+                app.Run("Get Merchant Record");
+                Assert.Contains("Get Merchant Record successfully:\n01706173732E6578616D706C652E6D65726368616E74", App.Result);
             }
         }
 

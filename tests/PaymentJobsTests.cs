@@ -107,6 +107,8 @@ namespace SDKuDemoTerminal.Tests
                 App.Pump(2200);
                 Controls.cbAutoCompleteCtls.Checked = false;
                 Assert.Contains("Display Online Result Not OK Successful", Run(app, "Online Auth Result Not OK"));
+                App.Memory(Neo)["device_ForToken"] = JArray.Parse("['01', '04A1B2C3']");
+                Assert.Contains("ISO 14443 Type A, Supports 14443-4\nSerial Number: 04A1B2C3", Run(app, "Poll For Token", "30"));
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the ID TECH Universal SDK (simulated readers; see README.md). Members of IDT_Device.SharedController, each one line over the reader memory (Sim.cs).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using IDTechSDK.Configs;
 using Newtonsoft.Json.Linq;
 
@@ -88,11 +89,11 @@ namespace IDTechSDK
         public RETURN_CODE ctls_setTerminalData(byte[] p0, string p1) => Put(p1, "ctls_TerminalData", p0);
         public RETURN_CODE ctls_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "ctls_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7);
         public RETURN_CODE ctls_updateBalance(int p0, object p1, object p2, object p3, string p4) => Start(p4, "ctls_updateBalance", null, p0, p1, p2, p3);
-        public RETURN_CODE device_PKI_RKI(bool p0, string p1, bool p2, string p3) => Do(p3, "device_PKI_RKI", p0, p1, p2);
+        public RETURN_CODE device_PKI_RKI(bool p0, string p1, bool p2, string p3) => Do(p1, "device_PKI_RKI", p0, p2, p3);
         public RETURN_CODE device_RemoteKeyInjection(RKI_KEY_TYPE p0, string p1, string p2) => Do(p2, "device_RemoteKeyInjection", p0, p1);
         public RETURN_CODE device_RemoteKeyInjection(RKI_KEY_TYPE p0, string p1, string p2, bool p3) => Do(p2, "device_RemoteKeyInjection", p0, p1, p3);
         public RETURN_CODE device_StartRKI(int p0, string p1, bool p2) => Do(p1, "device_StartRKI", p0, p2);
-        public RETURN_CODE device_Symmetric_RKI(bool p0, string p1, bool p2, string p3) => Do(p3, "device_Symmetric_RKI", p0, p1, p2);
+        public RETURN_CODE device_Symmetric_RKI(bool p0, string p1, bool p2, string p3) => Do(p1, "device_Symmetric_RKI", p0, p2, p3);
         public RETURN_CODE device_buzzerOnOff(string p0) => Do(p0, "device_buzzerOnOff");
         public RETURN_CODE device_calibrateParameters(byte p0, string p1) => Do(p1, "device_calibrateParameters", p0);
         public RETURN_CODE device_cancelTransaction(string p0) => Cancel(p0, "device_cancelTransaction");
@@ -162,7 +163,7 @@ namespace IDTechSDK
         public RETURN_CODE device_onYellowLED(string p0) => Do(p0, "device_onYellowLED");
         public RETURN_CODE device_pingDevice(string p0) => Do(p0, "device_pingDevice");
         public RETURN_CODE device_pollCardReader(ref byte[] p0, string p1) { var rc = Get(p1, K("device_CardReader"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE device_pollForToken(byte p0, ref byte p1, ref byte[] p2, string p3) { var rc = Get(p3, K("device_ForToken", p0), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<byte[]>(v[1]); return rc; }
+        public RETURN_CODE device_pollForToken(byte p0, ref byte p1, ref byte[] p2, string p3) { var rc = Get(p3, K("device_ForToken"), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<byte[]>(v[1]); return rc; }
         public RETURN_CODE device_rebootDevice(string p0) => Do(p0, "device_rebootDevice");
         public RETURN_CODE device_resetNVM(string p0) => Do(p0, "device_resetNVM");
         public RETURN_CODE device_retrieveTerminalData(ref byte[] p0, string p1) { var rc = Get(p1, K("device_TerminalData"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
@@ -180,7 +181,7 @@ namespace IDTechSDK
         public RETURN_CODE device_setDateTime(string p0) => Put(p0, "device_DateTime", Common.getByteArray(DateTime.Now.ToString("yyMMddHHmmss")));
         public RETURN_CODE device_setKeyFormatForICCDUKPT(int p0, string p1) => Put(p1, "device_KeyFormatForICCDUKPT", p0);
         public RETURN_CODE device_setLanguage(int p0, string p1) => Put(p1, "device_Language", p0);
-        public RETURN_CODE device_setMerchantRecord(int p0, bool p1, string p2, object p3, string p4) => Put(p4, "device_MerchantRecord", p0, p1, p2, p3);
+        public RETURN_CODE device_setMerchantRecord(int p0, bool p1, string p2, object p3, string p4) => Put(p4, K("device_MerchantRecord", p0), new[] { (byte)(p1 ? 1 : 0) }.Concat(System.Text.Encoding.ASCII.GetBytes(p2 + p3)).ToArray());
         public RETURN_CODE device_setOutputType(bool p0, int p1, string p2) => Put(p2, K("device_OutputType", p0), p1);
         public RETURN_CODE device_setPIPMode(int p0, ref string p1) => Put(p1, "device_PIPMode", p0);
         public RETURN_CODE device_setPollMode(byte p0, string p1) => Put(p1, "device_PollMode", p0);
