@@ -254,17 +254,26 @@ namespace SDKuDemoTerminal.Tests
                 string list = Run(app, "List CRL");
                 Assert.Contains("A00000000392123456", list);
                 Assert.Contains("A00000000492654321", list);
+                Assert.Contains("Number of Records: 00000002  \nSize of Record: 00000009", Run(app, "Get CRL Status"));
                 Controls.tbCRLList.Text = "A00000000392123456";
                 Run(app, "Remove CRL");
                 Assert.DoesNotContain("A00000000392123456", Run(app, "List CRL"));
                 Run(app, "Remove All CRL");
                 Assert.Contains("List CRL failed", Run(app, "List CRL"));
 
+                Controls.tbCRLList.Text = "0847617390";
+                Assert.Contains("Save Exception failed", Run(app, "Save Exception"));
                 Controls.tbCRLList.Text = "084761739001010010FF0102";
                 Assert.Contains("Save Exception Successful", Run(app, "Save Exception"));
                 Assert.Contains("084761739001010010FF0102", Run(app, "List Exceptions"));
                 Run(app, "Remove Exception");
                 Assert.Contains("List Exceptions failed", Run(app, "List Exceptions"));
+
+                App.Memory(Neo)["emv_TransactionLogStatus"] = "000000010000000100000020";
+                App.Memory(Neo)["emv_TransactionLogRecord"] = JArray.Parse("['9F02060000000010009A03241210', 0]");
+                Run(app, "Clear Transaction Log");
+                Assert.Contains("Transaction Log Status failed", Run(app, "Get Transaction Log Status"));
+                Assert.Contains("Transaction Log Record Status failed", Run(app, "Get Transaction Log Record"));
             }
         }
 

@@ -12,7 +12,7 @@ namespace IDTechSDK
 {
     public partial class IDT_Device
     {
-        // Keyed stores: AID (tag 9F06 or given), CAPK (RID + index = first 6 bytes), CRL entries (9 bytes each), configuration group (tag FFE4).
+        // Keyed stores: AID (tag 9F06 or given), CAPK (RID + index = first 6 bytes), CRL entries (9 bytes each), exceptions (12 bytes each), configuration group (tag FFE4).
         static string Tag(byte[] tlv, string tag) => Common.processTLVUnencrypted(tlv, false).TryGetValue(tag, out string v) ? v : null;
         public RETURN_CODE emv_setApplicationData(byte[] p0, byte[] p1, string p2) => (p0 != null && p0.Length > 0 ? p0 : Common.getByteArray(Tag(p1, "9F06"))) is byte[] aid && aid.Length > 0 ? Put(p2, K("emv_ApplicationData", aid), p1) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
         public RETURN_CODE ctls_setApplicationData(byte[] p0, string p1) => Tag(p0, "9F06") is string aid ? Put(p1, K("ctls_ApplicationData", aid), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
@@ -21,7 +21,7 @@ namespace IDTechSDK
         public RETURN_CODE ctls_setConfigurationGroup(byte[] p0, string p1) => Tag(p0, "FFE4") is string g ? Put(p1, K("ctls_ConfigurationGroup", Convert.ToInt32(g, 16)), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
         public RETURN_CODE emv_setCRL(byte[] p0, string p1) => p0 == null || p0.Length == 0 || p0.Length % 9 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : On(p1, r => { foreach (var c in p0.Chunk(9)) r.memory[K("emv_CRL", c)] = Sim.From(c); return OK; });
         public RETURN_CODE emv_removeCRL(byte[] p0, string p1) => On(p1, r => { foreach (var c in (p0 ?? new byte[0]).Chunk(9)) r.memory.Remove(K("emv_CRL", c)); return OK; });
-        public RETURN_CODE emv_setException(byte[] p0, string p1) => Put(p1, K("emv_Exception", p0), p0);
+        public RETURN_CODE emv_setException(byte[] p0, string p1) => p0 == null || p0.Length == 0 || p0.Length % 12 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : Put(p1, K("emv_Exception", p0), p0);
         public RETURN_CODE emv_removeAllExceptions(string p0) => Del(p0, "emv_Exception", true);
 
         /// <summary>The key parts of every subject stored under a prefix ("emv_CAPK" -> each RID+index).</summary>
@@ -40,6 +40,8 @@ namespace IDTechSDK
         public RETURN_CODE emv_retrieveCAPKList(ref byte[] p0, string p1) => Concat(p1, "emv_CAPK", ref p0);
         public RETURN_CODE ctls_retrieveCAPKList(ref byte[] p0, string p1) => Concat(p1, "ctls_CAPK", ref p0);
         public RETURN_CODE emv_retrieveCRLList(ref byte[] p0, string p1) => Concat(p1, "emv_CRL", ref p0);
+        // CRL status from the CRLs stored: version (none kept: 0), number of records, size of a record, 4 bytes each.
+        public RETURN_CODE emv_getCRLStatus(ref byte[] p0, string p1) { var rc = Keys(p1, "emv_CRL", out var k); if (rc == OK) p0 = new byte[4].Concat(Common.getByteArray(k.Count.ToString("X8") + k[0].Length.ToString("X8"))).ToArray(); return rc; }
         public RETURN_CODE emv_retrieveExceptionList(ref byte[] p0, string p1) => Concat(p1, "emv_Exception", ref p0);
         public RETURN_CODE ctls_getAllConfigurationGroups(out byte[][] p0, string p1)
         {
