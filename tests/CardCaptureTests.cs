@@ -139,6 +139,11 @@ namespace SDKuDemoTerminal.Tests
                 Execute(app);
                 app.Run("Get MSR Setting");
                 Assert.Contains("Get MSR Setting 0102", App.Result);
+                app.Select("Set MSR Terminal Data");
+                Controls.tbCRLList.Text = "DFEC090101DFEC0A0102";
+                Execute(app);
+                app.Run("Get MSR Terminal Data", "DFEC09");
+                Assert.Contains("TLV:   \nDFEC090101  \n", App.Result);
 
                 app.Run("Swipe Encryption AES");
                 app.Run("Get Swipe Encryption");

@@ -107,6 +107,9 @@ namespace SDKuDemoTerminal.Tests
                 App.Pump(2200);
                 Controls.cbAutoCompleteCtls.Checked = false;
                 Assert.Contains("Display Online Result Not OK Successful", Run(app, "Online Auth Result Not OK"));
+                app.Select("Retrieve Tags");
+                Controls.tbRetrieveTags.Text = "9F02";
+                Assert.Contains("Unencrypted Tags: \n9F0206000000001000\n", Run(app, "Retrieve Tags"));
                 App.Memory(Neo)["device_ForToken"] = JArray.Parse("['01', '04A1B2C3']");
                 Assert.Contains("ISO 14443 Type A, Supports 14443-4\nSerial Number: 04A1B2C3", Run(app, "Poll For Token", "30"));
             }
@@ -232,6 +235,9 @@ namespace SDKuDemoTerminal.Tests
                     Assert.Contains("Set Terminal Successful", Run(app, "Save Terminal Data" + twin));
                     Assert.Contains("5F2A: 0" + twin.Length + "24", Run(app, "Retrieve Terminal Data" + twin));
                 }
+                Controls.tbTerm.Text = "9F1A0208409F40050000000001";
+                Run(app, "Add Terminal Data");
+                Assert.Contains("5F3601029F1A0208405F2A0200249F40050000000001", Run(app, "Retrieve Terminal Data"));
                 Run(app, "Remove Terminal Data");
                 Assert.Contains("Retrieve Terminal failed", Run(app, "Retrieve Terminal Data"));
                 Controls.comboBoxTermConfig.SelectedItem = 1;

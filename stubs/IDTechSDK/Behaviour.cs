@@ -71,14 +71,17 @@ namespace IDTechSDK
             r.memory["msr_FunctionStatus"] = s;
             return OK;
         });
-        public RETURN_CODE msr_getTerminalData(byte[] p0, ref byte[] p1, string p2) => GetOne(p2, "msr_TerminalData", ref p1);
+        // Tags: added tags replace the same tags and keep the others; a tag list gives only its tags (all of them when it is empty).
+        static byte[] AddTags(byte[] tlv, byte[] add) { var d = Common.processTLVUnencrypted(tlv, false); foreach (var e in Common.processTLVUnencrypted(add, false)) d[e.Key] = e.Value; return Common.Encode(d.Select(e => (Common.getByteArray(e.Key), Common.getByteArray(e.Value)))); }
+        static byte[] Only(byte[] tlv, byte[] list) { var want = Common.Tags(list); return want.Count == 0 || tlv == null ? tlv : Common.Encode(Common.Tlv(tlv).Where(e => want.Contains(Common.getHexStringFromBytes(e.tag)))); }
+        public RETURN_CODE msr_getTerminalData(byte[] p0, ref byte[] p1, string p2) { var rc = GetOne(p2, "msr_TerminalData", ref p1); if (rc == OK) p1 = Only(p1, p0); return rc; }
         public RETURN_CODE emv_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, bool p3, string p4) { p1 = new byte[0]; p2 = new byte[0]; return Put(p4, "emv_TerminalData", p0); }
         public RETURN_CODE ctls_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, string p3) { p1 = new byte[0]; p2 = new byte[0]; return Put(p3, "ctls_TerminalData", p0); }
 
         // The last transaction's result: what is stored under "card" (buffered MSR data: "msr_MSRData", which msr_clearMSRData removes).
         public RETURN_CODE device_getTransactionResults(ref IDTTransactionData p0, string p1) => GetOne(p1, "card", ref p0);
         public RETURN_CODE msr_getMSRData(ref IDTTransactionData p0, string p1) => GetOne(p1, "msr_MSRData", ref p0);
-        public RETURN_CODE emv_retrieveTransactionResult(byte[] p0, ref IDTTransactionData p1, string p2) => GetOne(p2, "card", ref p1);
+        public RETURN_CODE emv_retrieveTransactionResult(byte[] p0, ref IDTTransactionData p1, string p2) { var rc = GetOne(p2, "card", ref p1); if (rc == OK) { p1.emv_unencryptedTags = Only(p1.emv_unencryptedTags, p0); p1.emv_encryptedTags = Only(p1.emv_encryptedTags, p0); p1.emv_maskedTags = Only(p1.emv_maskedTags, p0); } return rc; }
 
         // Raw commands: reply stored under "VivoCommand:CCSS[:data]" (command, sub-command in hex) or "DataCommand:<command hex>".
         RETURN_CODE Vivo(string ident, int cmd, int sub, byte[] data, ref byte[] resp)

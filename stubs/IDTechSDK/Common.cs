@@ -48,8 +48,7 @@ namespace IDTechSDK
             while (i < n)
             {
                 int t0 = i;
-                if (tlv[i] == 0xFF && i + 1 < n && tlv[i + 1] >= 0xE0) i += 2; // ID TECH's own FFE0-FFFF tags have two bytes
-                else if ((tlv[i++] & 0x1F) == 0x1F) while (i < n && (tlv[i++] & 0x80) != 0) { }
+                i = TagEnd(tlv, i);
                 if (i >= n) yield break;
                 byte[] tag = tlv[t0..i];
                 int len = tlv[i++];
@@ -62,8 +61,21 @@ namespace IDTechSDK
             }
         }
 
+        static int TagEnd(byte[] b, int i)
+        {
+            if (b[i] == 0xFF && i + 1 < b.Length && b[i + 1] >= 0xE0) return i + 2; // ID TECH's own FFE0-FFFF tags have two bytes
+            if ((b[i++] & 0x1F) == 0x1F) while (i < b.Length && (b[i++] & 0x80) != 0) { }
+            return i;
+        }
+
+        /// <summary>A tag list (tags without lengths or values) as its tags in hex.</summary>
+        internal static List<string> Tags(byte[] list) { var l = new List<string>(); for (int i = 0, t0; i < (list?.Length ?? 0); l.Add(getHexStringFromBytes(list[t0..i]))) i = TagEnd(list, t0 = i); return l; }
+
+        /// <summary>Tags and values as TLV with minimal lengths.</summary>
+        internal static byte[] Encode(IEnumerable<(byte[] tag, byte[] value)> tlv) => tlv.SelectMany(e => e.tag.Concat(e.value.Length < 0x80 ? new[] { (byte)e.value.Length } : e.value.Length < 0x100 ? new byte[] { 0x81, (byte)e.value.Length } : new byte[] { 0x82, (byte)(e.value.Length >> 8), (byte)e.value.Length }).Concat(e.value)).ToArray();
+
         /// <summary>Re-encodes the TLV with minimal lengths (no tag renaming table is known to the stand-in).</summary>
-        public static byte[] updateTags_Old_To_New(byte[] tlv) => Tlv(tlv).SelectMany(e => e.tag.Concat(e.value.Length < 0x80 ? new[] { (byte)e.value.Length } : e.value.Length < 0x100 ? new byte[] { 0x81, (byte)e.value.Length } : new byte[] { 0x82, (byte)(e.value.Length >> 8), (byte)e.value.Length }).Concat(e.value)).ToArray();
+        public static byte[] updateTags_Old_To_New(byte[] tlv) => Encode(Tlv(tlv));
     }
 
     public static class errorCode

@@ -197,7 +197,7 @@ namespace IDTechSDK
         public RETURN_CODE device_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, object p6, bool p7, int p8, string p9) => Start(p9, "device_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7, p8);
         public RETURN_CODE device_terminalInfo(ref byte[] p0, string p1) { var rc = Cmd(p1, K("device_terminalInfo"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE device_verifyBackdoorKey(string p0) => Do(p0, "device_verifyBackdoorKey");
-        public RETURN_CODE emv_addTerminalData(byte[] p0, string p1) => Put(p1, "emv_TerminalData", p0);
+        public RETURN_CODE emv_addTerminalData(byte[] p0, string p1) => On(p1, r => Set(r, "emv_TerminalData", Sim.From(AddTags(To<byte[]>(r.memory["emv_TerminalData"]), p0))));
         public RETURN_CODE emv_authenticateTransaction(byte[] p0, string p1) => Start(p1, "emv_authenticateTransaction", null, p0);
         public RETURN_CODE emv_callbackResponseLCD(EMV_LCD_DISPLAY_MODE p0, int p1, string p2) => Start(p2, "emv_callbackResponseLCD", null, p0, p1);
         public RETURN_CODE emv_callbackResponseMSR(byte[] p0, string p1) => Start(p1, "emv_callbackResponseMSR", null, p0);
