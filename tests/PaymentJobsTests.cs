@@ -305,6 +305,10 @@ namespace SDKuDemoTerminal.Tests
                 string left = Run(app, "Get All Config Groups");
                 Assert.Contains("Group number : 0", left);
                 Assert.DoesNotContain("Group number : 5", left);
+                Controls.tbAidData.Text = "FFE401009F1A020124";
+                Run(app, "Save Configuration Group");
+                Assert.Contains("Reset Config Group Successful", Run(app, "Reset Config Group", "0"));
+                Assert.Contains("9F1A: 0840", Run(app, "Get Config Group ", "0"));
             }
         }
 

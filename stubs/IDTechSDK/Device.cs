@@ -81,7 +81,7 @@ namespace IDTechSDK
         public RETURN_CODE ctls_removeApplicationData(byte[] p0, string p1) => Del(p1, K("ctls_ApplicationData", p0), false);
         public RETURN_CODE ctls_removeCAPK(byte[] p0, string p1) => Del(p1, K("ctls_CAPK", p0), false);
         public RETURN_CODE ctls_removeConfigurationGroup(int p0, string p1) => Del(p1, K("ctls_ConfigurationGroup", p0), false);
-        public RETURN_CODE ctls_resetConfigurationGroup(int p0, string p1) => Do(p1, "ctls_resetConfigurationGroup", p0);
+        public RETURN_CODE ctls_resetConfigurationGroup(int p0, string p1) => On(p1, r => { string k = K("ctls_ConfigurationGroup", p0); if (r.start[k] is JToken t) r.memory[k] = t.DeepClone(); else r.memory.Remove(k); return OK; });
         public RETURN_CODE ctls_retrieveApplicationData(byte[] p0, ref byte[] p1, string p2) { var rc = Get(p2, K("ctls_ApplicationData", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE ctls_retrieveCAPK(byte[] p0, ref byte[] p1, string p2) { var rc = Get(p2, K("ctls_CAPK", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE ctls_retrieveTerminalData(ref byte[] p0, string p1) { var rc = Get(p1, K("ctls_TerminalData"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }

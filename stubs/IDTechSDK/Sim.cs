@@ -24,6 +24,7 @@ namespace IDTechSDK
         public IDT_DEVICE_Types type;
         public IDT_Device.connectionInfo info;
         public JObject memory = new JObject();
+        internal JObject start = new JObject();   // the memory the readers file gave
         internal CancellationTokenSource pending;
     }
 
@@ -53,7 +54,7 @@ namespace IDTechSDK
                         Enum.TryParse((string)o["type"], out r.type);
                         r.info = (IDT_Device.connectionInfo)Conv(o["connectionInfo"] ?? new JObject(), typeof(IDT_Device.connectionInfo));
                         r.info.type = r.type;
-                        if (o["memory"] is JObject m) r.memory = (JObject)m.DeepClone();
+                        if (o["memory"] is JObject m) r.memory = (JObject)(r.start = m).DeepClone();
                         list.Add(r);
                     }
                 }
