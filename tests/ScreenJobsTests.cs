@@ -84,6 +84,12 @@ namespace SDKuDemoTerminal.Tests
                     + "Show Screen Successful\nGet Active Screen Successful.\nScreen Name: copy\nRemove Item Successful\nNumber of Object ok existing: 1 \nScreen copy\n"
                     + "Destroy Screen Successful.\ncopy does not exist\nNumber of Screens: 1\nScreen ID: 1  Screen Name: main\nLoad Screen Info Successful\n"
                     + "Number of objects exist on Screen copy: 1\nObject ID: 1  Object Name: ok\n", App.Result);
+                app.Run("Show Screen", "main");
+                app.Select("Display Text");
+                Controls.widtht.Text = Controls.heightt.Text = Controls.fontidt.Text = "1";
+                app.Run("Display Text");
+                app.Run("Display Button");
+                Assert.EndsWith("Display text successful.  Assigned ID: 0002\nDisplay Button successful.  Assigned ID: 0003\n", App.Result);
             }
         }
 

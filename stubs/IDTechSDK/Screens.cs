@@ -96,14 +96,17 @@ namespace IDTechSDK
         public RETURN_CODE lcd_queryObjectbyID(ushort p0, ref byte p1, ref List<string> p2, string p3) => Holding(p3, o => (ushort)o.Value["id"] == p0, ref p1, ref p2);
 
         // Objects on a screen: added under their name with a new ID (the screen must exist, the name be free), updated and removed by name.
+        // Without a screen, on the active screen; without a name, named by the new ID (Display Text / Display Button).
         static RETURN_CODE AddObject(string ident, string screen, string name, JObject fields, ref lcdItem item)
         {
             lcdItem got = null;
             var rc = On(ident, r =>
             {
                 Log(r, "lcd_add" + fields["type"], screen, name, fields);
+                screen ??= (string)r.memory["lcd_ActiveScreen"];
                 var objects = Screen(r, screen)?["objects"] as JObject;
                 if (objects == null) return NoData;
+                name ??= NextId(objects).ToString();
                 if (string.IsNullOrEmpty(name) || objects[name] != null) return BadArg;
                 fields["id"] = NextId(objects);
                 objects[name] = fields;
@@ -118,6 +121,7 @@ namespace IDTechSDK
         public RETURN_CODE lcd_addImage(string p0, string p1, byte p2, ushort p3, ushort p4, string p5, ref lcdItem p6, string p7) => AddObject(p7, p0, p1, new JObject { ["type"] = "Image", ["alignment"] = p2, ["x"] = p3, ["y"] = p4, ["image"] = p5 }, ref p6);
         public RETURN_CODE lcd_addLED(string p0, string p1, byte p2, ushort p3, ushort p4, out lcdItem p5, byte[] p6, string p7) { p5 = new lcdItem(); return AddObject(p7, p0, p1, new JObject { ["type"] = "LED", ["alignment"] = p2, ["x"] = p3, ["y"] = p4, ["led"] = Sim.From(p6) }, ref p5); }
         public RETURN_CODE lcd_addEthernet(string p0, string p1, byte p2, ushort p3, ushort p4, out lcdItem p5, string p6) { p5 = new lcdItem(); return AddObject(p6, p0, p1, new JObject { ["type"] = "Ethernet", ["alignment"] = p2, ["x"] = p3, ["y"] = p4 }, ref p5); }
+        static RETURN_CODE Display(string ident, JObject fields, ref byte[] id) { var item = new lcdItem(); var rc = AddObject(ident, null, null, fields, ref item); if (rc == OK) id = new[] { (byte)(item.objectID >> 8), (byte)item.objectID }; return rc; }
         static RETURN_CODE Update(string ident, string screen, string name, JObject fields) => On(ident, r =>
         {
             if (!(Screen(r, screen)?["objects"]?[name] is JObject o)) return NoData;
