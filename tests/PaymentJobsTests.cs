@@ -52,7 +52,7 @@ namespace SDKuDemoTerminal.Tests
                 Trans("1.00", true, false);
                 Controls.responseCode8A.Text = "3035";
                 Assert.Contains("Start EMV Successful", Run(app, "Start EMV Trans"));
-                App.WaitFor(() => App.Result.Contains("EMV_RESULT_CODE_APPROVED"));
+                App.WaitFor(() => App.Result.Contains("EMV_RESULT_CODE_DECLINED"));
                 Assert.Contains("cardData.emv_resultCode = EMV_ONLINE_REQUEST\nGo Online Detected\nAuto Complete Detected", App.Result);
                 Assert.Contains("Online request. Auto Complete EMV Transaction.", App.Result);
                 Assert.Contains(m["log"], e => (string)e[0] == "emv_completeTransaction" && (string)e[2] == "3035");
@@ -103,10 +103,15 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Start CTLS Successful", Run(app, "Start CTLS Trans"));
                 App.WaitFor(() => App.Result.Contains("ApproveOnline successful"));
                 Assert.Contains("emv_resultCode = EMV_RESULT_CODE_APPROVED", App.Result);
+                Assert.Contains("9F02: 000000000100\n9F03: 000000000000\n", App.Result);
                 Assert.Contains(App.Memory(Neo)["log"], e => (string)e[0] == "ctls_updateBalance");
                 App.Pump(2200);
                 Controls.cbAutoCompleteCtls.Checked = false;
                 Assert.Contains("Display Online Result Not OK Successful", Run(app, "Online Auth Result Not OK"));
+                app.Select("Activate Transaction");
+                Controls.tbActivateTLV.Text = "9F0206000000000250";
+                Run(app, "Activate Transaction");
+                App.WaitFor(() => App.Result.Contains("9F02: 000000000250\n9F03: 000000000000\n"));
                 app.Select("Retrieve Tags");
                 Controls.tbRetrieveTags.Text = "9F02";
                 Assert.Contains("Unencrypted Tags: \n9F0206000000001000\n", Run(app, "Retrieve Tags"));

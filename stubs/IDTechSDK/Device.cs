@@ -72,7 +72,7 @@ namespace IDTechSDK
         public RETURN_CODE config_setWhiteList(byte[] p0, string p1) => Put(p1, "config_WhiteList", p0);
         public RETURN_CODE config_setWifiConfig(int p0, string p1, string p2, string p3, string p4, string p5, string p6, string p7, string p8) => Put(p6, "config_WifiConfig", p0, p1, p2, p3, p4, p5, p7, p8);
         public RETURN_CODE config_setWirelessWorkMode(short p0, string p1) => Put(p1, "config_WirelessWorkMode", p0);
-        public RETURN_CODE ctls_activateTransaction(int p0, byte[] p1, bool p2, bool p3, string p4) => Start(p4, "ctls_activateTransaction", "card", p0, p1, p2, p3);
+        public RETURN_CODE ctls_activateTransaction(int p0, byte[] p1, bool p2, bool p3, string p4) => Start(p4, "ctls_activateTransaction", "card", Amounts(Only(p1, Common.getByteArray("9F029F03"))), new object[] { p0, p1, p2, p3 });
         public RETURN_CODE ctls_cancelTransaction(string p0) => Cancel(p0, "ctls_cancelTransaction");
         public RETURN_CODE ctls_displayOnlineAuthResult(bool p0, object p1, string p2) => Start(p2, "ctls_displayOnlineAuthResult", null, p0, p1);
         public RETURN_CODE ctls_getConfigurationGroup(int p0, out byte[] p1, string p2) { var rc = Get(p2, K("ctls_ConfigurationGroup", p0), 1, out var v); p1 = To<byte[]>(At(v, 0)); return rc; }
@@ -87,7 +87,7 @@ namespace IDTechSDK
         public RETURN_CODE ctls_retrieveTerminalData(ref byte[] p0, string p1) { var rc = Get(p1, K("ctls_TerminalData"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE ctls_setDefaultConfiguration(string p0) => Put(p0, "ctls_DefaultConfiguration");
         public RETURN_CODE ctls_setTerminalData(byte[] p0, string p1) => Put(p1, "ctls_TerminalData", p0);
-        public RETURN_CODE ctls_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "ctls_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7);
+        public RETURN_CODE ctls_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "ctls_startTransaction", "card", Amounts(p0, p1), new object[] { p0, p1, p2, p3, p4, p5, p6, p7 });
         public RETURN_CODE ctls_updateBalance(int p0, object p1, object p2, object p3, string p4) => Start(p4, "ctls_updateBalance", null, p0, p1, p2, p3);
         public RETURN_CODE device_PKI_RKI(bool p0, string p1, bool p2, string p3) => Do(p1, "device_PKI_RKI", p0, p2, p3);
         public RETURN_CODE device_RemoteKeyInjection(RKI_KEY_TYPE p0, string p1, string p2) => Do(p2, "device_RemoteKeyInjection", p0, p1);
@@ -194,7 +194,7 @@ namespace IDTechSDK
         public RETURN_CODE device_setTransArmorID(string p0, string p1) => Put(p1, "device_TransArmorID", p0);
         public RETURN_CODE device_setUID(string p0, int p1, ref SpectrumInfo p2, int p3, string p4) { var rc = Cmd(p4, K("device_setUID", p0, p1, p3), 1, out var v); p2 = v == null ? p2 : To<SpectrumInfo>(v[0]); return rc; }
         public RETURN_CODE device_startRKI(bool p0, string p1, bool p2, object p3) => Do(p1, "device_startRKI", p0, p2, p3);
-        public RETURN_CODE device_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, object p6, bool p7, int p8, string p9) => Start(p9, "device_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7, p8);
+        public RETURN_CODE device_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, object p6, bool p7, int p8, string p9) => Start(p9, "device_startTransaction", "card", Amounts(p0, p1), new object[] { p0, p1, p2, p3, p4, p5, p6, p7, p8 });
         public RETURN_CODE device_terminalInfo(ref byte[] p0, string p1) { var rc = Cmd(p1, K("device_terminalInfo"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE device_verifyBackdoorKey(string p0) => Do(p0, "device_verifyBackdoorKey");
         public RETURN_CODE emv_addTerminalData(byte[] p0, string p1) => On(p1, r => Set(r, "emv_TerminalData", Sim.From(AddTags(To<byte[]>(r.memory["emv_TerminalData"]), p0))));
@@ -206,7 +206,7 @@ namespace IDTechSDK
         public RETURN_CODE emv_callbackResponsePIN_ETC(EMV_PIN_MODE p0, object p1, object p2, string p3) => Start(p3, "emv_callbackResponsePIN_ETC", null, p0, p1, p2);
         public RETURN_CODE emv_cancelTransaction(string p0) => Cancel(p0, "emv_cancelTransaction");
         public RETURN_CODE emv_clearTransactionLog(string p0) => On(p0, r => { r.memory.Remove("emv_TransactionLogStatus"); r.memory.Remove("emv_TransactionLogRecord"); return OK; });
-        public RETURN_CODE emv_completeTransaction(bool p0, byte[] p1, object p2, object p3, byte[] p4, string p5) => Start(p5, "emv_completeTransaction", null, p0, p1, p2, p3, p4);
+        public RETURN_CODE emv_completeTransaction(bool p0, byte[] p1, object p2, object p3, byte[] p4, string p5) => Start(p5, "emv_completeTransaction", null, Completed(p1), new object[] { p0, p1, p2, p3, p4 });
         public RETURN_CODE emv_getEMVConfigurationCheckValue(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVConfigurationCheckValue"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
         public RETURN_CODE emv_getEMVKernelCheckValue(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVKernelCheckValue"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
         public RETURN_CODE emv_getEMVKernelVersion(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVKernelVersion"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
@@ -228,7 +228,7 @@ namespace IDTechSDK
         public RETURN_CODE emv_setTerminalData(byte[] p0, string p1) => Put(p1, "emv_TerminalData", p0);
         public RETURN_CODE emv_setTerminalDataVP8800(byte[] p0, int p1, string p2) => Put(p2, "emv_TerminalDataVP8800", p0, p1);
         public RETURN_CODE emv_setTerminalMajorConfiguration(int p0, string p1) => Put(p1, "emv_TerminalMajorConfiguration", p0);
-        public RETURN_CODE emv_startTransaction(double p0, int p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "emv_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7);
+        public RETURN_CODE emv_startTransaction(double p0, int p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "emv_startTransaction", "card", Amounts(p0, p1), new object[] { p0, p1, p2, p3, p4, p5, p6, p7 });
         public RETURN_CODE icc_disable(string p0) => Do(p0, "icc_disable");
         public RETURN_CODE icc_enable(bool p0, string p1) => Do(p1, "icc_enable", p0);
         public RETURN_CODE icc_exchangeAPDU(string p0, ref byte[] p1, string p2) { var rc = Cmd(p2, K("icc_exchangeAPDU", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }

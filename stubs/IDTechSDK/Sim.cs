@@ -233,7 +233,10 @@ namespace IDTechSDK
 
         /// <summary>Transaction, swipe, PIN or key entry: once started, reports the event stored under the member's name
         /// (else under the fallback subject, "card" for transactions) through the callback; waits for one until cancelled.</summary>
-        internal RETURN_CODE Start(string ident, string member, string fallback, params object[] args) => On(ident, r =>
+        internal RETURN_CODE Start(string ident, string member, string fallback, params object[] args) => Start(ident, member, fallback, null, args);
+
+        /// <summary>Start, with shape altering a copy of the event before it is reported.</summary>
+        internal RETURN_CODE Start(string ident, string member, string fallback, Action<JToken> shape, object[] args) => On(ident, r =>
         {
             Log(r, member, args);
             r.pending?.Cancel();
@@ -249,6 +252,7 @@ namespace IDTechSDK
                         JToken ev = r.memory[member] ?? (fallback == null ? null : r.memory[fallback]);
                         if (ev == null) continue;
                         if (r.pending == cts) r.pending = null;
+                        if (shape != null) shape(ev = ev.DeepClone());
                         Sim.PostEvents(r, ev);
                         return;
                     }
