@@ -112,6 +112,10 @@ namespace SDKuDemoTerminal.Tests
                 Execute(app);
                 app.Run("MSR Function Status");
                 Assert.Contains("MSR Reader Enabled Buffer Mode  with Notification.", App.Result);
+                app.Run("Turn On MSR");
+                App.WaitFor(() => App.Result.Contains("KSN: FFFF9876543210E00001"));
+                app.Run("Get MSR Data");
+                Assert.Contains("Get MSR Data Successful\nSerial Number: SK2C3003\nTrack 1: %B4761739001010010", App.Result);
                 app.Run("Disable MSR");
                 app.Run("MSR Function Status");
                 Assert.Contains("MSR Disable successfully\nMSR Reader Disabled.", App.Result);

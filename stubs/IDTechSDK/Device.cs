@@ -297,8 +297,8 @@ namespace IDTechSDK
         public RETURN_CODE msr_setWhiteList(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteList", p0);
         public RETURN_CODE msr_setWhiteListFromBDK(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteList", p0);
         public RETURN_CODE msr_startKeyedTransaction(int p0, bool p1, bool p2, bool p3, bool p4, string p5) => Start(p5, "msr_startKeyedTransaction", "card", p0, p1, p2, p3, p4);
-        public RETURN_CODE msr_startMSRSwipe_ext(int p0, string p1) => Start(p1, "msr_startMSRSwipe_ext", "card", p0);
-        public RETURN_CODE msr_startSwipeTransaction(int p0, byte[] p1, string p2) => Start(p2, "msr_startSwipeTransaction", "card", p0, p1);
+        public RETURN_CODE msr_startMSRSwipe_ext(int p0, string p1) => Start(p1, "msr_startMSRSwipe_ext", "card", Buffered, new object[] { p0 });
+        public RETURN_CODE msr_startSwipeTransaction(int p0, byte[] p1, string p2) => Start(p2, "msr_startSwipeTransaction", "card", Buffered, new object[] { p0, p1 });
         public RETURN_CODE msr_switchUSBInterfaceMode(bool p0, ref string p1) => Do(p1, "msr_switchUSBInterfaceMode", p0);
         public RETURN_CODE pin_cancelPINEntry(string p0) => Cancel(p0, "pin_cancelPINEntry");
         public RETURN_CODE pin_capturePinExt(int p0, byte p1, string p2, int p3, int p4, string p5, string p6, string p7, string p8, string p9) => Start(p9, "pin_capturePinExt", null, p0, p1, p2, p3, p4, p5, p6, p7, p8);

@@ -235,8 +235,8 @@ namespace IDTechSDK
         /// (else under the fallback subject, "card" for transactions) through the callback; waits for one until cancelled.</summary>
         internal RETURN_CODE Start(string ident, string member, string fallback, params object[] args) => Start(ident, member, fallback, null, args);
 
-        /// <summary>Start, with shape altering a copy of the event before it is reported.</summary>
-        internal RETURN_CODE Start(string ident, string member, string fallback, Action<JToken> shape, object[] args) => On(ident, r =>
+        /// <summary>Start, with shape given the reader and a copy of the event before it is reported.</summary>
+        internal RETURN_CODE Start(string ident, string member, string fallback, Action<SimReader, JToken> shape, object[] args) => On(ident, r =>
         {
             Log(r, member, args);
             r.pending?.Cancel();
@@ -252,7 +252,7 @@ namespace IDTechSDK
                         JToken ev = r.memory[member] ?? (fallback == null ? null : r.memory[fallback]);
                         if (ev == null) continue;
                         if (r.pending == cts) r.pending = null;
-                        if (shape != null) shape(ev = ev.DeepClone());
+                        if (shape != null) shape(r, ev = ev.DeepClone());
                         Sim.PostEvents(r, ev);
                         return;
                     }
