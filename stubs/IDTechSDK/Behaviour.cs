@@ -74,10 +74,12 @@ namespace IDTechSDK
         // Tags: added tags replace the same tags and keep the others; a tag list gives only its tags (all of them when it is empty).
         static byte[] AddTags(byte[] tlv, byte[] add) { var d = Common.processTLVUnencrypted(tlv, false); foreach (var e in Common.processTLVUnencrypted(add, false)) d[e.Key] = e.Value; return Common.Encode(d.Select(e => (Common.getByteArray(e.Key), Common.getByteArray(e.Value)))); }
         static byte[] Only(byte[] tlv, byte[] list) { var want = Common.Tags(list); return want.Count == 0 || tlv == null ? tlv : Common.Encode(Common.Tlv(tlv).Where(e => want.Contains(Common.getHexStringFromBytes(e.tag)))); }
-        // Transactions report the amounts given (cents, BCD) in tags 9F02 / 9F03; a completion with a response code other than "00" (3030) reports a decline.
+        // Transactions report the amounts given (cents, BCD) in tags 9F02 / 9F03; a completion with a response code other than "00" (3030)
+        // reports its stored event (else the card) as declined.
         static Action<SimReader, JToken> Amounts(byte[] tags) => (r, ev) => { foreach (var t in ev.SelectTokens("$..emv_unencryptedTags").OfType<JValue>().ToList()) t.Value = Common.getHexStringFromBytes(AddTags(To<byte[]>(t), tags)); };
         static Action<SimReader, JToken> Amounts(double amount, double other) => Amounts(Common.getByteArray("9F0206" + ((long)Math.Round(amount * 100)).ToString("D12") + "9F0306" + ((long)Math.Round(other * 100)).ToString("D12")));
-        static Action<SimReader, JToken> Completed(byte[] code) => Common.getHexStringFromBytes(code) is "" or "3030" ? null : (r, ev) => { foreach (var t in ev.SelectTokens("$..emv_resultCode").ToList()) t.Replace(Sim.From(EMV_RESULT_CODE.EMV_RESULT_CODE_DECLINED)); };
+        static bool Approving(byte[] code) => Common.getHexStringFromBytes(code) is "" or "3030";
+        static void Declined(SimReader r, JToken ev) => (ev is JArray a ? a.Last : ev)["emv_resultCode"] = Sim.From(EMV_RESULT_CODE.EMV_RESULT_CODE_DECLINED);
         public RETURN_CODE msr_getTerminalData(byte[] p0, ref byte[] p1, string p2) { var rc = GetOne(p2, "msr_TerminalData", ref p1); if (rc == OK) p1 = Only(p1, p0); return rc; }
         public RETURN_CODE emv_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, bool p3, string p4) { p1 = new byte[0]; p2 = new byte[0]; return Put(p4, "emv_TerminalData", p0); }
         public RETURN_CODE ctls_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, string p3) { p1 = new byte[0]; p2 = new byte[0]; return Put(p3, "ctls_TerminalData", p0); }

@@ -206,7 +206,7 @@ namespace IDTechSDK
         public RETURN_CODE emv_callbackResponsePIN_ETC(EMV_PIN_MODE p0, object p1, object p2, string p3) => Start(p3, "emv_callbackResponsePIN_ETC", null, p0, p1, p2);
         public RETURN_CODE emv_cancelTransaction(string p0) => Cancel(p0, "emv_cancelTransaction");
         public RETURN_CODE emv_clearTransactionLog(string p0) => On(p0, r => { r.memory.Remove("emv_TransactionLogStatus"); r.memory.Remove("emv_TransactionLogRecord"); return OK; });
-        public RETURN_CODE emv_completeTransaction(bool p0, byte[] p1, object p2, object p3, byte[] p4, string p5) => Start(p5, "emv_completeTransaction", null, Completed(p1), new object[] { p0, p1, p2, p3, p4 });
+        public RETURN_CODE emv_completeTransaction(bool p0, byte[] p1, object p2, object p3, byte[] p4, string p5) => Approving(p1) ? Start(p5, "emv_completeTransaction", null, p0, p1, p2, p3, p4) : Start(p5, "emv_completeTransaction", "card", Declined, new object[] { p0, p1, p2, p3, p4 });
         public RETURN_CODE emv_getEMVConfigurationCheckValue(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVConfigurationCheckValue"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
         public RETURN_CODE emv_getEMVKernelCheckValue(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVKernelCheckValue"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
         public RETURN_CODE emv_getEMVKernelVersion(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVKernelVersion"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
