@@ -52,7 +52,7 @@ namespace SDKuDemoTerminal.Tests
                 Trans("1.00", true, false);
                 Controls.responseCode8A.Text = "3035";
                 Assert.Contains("Start EMV Successful", Run(app, "Start EMV Trans"));
-                App.WaitFor(() => App.Result.Contains("EMV_RESULT_CODE_APPROVED"));
+                App.WaitFor(() => App.Result.Contains("EMV_RESULT_CODE_DECLINED"));
                 Assert.Contains("cardData.emv_resultCode = EMV_ONLINE_REQUEST\nGo Online Detected\nAuto Complete Detected", App.Result);
                 Assert.Contains("Online request. Auto Complete EMV Transaction.", App.Result);
                 Assert.Contains(m["log"], e => (string)e[0] == "emv_completeTransaction" && (string)e[2] == "3035");
@@ -103,10 +103,20 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Start CTLS Successful", Run(app, "Start CTLS Trans"));
                 App.WaitFor(() => App.Result.Contains("ApproveOnline successful"));
                 Assert.Contains("emv_resultCode = EMV_RESULT_CODE_APPROVED", App.Result);
+                Assert.Contains("9F02: 000000000100\n9F03: 000000000000\n", App.Result);
                 Assert.Contains(App.Memory(Neo)["log"], e => (string)e[0] == "ctls_updateBalance");
                 App.Pump(2200);
                 Controls.cbAutoCompleteCtls.Checked = false;
                 Assert.Contains("Display Online Result Not OK Successful", Run(app, "Online Auth Result Not OK"));
+                app.Select("Activate Transaction");
+                Controls.tbActivateTLV.Text = "9F0206000000000250";
+                Run(app, "Activate Transaction");
+                App.WaitFor(() => App.Result.Contains("9F02: 000000000250\n9F03: 000000000000\n"));
+                app.Select("Retrieve Tags");
+                Controls.tbRetrieveTags.Text = "9F02";
+                Assert.Contains("Unencrypted Tags: \n9F0206000000001000\n", Run(app, "Retrieve Tags"));
+                App.Memory(Neo)["device_ForToken"] = JArray.Parse("['01', '04A1B2C3']");
+                Assert.Contains("ISO 14443 Type A, Supports 14443-4\nSerial Number: 04A1B2C3", Run(app, "Poll For Token", "30"));
             }
         }
 
@@ -230,6 +240,9 @@ namespace SDKuDemoTerminal.Tests
                     Assert.Contains("Set Terminal Successful", Run(app, "Save Terminal Data" + twin));
                     Assert.Contains("5F2A: 0" + twin.Length + "24", Run(app, "Retrieve Terminal Data" + twin));
                 }
+                Controls.tbTerm.Text = "9F1A0208409F40050000000001";
+                Run(app, "Add Terminal Data");
+                Assert.Contains("5F3601029F1A0208405F2A0200249F40050000000001", Run(app, "Retrieve Terminal Data"));
                 Run(app, "Remove Terminal Data");
                 Assert.Contains("Retrieve Terminal failed", Run(app, "Retrieve Terminal Data"));
                 Controls.comboBoxTermConfig.SelectedItem = 1;
@@ -252,17 +265,26 @@ namespace SDKuDemoTerminal.Tests
                 string list = Run(app, "List CRL");
                 Assert.Contains("A00000000392123456", list);
                 Assert.Contains("A00000000492654321", list);
+                Assert.Contains("Number of Records: 00000002  \nSize of Record: 00000009", Run(app, "Get CRL Status"));
                 Controls.tbCRLList.Text = "A00000000392123456";
                 Run(app, "Remove CRL");
                 Assert.DoesNotContain("A00000000392123456", Run(app, "List CRL"));
                 Run(app, "Remove All CRL");
                 Assert.Contains("List CRL failed", Run(app, "List CRL"));
 
+                Controls.tbCRLList.Text = "0847617390";
+                Assert.Contains("Save Exception failed", Run(app, "Save Exception"));
                 Controls.tbCRLList.Text = "084761739001010010FF0102";
                 Assert.Contains("Save Exception Successful", Run(app, "Save Exception"));
                 Assert.Contains("084761739001010010FF0102", Run(app, "List Exceptions"));
                 Run(app, "Remove Exception");
                 Assert.Contains("List Exceptions failed", Run(app, "List Exceptions"));
+
+                App.Memory(Neo)["emv_TransactionLogStatus"] = "000000010000000100000020";
+                App.Memory(Neo)["emv_TransactionLogRecord"] = JArray.Parse("['9F02060000000010009A03241210', 0]");
+                Run(app, "Clear Transaction Log");
+                Assert.Contains("Transaction Log Status failed", Run(app, "Get Transaction Log Status"));
+                Assert.Contains("Transaction Log Record Status failed", Run(app, "Get Transaction Log Record"));
             }
         }
 
@@ -288,6 +310,10 @@ namespace SDKuDemoTerminal.Tests
                 string left = Run(app, "Get All Config Groups");
                 Assert.Contains("Group number : 0", left);
                 Assert.DoesNotContain("Group number : 5", left);
+                Controls.tbAidData.Text = "FFE401009F1A020124";
+                Run(app, "Save Configuration Group");
+                Assert.Contains("Reset Config Group Successful", Run(app, "Reset Config Group", "0"));
+                Assert.Contains("9F1A: 0840", Run(app, "Get Config Group ", "0"));
             }
         }
 

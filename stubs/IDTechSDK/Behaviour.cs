@@ -12,7 +12,7 @@ namespace IDTechSDK
 {
     public partial class IDT_Device
     {
-        // Keyed stores: AID (tag 9F06 or given), CAPK (RID + index = first 6 bytes), CRL entries (9 bytes each), configuration group (tag FFE4).
+        // Keyed stores: AID (tag 9F06 or given), CAPK (RID + index = first 6 bytes), CRL entries (9 bytes each), exceptions (12 bytes each), configuration group (tag FFE4).
         static string Tag(byte[] tlv, string tag) => Common.processTLVUnencrypted(tlv, false).TryGetValue(tag, out string v) ? v : null;
         public RETURN_CODE emv_setApplicationData(byte[] p0, byte[] p1, string p2) => (p0 != null && p0.Length > 0 ? p0 : Common.getByteArray(Tag(p1, "9F06"))) is byte[] aid && aid.Length > 0 ? Put(p2, K("emv_ApplicationData", aid), p1) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
         public RETURN_CODE ctls_setApplicationData(byte[] p0, string p1) => Tag(p0, "9F06") is string aid ? Put(p1, K("ctls_ApplicationData", aid), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
@@ -21,7 +21,7 @@ namespace IDTechSDK
         public RETURN_CODE ctls_setConfigurationGroup(byte[] p0, string p1) => Tag(p0, "FFE4") is string g ? Put(p1, K("ctls_ConfigurationGroup", Convert.ToInt32(g, 16)), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
         public RETURN_CODE emv_setCRL(byte[] p0, string p1) => p0 == null || p0.Length == 0 || p0.Length % 9 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : On(p1, r => { foreach (var c in p0.Chunk(9)) r.memory[K("emv_CRL", c)] = Sim.From(c); return OK; });
         public RETURN_CODE emv_removeCRL(byte[] p0, string p1) => On(p1, r => { foreach (var c in (p0 ?? new byte[0]).Chunk(9)) r.memory.Remove(K("emv_CRL", c)); return OK; });
-        public RETURN_CODE emv_setException(byte[] p0, string p1) => Put(p1, K("emv_Exception", p0), p0);
+        public RETURN_CODE emv_setException(byte[] p0, string p1) => p0 == null || p0.Length == 0 || p0.Length % 12 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : Put(p1, K("emv_Exception", p0), p0);
         public RETURN_CODE emv_removeAllExceptions(string p0) => Del(p0, "emv_Exception", true);
 
         /// <summary>The key parts of every subject stored under a prefix ("emv_CAPK" -> each RID+index).</summary>
@@ -40,6 +40,8 @@ namespace IDTechSDK
         public RETURN_CODE emv_retrieveCAPKList(ref byte[] p0, string p1) => Concat(p1, "emv_CAPK", ref p0);
         public RETURN_CODE ctls_retrieveCAPKList(ref byte[] p0, string p1) => Concat(p1, "ctls_CAPK", ref p0);
         public RETURN_CODE emv_retrieveCRLList(ref byte[] p0, string p1) => Concat(p1, "emv_CRL", ref p0);
+        // CRL status from the CRLs stored: version (none kept: 0), number of records, size of a record, 4 bytes each.
+        public RETURN_CODE emv_getCRLStatus(ref byte[] p0, string p1) { var rc = Keys(p1, "emv_CRL", out var k); if (rc == OK) p0 = new byte[4].Concat(Common.getByteArray(k.Count.ToString("X8") + k[0].Length.ToString("X8"))).ToArray(); return rc; }
         public RETURN_CODE emv_retrieveExceptionList(ref byte[] p0, string p1) => Concat(p1, "emv_Exception", ref p0);
         public RETURN_CODE ctls_getAllConfigurationGroups(out byte[][] p0, string p1)
         {
@@ -69,14 +71,24 @@ namespace IDTechSDK
             r.memory["msr_FunctionStatus"] = s;
             return OK;
         });
-        public RETURN_CODE msr_getTerminalData(byte[] p0, ref byte[] p1, string p2) => GetOne(p2, "msr_TerminalData", ref p1);
+        // Tags: added tags replace the same tags and keep the others; a tag list gives only its tags (all of them when it is empty).
+        static byte[] AddTags(byte[] tlv, byte[] add) { var d = Common.processTLVUnencrypted(tlv, false); foreach (var e in Common.processTLVUnencrypted(add, false)) d[e.Key] = e.Value; return Common.Encode(d.Select(e => (Common.getByteArray(e.Key), Common.getByteArray(e.Value)))); }
+        static byte[] Only(byte[] tlv, byte[] list) { var want = Common.Tags(list); return want.Count == 0 || tlv == null ? tlv : Common.Encode(Common.Tlv(tlv).Where(e => want.Contains(Common.getHexStringFromBytes(e.tag)))); }
+        // Transactions report the amounts given (cents, BCD) in tags 9F02 / 9F03; a completion with a response code other than "00" (3030)
+        // reports its stored event (else the card) as declined.
+        static Action<SimReader, JToken> Amounts(byte[] tags) => (r, ev) => { foreach (var t in ev.SelectTokens("$..emv_unencryptedTags").OfType<JValue>().ToList()) t.Value = Common.getHexStringFromBytes(AddTags(To<byte[]>(t), tags)); };
+        static Action<SimReader, JToken> Amounts(double amount, double other) => Amounts(Common.getByteArray("9F0206" + ((long)Math.Round(amount * 100)).ToString("D12") + "9F0306" + ((long)Math.Round(other * 100)).ToString("D12")));
+        static bool Approving(byte[] code) => Common.getHexStringFromBytes(code) is "" or "3030";
+        static void Declined(SimReader r, JToken ev) => (ev is JArray a ? a.Last : ev)["emv_resultCode"] = Sim.From(EMV_RESULT_CODE.EMV_RESULT_CODE_DECLINED);
+        public RETURN_CODE msr_getTerminalData(byte[] p0, ref byte[] p1, string p2) { var rc = GetOne(p2, "msr_TerminalData", ref p1); if (rc == OK) p1 = Only(p1, p0); return rc; }
         public RETURN_CODE emv_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, bool p3, string p4) { p1 = new byte[0]; p2 = new byte[0]; return Put(p4, "emv_TerminalData", p0); }
         public RETURN_CODE ctls_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, string p3) { p1 = new byte[0]; p2 = new byte[0]; return Put(p3, "ctls_TerminalData", p0); }
 
-        // The last transaction's result: what is stored under "card" (buffered MSR data: "msr_MSRData", which msr_clearMSRData removes).
+        // The last transaction's result: what is stored under "card" (buffered MSR data: "msr_MSRData", the last swipe in buffer mode, which msr_clearMSRData removes).
         public RETURN_CODE device_getTransactionResults(ref IDTTransactionData p0, string p1) => GetOne(p1, "card", ref p0);
+        static void Buffered(SimReader r, JToken ev) { if ((bool?)r.memory["msr_FunctionStatus"]?[1] == true) r.memory["msr_MSRData"] = ev is JArray a ? a.Last : ev; }
         public RETURN_CODE msr_getMSRData(ref IDTTransactionData p0, string p1) => GetOne(p1, "msr_MSRData", ref p0);
-        public RETURN_CODE emv_retrieveTransactionResult(byte[] p0, ref IDTTransactionData p1, string p2) => GetOne(p2, "card", ref p1);
+        public RETURN_CODE emv_retrieveTransactionResult(byte[] p0, ref IDTTransactionData p1, string p2) { var rc = GetOne(p2, "card", ref p1); if (rc == OK) { p1.emv_unencryptedTags = Only(p1.emv_unencryptedTags, p0); p1.emv_encryptedTags = Only(p1.emv_encryptedTags, p0); p1.emv_maskedTags = Only(p1.emv_maskedTags, p0); } return rc; }
 
         // Raw commands: reply stored under "VivoCommand:CCSS[:data]" (command, sub-command in hex) or "DataCommand:<command hex>".
         RETURN_CODE Vivo(string ident, int cmd, int sub, byte[] data, ref byte[] resp)

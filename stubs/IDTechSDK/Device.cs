@@ -1,6 +1,7 @@
 // Stand-in for the ID TECH Universal SDK (simulated readers; see README.md). Members of IDT_Device.SharedController, each one line over the reader memory (Sim.cs).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using IDTechSDK.Configs;
 using Newtonsoft.Json.Linq;
 
@@ -71,7 +72,7 @@ namespace IDTechSDK
         public RETURN_CODE config_setWhiteList(byte[] p0, string p1) => Put(p1, "config_WhiteList", p0);
         public RETURN_CODE config_setWifiConfig(int p0, string p1, string p2, string p3, string p4, string p5, string p6, string p7, string p8) => Put(p6, "config_WifiConfig", p0, p1, p2, p3, p4, p5, p7, p8);
         public RETURN_CODE config_setWirelessWorkMode(short p0, string p1) => Put(p1, "config_WirelessWorkMode", p0);
-        public RETURN_CODE ctls_activateTransaction(int p0, byte[] p1, bool p2, bool p3, string p4) => Start(p4, "ctls_activateTransaction", "card", p0, p1, p2, p3);
+        public RETURN_CODE ctls_activateTransaction(int p0, byte[] p1, bool p2, bool p3, string p4) => Start(p4, "ctls_activateTransaction", "card", Amounts(Only(p1, Common.getByteArray("9F029F03"))), new object[] { p0, p1, p2, p3 });
         public RETURN_CODE ctls_cancelTransaction(string p0) => Cancel(p0, "ctls_cancelTransaction");
         public RETURN_CODE ctls_displayOnlineAuthResult(bool p0, object p1, string p2) => Start(p2, "ctls_displayOnlineAuthResult", null, p0, p1);
         public RETURN_CODE ctls_getConfigurationGroup(int p0, out byte[] p1, string p2) { var rc = Get(p2, K("ctls_ConfigurationGroup", p0), 1, out var v); p1 = To<byte[]>(At(v, 0)); return rc; }
@@ -80,19 +81,19 @@ namespace IDTechSDK
         public RETURN_CODE ctls_removeApplicationData(byte[] p0, string p1) => Del(p1, K("ctls_ApplicationData", p0), false);
         public RETURN_CODE ctls_removeCAPK(byte[] p0, string p1) => Del(p1, K("ctls_CAPK", p0), false);
         public RETURN_CODE ctls_removeConfigurationGroup(int p0, string p1) => Del(p1, K("ctls_ConfigurationGroup", p0), false);
-        public RETURN_CODE ctls_resetConfigurationGroup(int p0, string p1) => Do(p1, "ctls_resetConfigurationGroup", p0);
+        public RETURN_CODE ctls_resetConfigurationGroup(int p0, string p1) => On(p1, r => { string k = K("ctls_ConfigurationGroup", p0); if (r.start[k] is JToken t) r.memory[k] = t.DeepClone(); else r.memory.Remove(k); return OK; });
         public RETURN_CODE ctls_retrieveApplicationData(byte[] p0, ref byte[] p1, string p2) { var rc = Get(p2, K("ctls_ApplicationData", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE ctls_retrieveCAPK(byte[] p0, ref byte[] p1, string p2) { var rc = Get(p2, K("ctls_CAPK", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE ctls_retrieveTerminalData(ref byte[] p0, string p1) { var rc = Get(p1, K("ctls_TerminalData"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE ctls_setDefaultConfiguration(string p0) => Put(p0, "ctls_DefaultConfiguration");
         public RETURN_CODE ctls_setTerminalData(byte[] p0, string p1) => Put(p1, "ctls_TerminalData", p0);
-        public RETURN_CODE ctls_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "ctls_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7);
+        public RETURN_CODE ctls_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "ctls_startTransaction", "card", Amounts(p0, p1), new object[] { p0, p1, p2, p3, p4, p5, p6, p7 });
         public RETURN_CODE ctls_updateBalance(int p0, object p1, object p2, object p3, string p4) => Start(p4, "ctls_updateBalance", null, p0, p1, p2, p3);
-        public RETURN_CODE device_PKI_RKI(bool p0, string p1, bool p2, string p3) => Do(p3, "device_PKI_RKI", p0, p1, p2);
+        public RETURN_CODE device_PKI_RKI(bool p0, string p1, bool p2, string p3) => Do(p1, "device_PKI_RKI", p0, p2, p3);
         public RETURN_CODE device_RemoteKeyInjection(RKI_KEY_TYPE p0, string p1, string p2) => Do(p2, "device_RemoteKeyInjection", p0, p1);
         public RETURN_CODE device_RemoteKeyInjection(RKI_KEY_TYPE p0, string p1, string p2, bool p3) => Do(p2, "device_RemoteKeyInjection", p0, p1, p3);
         public RETURN_CODE device_StartRKI(int p0, string p1, bool p2) => Do(p1, "device_StartRKI", p0, p2);
-        public RETURN_CODE device_Symmetric_RKI(bool p0, string p1, bool p2, string p3) => Do(p3, "device_Symmetric_RKI", p0, p1, p2);
+        public RETURN_CODE device_Symmetric_RKI(bool p0, string p1, bool p2, string p3) => Do(p1, "device_Symmetric_RKI", p0, p2, p3);
         public RETURN_CODE device_buzzerOnOff(string p0) => Do(p0, "device_buzzerOnOff");
         public RETURN_CODE device_calibrateParameters(byte p0, string p1) => Do(p1, "device_calibrateParameters", p0);
         public RETURN_CODE device_cancelTransaction(string p0) => Cancel(p0, "device_cancelTransaction");
@@ -162,7 +163,7 @@ namespace IDTechSDK
         public RETURN_CODE device_onYellowLED(string p0) => Do(p0, "device_onYellowLED");
         public RETURN_CODE device_pingDevice(string p0) => Do(p0, "device_pingDevice");
         public RETURN_CODE device_pollCardReader(ref byte[] p0, string p1) { var rc = Get(p1, K("device_CardReader"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE device_pollForToken(byte p0, ref byte p1, ref byte[] p2, string p3) { var rc = Get(p3, K("device_ForToken", p0), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<byte[]>(v[1]); return rc; }
+        public RETURN_CODE device_pollForToken(byte p0, ref byte p1, ref byte[] p2, string p3) { var rc = Get(p3, K("device_ForToken"), 2, out var v); p1 = v == null ? p1 : To<byte>(v[0]); p2 = v == null ? p2 : To<byte[]>(v[1]); return rc; }
         public RETURN_CODE device_rebootDevice(string p0) => Do(p0, "device_rebootDevice");
         public RETURN_CODE device_resetNVM(string p0) => Do(p0, "device_resetNVM");
         public RETURN_CODE device_retrieveTerminalData(ref byte[] p0, string p1) { var rc = Get(p1, K("device_TerminalData"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
@@ -180,7 +181,7 @@ namespace IDTechSDK
         public RETURN_CODE device_setDateTime(string p0) => Put(p0, "device_DateTime", Common.getByteArray(DateTime.Now.ToString("yyMMddHHmmss")));
         public RETURN_CODE device_setKeyFormatForICCDUKPT(int p0, string p1) => Put(p1, "device_KeyFormatForICCDUKPT", p0);
         public RETURN_CODE device_setLanguage(int p0, string p1) => Put(p1, "device_Language", p0);
-        public RETURN_CODE device_setMerchantRecord(int p0, bool p1, string p2, object p3, string p4) => Put(p4, "device_MerchantRecord", p0, p1, p2, p3);
+        public RETURN_CODE device_setMerchantRecord(int p0, bool p1, string p2, object p3, string p4) => Put(p4, K("device_MerchantRecord", p0), new[] { (byte)(p1 ? 1 : 0) }.Concat(System.Text.Encoding.ASCII.GetBytes(p2 + p3)).ToArray());
         public RETURN_CODE device_setOutputType(bool p0, int p1, string p2) => Put(p2, K("device_OutputType", p0), p1);
         public RETURN_CODE device_setPIPMode(int p0, ref string p1) => Put(p1, "device_PIPMode", p0);
         public RETURN_CODE device_setPollMode(byte p0, string p1) => Put(p1, "device_PollMode", p0);
@@ -193,10 +194,10 @@ namespace IDTechSDK
         public RETURN_CODE device_setTransArmorID(string p0, string p1) => Put(p1, "device_TransArmorID", p0);
         public RETURN_CODE device_setUID(string p0, int p1, ref SpectrumInfo p2, int p3, string p4) { var rc = Cmd(p4, K("device_setUID", p0, p1, p3), 1, out var v); p2 = v == null ? p2 : To<SpectrumInfo>(v[0]); return rc; }
         public RETURN_CODE device_startRKI(bool p0, string p1, bool p2, object p3) => Do(p1, "device_startRKI", p0, p2, p3);
-        public RETURN_CODE device_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, object p6, bool p7, int p8, string p9) => Start(p9, "device_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7, p8);
+        public RETURN_CODE device_startTransaction(double p0, double p1, int p2, int p3, int p4, byte[] p5, object p6, bool p7, int p8, string p9) => Start(p9, "device_startTransaction", "card", Amounts(p0, p1), new object[] { p0, p1, p2, p3, p4, p5, p6, p7, p8 });
         public RETURN_CODE device_terminalInfo(ref byte[] p0, string p1) { var rc = Cmd(p1, K("device_terminalInfo"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
         public RETURN_CODE device_verifyBackdoorKey(string p0) => Do(p0, "device_verifyBackdoorKey");
-        public RETURN_CODE emv_addTerminalData(byte[] p0, string p1) => Put(p1, "emv_TerminalData", p0);
+        public RETURN_CODE emv_addTerminalData(byte[] p0, string p1) => On(p1, r => Set(r, "emv_TerminalData", Sim.From(AddTags(To<byte[]>(r.memory["emv_TerminalData"]), p0))));
         public RETURN_CODE emv_authenticateTransaction(byte[] p0, string p1) => Start(p1, "emv_authenticateTransaction", null, p0);
         public RETURN_CODE emv_callbackResponseLCD(EMV_LCD_DISPLAY_MODE p0, int p1, string p2) => Start(p2, "emv_callbackResponseLCD", null, p0, p1);
         public RETURN_CODE emv_callbackResponseMSR(byte[] p0, string p1) => Start(p1, "emv_callbackResponseMSR", null, p0);
@@ -204,9 +205,8 @@ namespace IDTechSDK
         public RETURN_CODE emv_callbackResponsePIN(EMV_PIN_MODE p0, object p1, byte[] p2, string p3) => Start(p3, "emv_callbackResponsePIN", null, p0, p1, p2);
         public RETURN_CODE emv_callbackResponsePIN_ETC(EMV_PIN_MODE p0, object p1, object p2, string p3) => Start(p3, "emv_callbackResponsePIN_ETC", null, p0, p1, p2);
         public RETURN_CODE emv_cancelTransaction(string p0) => Cancel(p0, "emv_cancelTransaction");
-        public RETURN_CODE emv_clearTransactionLog(string p0) => Del(p0, K("emv_TransactionLog"), false);
-        public RETURN_CODE emv_completeTransaction(bool p0, byte[] p1, object p2, object p3, byte[] p4, string p5) => Start(p5, "emv_completeTransaction", null, p0, p1, p2, p3, p4);
-        public RETURN_CODE emv_getCRLStatus(ref byte[] p0, string p1) { var rc = Get(p1, K("emv_CRLStatus"), 1, out var v); p0 = v == null ? p0 : To<byte[]>(v[0]); return rc; }
+        public RETURN_CODE emv_clearTransactionLog(string p0) => On(p0, r => { r.memory.Remove("emv_TransactionLogStatus"); r.memory.Remove("emv_TransactionLogRecord"); return OK; });
+        public RETURN_CODE emv_completeTransaction(bool p0, byte[] p1, object p2, object p3, byte[] p4, string p5) => Approving(p1) ? Start(p5, "emv_completeTransaction", null, p0, p1, p2, p3, p4) : Start(p5, "emv_completeTransaction", "card", Declined, new object[] { p0, p1, p2, p3, p4 });
         public RETURN_CODE emv_getEMVConfigurationCheckValue(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVConfigurationCheckValue"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
         public RETURN_CODE emv_getEMVKernelCheckValue(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVKernelCheckValue"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
         public RETURN_CODE emv_getEMVKernelVersion(ref string p0, string p1) { var rc = Get(p1, K("emv_EMVKernelVersion"), 1, out var v); p0 = v == null ? p0 : To<string>(v[0]); return rc; }
@@ -228,7 +228,7 @@ namespace IDTechSDK
         public RETURN_CODE emv_setTerminalData(byte[] p0, string p1) => Put(p1, "emv_TerminalData", p0);
         public RETURN_CODE emv_setTerminalDataVP8800(byte[] p0, int p1, string p2) => Put(p2, "emv_TerminalDataVP8800", p0, p1);
         public RETURN_CODE emv_setTerminalMajorConfiguration(int p0, string p1) => Put(p1, "emv_TerminalMajorConfiguration", p0);
-        public RETURN_CODE emv_startTransaction(double p0, int p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "emv_startTransaction", "card", p0, p1, p2, p3, p4, p5, p6, p7);
+        public RETURN_CODE emv_startTransaction(double p0, int p1, int p2, int p3, int p4, byte[] p5, bool p6, bool p7, string p8) => Start(p8, "emv_startTransaction", "card", Amounts(p0, p1), new object[] { p0, p1, p2, p3, p4, p5, p6, p7 });
         public RETURN_CODE icc_disable(string p0) => Do(p0, "icc_disable");
         public RETURN_CODE icc_enable(bool p0, string p1) => Do(p1, "icc_enable", p0);
         public RETURN_CODE icc_exchangeAPDU(string p0, ref byte[] p1, string p2) { var rc = Cmd(p2, K("icc_exchangeAPDU", p0), 1, out var v); p1 = v == null ? p1 : To<byte[]>(v[0]); return rc; }
@@ -249,8 +249,8 @@ namespace IDTechSDK
         public RETURN_CODE lcd_captureSignature(int p0, byte p1, string p2) => Start(p2, "lcd_captureSignature", null, p0, p1);
         public RETURN_CODE lcd_clearInputEvents(string p0) => Del(p0, K("lcd_InputEvents"), false);
         public RETURN_CODE lcd_customDisplayMode(bool p0, string p1) => Do(p1, "lcd_customDisplayMode", p0);
-        public RETURN_CODE lcd_displayButton(ushort p0, ushort p1, ushort p2, ushort p3, int p4, ushort p5, ushort p6, string p7, ref byte[] p8, object p9, object p10, string p11) { var rc = Cmd(p11, K("lcd_displayButton", p0, p1, p2, p3, p4, p5, p6, p7, p9, p10), 1, out var v); p8 = v == null ? p8 : To<byte[]>(v[0]); return rc; }
-        public RETURN_CODE lcd_displayText(ushort p0, ushort p1, int p2, int p3, int p4, ushort p5, ushort p6, string p7, ref byte[] p8, string p9) { var rc = Cmd(p9, K("lcd_displayText", p0, p1, p2, p3, p4, p5, p6, p7), 1, out var v); p8 = v == null ? p8 : To<byte[]>(v[0]); return rc; }
+        public RETURN_CODE lcd_displayButton(ushort p0, ushort p1, ushort p2, ushort p3, int p4, ushort p5, ushort p6, string p7, ref byte[] p8, object p9, object p10, string p11) => Display(p11, new JObject { ["type"] = "Button", ["alignment"] = p6, ["x"] = p0, ["y"] = p1, ["width"] = p2, ["height"] = p3, ["font"] = p5, ["label"] = p7 }, ref p8);
+        public RETURN_CODE lcd_displayText(ushort p0, ushort p1, int p2, int p3, int p4, ushort p5, ushort p6, string p7, ref byte[] p8, string p9) => Display(p9, new JObject { ["type"] = "Text", ["alignment"] = p6, ["x"] = p0, ["y"] = p1, ["width"] = p2, ["height"] = p3, ["font"] = p5, ["label"] = p7 }, ref p8);
         public RETURN_CODE lcd_getActiveScreen(out string p0, string p1) { var rc = Get(p1, K("lcd_ActiveScreen"), 1, out var v); p0 = To<string>(At(v, 0)); return rc; }
         public RETURN_CODE lcd_getBacklightStatus(ref bool p0, string p1) { var rc = Get(p1, K("lcd_BacklightStatus"), 1, out var v); p0 = v == null ? p0 : To<bool>(v[0]); return rc; }
         public RETURN_CODE lcd_getButtonEvent(ref ushort p0, ref ushort p1, ref string p2, ref string p3, ref bool p4, string p5) { var rc = Get(p5, K("lcd_ButtonEvent"), 5, out var v); p0 = v == null ? p0 : To<ushort>(v[0]); p1 = v == null ? p1 : To<ushort>(v[1]); p2 = v == null ? p2 : To<string>(v[2]); p3 = v == null ? p3 : To<string>(v[3]); p4 = v == null ? p4 : To<bool>(v[4]); return rc; }
@@ -297,8 +297,8 @@ namespace IDTechSDK
         public RETURN_CODE msr_setWhiteList(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteList", p0);
         public RETURN_CODE msr_setWhiteListFromBDK(byte[] p0, byte[] p1, string p2) => Put(p2, "msr_WhiteList", p0);
         public RETURN_CODE msr_startKeyedTransaction(int p0, bool p1, bool p2, bool p3, bool p4, string p5) => Start(p5, "msr_startKeyedTransaction", "card", p0, p1, p2, p3, p4);
-        public RETURN_CODE msr_startMSRSwipe_ext(int p0, string p1) => Start(p1, "msr_startMSRSwipe_ext", "card", p0);
-        public RETURN_CODE msr_startSwipeTransaction(int p0, byte[] p1, string p2) => Start(p2, "msr_startSwipeTransaction", "card", p0, p1);
+        public RETURN_CODE msr_startMSRSwipe_ext(int p0, string p1) => Start(p1, "msr_startMSRSwipe_ext", "card", Buffered, new object[] { p0 });
+        public RETURN_CODE msr_startSwipeTransaction(int p0, byte[] p1, string p2) => Start(p2, "msr_startSwipeTransaction", "card", Buffered, new object[] { p0, p1 });
         public RETURN_CODE msr_switchUSBInterfaceMode(bool p0, ref string p1) => Do(p1, "msr_switchUSBInterfaceMode", p0);
         public RETURN_CODE pin_cancelPINEntry(string p0) => Cancel(p0, "pin_cancelPINEntry");
         public RETURN_CODE pin_capturePinExt(int p0, byte p1, string p2, int p3, int p4, string p5, string p6, string p7, string p8, string p9) => Start(p9, "pin_capturePinExt", null, p0, p1, p2, p3, p4, p5, p6, p7, p8);

@@ -24,6 +24,7 @@ namespace IDTechSDK
         public IDT_DEVICE_Types type;
         public IDT_Device.connectionInfo info;
         public JObject memory = new JObject();
+        internal JObject start = new JObject();   // the memory the readers file gave
         internal CancellationTokenSource pending;
     }
 
@@ -53,7 +54,7 @@ namespace IDTechSDK
                         Enum.TryParse((string)o["type"], out r.type);
                         r.info = (IDT_Device.connectionInfo)Conv(o["connectionInfo"] ?? new JObject(), typeof(IDT_Device.connectionInfo));
                         r.info.type = r.type;
-                        if (o["memory"] is JObject m) r.memory = (JObject)m.DeepClone();
+                        if (o["memory"] is JObject m) r.memory = (JObject)(r.start = m).DeepClone();
                         list.Add(r);
                     }
                 }
@@ -232,7 +233,10 @@ namespace IDTechSDK
 
         /// <summary>Transaction, swipe, PIN or key entry: once started, reports the event stored under the member's name
         /// (else under the fallback subject, "card" for transactions) through the callback; waits for one until cancelled.</summary>
-        internal RETURN_CODE Start(string ident, string member, string fallback, params object[] args) => On(ident, r =>
+        internal RETURN_CODE Start(string ident, string member, string fallback, params object[] args) => Start(ident, member, fallback, null, args);
+
+        /// <summary>Start, with shape given the reader and a copy of the event before it is reported.</summary>
+        internal RETURN_CODE Start(string ident, string member, string fallback, Action<SimReader, JToken> shape, object[] args) => On(ident, r =>
         {
             Log(r, member, args);
             r.pending?.Cancel();
@@ -248,6 +252,7 @@ namespace IDTechSDK
                         JToken ev = r.memory[member] ?? (fallback == null ? null : r.memory[fallback]);
                         if (ev == null) continue;
                         if (r.pending == cts) r.pending = null;
+                        if (shape != null) shape(r, ev = ev.DeepClone());
                         Sim.PostEvents(r, ev);
                         return;
                     }
