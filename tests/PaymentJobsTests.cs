@@ -46,7 +46,7 @@ namespace SDKuDemoTerminal.Tests
             {
                 app.Pick(Aug);
                 JObject m = App.Memory(Aug);
-                m["card"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_ONLINE_REQUEST'}");
+                m["card"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_ONLINE_REQUEST','emv_unencryptedTags':'9F0206000000001000'}");
                 m["emv_completeTransaction"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_RESULT_CODE_APPROVED'}");
                 app.Select("Start EMV Trans");
                 Trans("1.00", true, false);
@@ -57,6 +57,9 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Online request. Auto Complete EMV Transaction.", App.Result);
                 Assert.Contains(m["log"], e => (string)e[0] == "emv_completeTransaction" && (string)e[2] == "3035");
                 Controls.cbAutoComplete.Checked = false;
+                app.Select("Retrieve Tags");
+                Controls.tbRetrieveTags.Text = "9F02";
+                Assert.Contains("Unencrypted Tags: \n9F0206000000000100\n", Run(app, "Retrieve Tags"));
             }
         }
 
@@ -114,7 +117,7 @@ namespace SDKuDemoTerminal.Tests
                 App.WaitFor(() => App.Result.Contains("9F02: 000000000250\n9F03: 000000000000\n"));
                 app.Select("Retrieve Tags");
                 Controls.tbRetrieveTags.Text = "9F02";
-                Assert.Contains("Unencrypted Tags: \n9F0206000000001000\n", Run(app, "Retrieve Tags"));
+                Assert.Contains("Unencrypted Tags: \n9F0206000000000250\n", Run(app, "Retrieve Tags"));
                 App.Memory(Neo)["device_ForToken"] = JArray.Parse("['01', '04A1B2C3']");
                 Assert.Contains("ISO 14443 Type A, Supports 14443-4\nSerial Number: 04A1B2C3", Run(app, "Poll For Token", "30"));
             }

@@ -74,9 +74,9 @@ namespace IDTechSDK
         // Tags: added tags replace the same tags and keep the others; a tag list gives only its tags (all of them when it is empty).
         static byte[] AddTags(byte[] tlv, byte[] add) { var d = Common.processTLVUnencrypted(tlv, false); foreach (var e in Common.processTLVUnencrypted(add, false)) d[e.Key] = e.Value; return Common.Encode(d.Select(e => (Common.getByteArray(e.Key), Common.getByteArray(e.Value)))); }
         static byte[] Only(byte[] tlv, byte[] list) { var want = Common.Tags(list); return want.Count == 0 || tlv == null ? tlv : Common.Encode(Common.Tlv(tlv).Where(e => want.Contains(Common.getHexStringFromBytes(e.tag)))); }
-        // Transactions report the amounts given (cents, BCD) in tags 9F02 / 9F03; a completion with a response code other than "00" (3030)
+        // Transactions report the amounts given (cents, BCD) in tags 9F02 / 9F03, also kept in the stored card; a completion with a response code other than "00" (3030)
         // reports its stored event (else the card) as declined.
-        static Action<SimReader, JToken> Amounts(byte[] tags) => (r, ev) => { foreach (var t in ev.SelectTokens("$..emv_unencryptedTags").OfType<JValue>().ToList()) t.Value = Common.getHexStringFromBytes(AddTags(To<byte[]>(t), tags)); };
+        static Action<SimReader, JToken> Amounts(byte[] tags) => (r, ev) => { foreach (var t in new[] { ev, r.memory["card"] }.Where(e => e != null).SelectMany(e => e.SelectTokens("$..emv_unencryptedTags")).OfType<JValue>().ToList()) t.Value = Common.getHexStringFromBytes(AddTags(To<byte[]>(t), tags)); };
         static Action<SimReader, JToken> Amounts(double amount, double other) => Amounts(Common.getByteArray("9F0206" + ((long)Math.Round(amount * 100)).ToString("D12") + "9F0306" + ((long)Math.Round(other * 100)).ToString("D12")));
         static bool Approving(byte[] code) => Common.getHexStringFromBytes(code) is "" or "3030";
         static void Declined(SimReader r, JToken ev) => (ev is JArray a ? a.Last : ev)["emv_resultCode"] = Sim.From(EMV_RESULT_CODE.EMV_RESULT_CODE_DECLINED);
