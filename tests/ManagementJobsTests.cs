@@ -122,6 +122,12 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Equal(new JArray("device_updateFirmwareType", "DEVICE_SRED", 3000), Calls(Neo, "device_updateFirmwareType").Single());
                 App.WaitFor(() => shown.Any(t => t.EndsWith("100%") && t.Contains("sred")));
 
+                // a file that cannot be read is reported, and the program goes on
+                Controls.sdk1.Text = Path.Combine(Path.GetDirectoryName(Controls.sdk1.Text.ToString()), "missing.bin");
+                app.Run("Download Utility");
+                App.WaitFor(() => App.Result.Contains("missing.bin"));
+                Assert.Single(Calls(Neo, "device_updateFirmwareType"));
+
                 // the kernel file and the SDK file are sent with the type the prompt numbers them by
                 using (new Modals(MakeFile("tree.fm", new byte[700]), MakeFile("adf.fm", new byte[900])))
                 {

@@ -227,7 +227,18 @@ namespace USDKDemo
         public void DownloadUtility()
         {
 
-            System.Threading.Thread xThread = new System.Threading.Thread(() => { _executeLoadSequence(getIdentValue());});
+            System.Threading.Thread xThread = new System.Threading.Thread(() =>
+            {
+                string ident = getIdentValue();
+                try
+                {
+                    _executeLoadSequence(ident);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    tbOutputAppendText(ex.Message + "\r\n", ident, color_error);
+                }
+            });
             xThread.Start();
 
 
