@@ -37,6 +37,7 @@ namespace USDKDemo
             if (retCode != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 piscesDeviceMenu();
+                return;
             }
             retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             // Display First Screen
@@ -149,6 +150,7 @@ namespace USDKDemo
             if (retCode != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 piscesDeviceMenu();
+                return;
             }
             retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             // Display First Screen
@@ -268,6 +270,7 @@ namespace USDKDemo
             if (retCode != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 this.displayPreviousMenu();
+                return;
             }
             retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             // Display First Screen
@@ -591,7 +594,7 @@ namespace USDKDemo
                 evenOrOdd = 0;
             }
 
-            for (int i = 0; i < val.Length - 8; i += 8)
+            for (int i = 0; i <= val.Length - 8; i += 8)
             {
                 if ((i + 7) % 2 == evenOrOdd)
                 {

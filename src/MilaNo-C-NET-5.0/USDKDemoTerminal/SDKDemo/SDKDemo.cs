@@ -13,6 +13,7 @@ namespace USDKDemo {
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_customDisplayMode(true,identValue);
             if(rCode != IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS) {
                 piscesDeviceMenu();
+                return;
             }
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1, identValue);
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1,identValue);
@@ -145,7 +146,8 @@ namespace USDKDemo {
             IDTechSDK.RETURN_CODE rCode = IDTechSDK.IDT_Device.SharedController.lcd_customDisplayMode(false, identValue);
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_customDisplayMode(true, identValue);
             if(rCode != IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS) {
-                piscesDeviceMenu();
+                piscesMainMenu();
+                return;
             }
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1, identValue);
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1, identValue);
@@ -310,6 +312,7 @@ namespace USDKDemo {
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_customDisplayMode(true, identValue);
             if(rCode != IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS) {
                 piscesDeviceMenu();
+                return;
             }
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1, identValue);
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1, identValue);

@@ -552,6 +552,7 @@ namespace USDKDemo
             if (IDT_Device.SharedController.lcd_customDisplayMode(true, identString) != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 piscesDeviceMenu();
+                return;
             }
             IDT_Device.SharedController.lcd_clearDisplay(1, identString);
             IDT_Device.SharedController.lcd_clearDisplay(1, identString);

@@ -118,7 +118,7 @@ namespace USDKDemo
             }
             catch (Exception e)
             {
-
+                connectDone.Set();
             }
         }
         private static void Receive(Socket client)
@@ -153,7 +153,7 @@ namespace USDKDemo
                 if (bytesRead > 0)
                 {
                     // There might be more data, so store the data received so far.
-                    state.sb.Append(Common.getHexStringFromBytes(state.buffer));
+                    state.sb.Append(Common.getHexStringFromBytes(state.buffer.Take(bytesRead).ToArray()));
 
                     // Get the rest of the data.
                     client.BeginReceive(state.buffer, 0, 256, 0, new AsyncCallback(ReceiveCallback), state);
@@ -188,7 +188,7 @@ namespace USDKDemo
             }
             catch (Exception e)
             {
-
+                sendDone.Set();
             }
         }
         private void btnLEDOn_Click(object sender, EventArgs e)
