@@ -284,6 +284,15 @@ namespace SDKuDemoTerminal.Tests
                 app.Answer("12.50");
                 App.WaitFor(() => App.Result.Contains("DEBIT SELECTED"));
                 Assert.Equal("[\"pin_promptCreditDebit\",\"$\",\"12.50\",20]", Memory("log").Last().ToString(Newtonsoft.Json.Formatting.None));
+
+                // a PIN block type or a PIN length that is not a number is refused, and the program goes on
+                app.Run("Get Encrypted PIN", "ISO0");
+                Assert.EndsWith("Invalid PIN Block specified.  \n", App.Result);
+                app.Select("Capture PIN Extended");
+                Controls.pinMin.Text = "";
+                app.Run("Capture PIN Extended");
+                Assert.EndsWith("Invalid PIN Length specified.  \n", App.Result);
+                Assert.Equal("pin_promptCreditDebit", (string)Memory("log").Last()[0]);
             }
         }
     }

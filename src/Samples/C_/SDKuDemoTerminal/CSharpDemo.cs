@@ -367,7 +367,18 @@ namespace USDKDemo
                 return;
             }
 
-            RETURN_CODE rt = IDT_Device.SharedController.pin_getEncryptedOnlinePIN(System.Convert.ToInt32(inputResult), 4, identValue);
+            int pinBlock = 0;
+            try
+            {
+                pinBlock = System.Convert.ToInt32(inputResult);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid PIN Block specified.  " + "\r\n", identValue);
+                return;
+            }
+
+            RETURN_CODE rt = IDT_Device.SharedController.pin_getEncryptedOnlinePIN(pinBlock, 4, identValue);
             if (rt == RETURN_CODE.XST_SUCCESS)
             {
                 tbOutputAppendText("Enter Pin Executed Successful\r\n", identValue);
@@ -439,7 +450,19 @@ namespace USDKDemo
             }
             string PANString = Controls.pinPAN.Text.ToString();
             if (PANString.Length == 0) PANString = null;
-            RETURN_CODE rt = IDT_Device.SharedController.pin_capturePinExt(Convert.ToInt32(Controls.tbTimeout.Text.ToString()), b, PANString, Convert.ToInt32(Controls.pinMin.Text.ToString()), Convert.ToInt32(Controls.pinMax.Text.ToString()), Controls.pinMessage1.Text.ToString(), Controls.pinMessage2.Text.ToString(), Controls.pinVerify1.Text.ToString(), Controls.pinVerify2.Text.ToString(), identValue);
+            int pinMin = 0;
+            int pinMax = 0;
+            try
+            {
+                pinMin = Convert.ToInt32(Controls.pinMin.Text.ToString());
+                pinMax = Convert.ToInt32(Controls.pinMax.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid PIN Length specified.  " + "\r\n", identValue);
+                return;
+            }
+            RETURN_CODE rt = IDT_Device.SharedController.pin_capturePinExt(Convert.ToInt32(Controls.tbTimeout.Text.ToString()), b, PANString, pinMin, pinMax, Controls.pinMessage1.Text.ToString(), Controls.pinMessage2.Text.ToString(), Controls.pinVerify1.Text.ToString(), Controls.pinVerify2.Text.ToString(), identValue);
             if (rt == RETURN_CODE.XST_SUCCESS)
             {
                 tbOutputAppendText("Enter Pin Executed Successful\r\n", identValue);
