@@ -125,7 +125,7 @@ namespace SDKuDemoTerminal.Tests
                 // a file that cannot be read is reported, and the program goes on
                 Controls.sdk1.Text = Path.Combine(Path.GetDirectoryName(Controls.sdk1.Text.ToString()), "missing.bin");
                 app.Run("Download Utility");
-                App.WaitFor(() => App.Result.Contains("missing.bin"));
+                App.WaitFor(() => App.Result.Contains("Could not find file") && App.Result.Contains("missing.bin'."));
                 Assert.Single(Calls(Neo, "device_updateFirmwareType"));
 
                 // the kernel file and the SDK file are sent with the type the prompt numbers them by
