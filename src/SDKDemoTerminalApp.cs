@@ -128,9 +128,9 @@ namespace USDKDemo
 
             SDKDemo commands;
             private static TabView tabView;
-            private int rightPnlWidth = 25;
-            private int leftPnlWidth = 32;
-            private int centerPnlWidth = 30;
+            private int leftPnlWidth = 25;
+            private int centerPnlWidth = 32;
+            private int lcdPnlWidth = 30;
             private bool lastEncryptAES;
             private bool answer;
             public string dialogCommand;
@@ -233,7 +233,7 @@ namespace USDKDemo
                 {
                     X = 0,
                     Y = 1, // for menu
-                    Width = rightPnlWidth,
+                    Width = leftPnlWidth,
                     Height = 5,
                     CanFocus = true,
                     Shortcut = Key.CtrlMask | Key.D,
@@ -262,7 +262,7 @@ namespace USDKDemo
                 {
                     X = 0,
                     Y = 6,
-                    Width = rightPnlWidth,
+                    Width = leftPnlWidth,
                     Height = Dim.Fill(4),
                     CanFocus = true,
                     Shortcut = Key.CtrlMask | Key.C,
@@ -291,7 +291,7 @@ namespace USDKDemo
                 {
                     X = 0,
                     Y = Pos.Bottom(LeftPane),
-                    Width = rightPnlWidth,
+                    Width = leftPnlWidth,
                     Height = 3,
                 };
                 pnlExecute.Border.BorderStyle = BorderStyle.None;
@@ -301,7 +301,7 @@ namespace USDKDemo
                 {
                     X = 0,
                     Y = 0,
-                    Width = rightPnlWidth-2,
+                    Width = leftPnlWidth-2,
                     ColorScheme = Colors.Error,
                 };
                 btnExecute.Clicked += () => {
@@ -314,11 +314,11 @@ namespace USDKDemo
 
                 RightPane = new ScrollView()
                 {
-                    X = rightPnlWidth,
+                    X = leftPnlWidth,
                     Y = 1,
-                    Width = leftPnlWidth,
+                    Width = centerPnlWidth,
                     Height = Dim.Fill(1),
-                    ContentSize = new Size(leftPnlWidth - 2, 100), //need to set 100 - messy/don't know how to resize
+                    ContentSize = new Size(centerPnlWidth - 2, 100), //need to set 100 - messy/don't know how to resize
                     ShowVerticalScrollIndicator = true,
                     ShowHorizontalScrollIndicator = false,
                 };
@@ -1253,14 +1253,14 @@ namespace USDKDemo
                 List<string> FormattedLines = new List<string>();
                 foreach (string str in lines)
                 {
-                    if (str.Length > leftPnlWidth - 3)
+                    if (str.Length > centerPnlWidth - 3)
                     {
                         string[] words = str.Split(' ');
                         StringBuilder line = new StringBuilder();
                         bool firstword = true;
                         foreach (string word in words)
                         {
-                            if (line.ToString().Length + 1 + word.Length > leftPnlWidth - 3)
+                            if (line.ToString().Length + 1 + word.Length > centerPnlWidth - 3)
                             {
                                 FormattedLines.Add(line.ToString());
                                 firstword = true;
@@ -1316,7 +1316,7 @@ namespace USDKDemo
                 {
                     X = 1,
                     Y = y,
-                    Width = (leftPnlWidth - 3) / 2,
+                    Width = (centerPnlWidth - 3) / 2,
                     ColorScheme = Colors.Error,
                 };
                 btnYes.Clicked += () => {
@@ -1350,7 +1350,7 @@ namespace USDKDemo
                 {
                     X = Pos.Right(btnYes) + 1,
                     Y = y,
-                    Width = (leftPnlWidth - 2) / 2 - 1,
+                    Width = (centerPnlWidth - 2) / 2 - 1,
                     ColorScheme = Colors.Error,
                 };
                 btnNo.Clicked += () => {
@@ -2269,7 +2269,7 @@ namespace USDKDemo
                 {
                     X = 0,
                     Y = 0,
-                    Width = centerPnlWidth,
+                    Width = lcdPnlWidth,
                     Height = 8,
                     ColorScheme = Colors.Dialog,
                 };
