@@ -1073,7 +1073,7 @@ namespace USDKDemo
                 }
             }
 
-            private void TreeListView_MouseClick(MouseEventArgs obj)
+            private void TreeListView_MouseClick(MouseEventArgs e)
             {
                 if (DateTime.Now < lastMouseClick)
                 {
@@ -1168,12 +1168,12 @@ namespace USDKDemo
 
                 if (!open.Canceled)
                 {
-                    foreach (string io in open.FilePaths)
+                    foreach (string path in open.FilePaths)
                     {
-                        if (string.IsNullOrEmpty(io) || !File.Exists(io))
+                        if (string.IsNullOrEmpty(path) || !File.Exists(path))
                             return paths;
 
-                        paths.Add(io);
+                        paths.Add(path);
                     }
                 }
                 return paths;
@@ -1187,8 +1187,8 @@ namespace USDKDemo
                 }
 
                 ASCIIEncoding enc = new ASCIIEncoding();
-                string msg1 = "";
-                string msg2 = "";
+                string line1 = "";
+                string line2 = "";
                 string lang = enc.GetString(language, 0, 2).ToUpper();
                 DisplayMessages.DISPLAY_MESSAGE_LANGUAGE payLanguage = DisplayMessages.DISPLAY_MESSAGE_LANGUAGE.DISPLAY_MESSAGE_ENGLISH;
                 if (lang.Equals("FR"))
@@ -1215,8 +1215,8 @@ namespace USDKDemo
                 {
                     payLanguage = DisplayMessages.DISPLAY_MESSAGE_LANGUAGE.DISPLAY_MESSAGE_JA;
                 }
-                DisplayMessages.retrieveMessage(payLanguage, (DisplayMessages.DISPLAY_MESSAGE_IDENTIFIER)id, ref msg1, ref msg2);
-                return msg1 + "\r\n" + msg2;
+                DisplayMessages.retrieveMessage(payLanguage, (DisplayMessages.DISPLAY_MESSAGE_IDENTIFIER)id, ref line1, ref line2);
+                return line1 + "\r\n" + line2;
             }
 
             /// <summary>
@@ -1312,14 +1312,14 @@ namespace USDKDemo
                 RightPane.Add(dialogText);
                 y++;
 
-                var btnYes = new Button("OK", false)
+                var btnOk = new Button("OK", false)
                 {
                     X = 1,
                     Y = y,
                     Width = (centerPnlWidth - 3) / 2,
                     ColorScheme = Colors.Error,
                 };
-                btnYes.Clicked += () => {
+                btnOk.Clicked += () => {
                     if (dialogNumber == 1)
                     {
                         dialogResponse1 = dialogText.Text.ToString();
@@ -1344,16 +1344,16 @@ namespace USDKDemo
                     RightPane.RemoveAll();
                     commands.executeCommand(dialogCommand, false);
                 };
-                RightPane.Add(btnYes);
+                RightPane.Add(btnOk);
 
-                var btnNo = new Button("CANCEL", false)
+                var btnCancel = new Button("CANCEL", false)
                 {
-                    X = Pos.Right(btnYes) + 1,
+                    X = Pos.Right(btnOk) + 1,
                     Y = y,
                     Width = (centerPnlWidth - 2) / 2 - 1,
                     ColorScheme = Colors.Error,
                 };
-                btnNo.Clicked += () => {
+                btnCancel.Clicked += () => {
                     if (dialogNumber == 1)
                     {
                         dialogResponse1 = "";
@@ -1377,7 +1377,7 @@ namespace USDKDemo
                     RightPane.RemoveAll();
                     commands.executeCommand(dialogCommand, false);
                 };
-                RightPane.Add(btnNo);
+                RightPane.Add(btnCancel);
 
                 return dialogText.ToString();
             }
@@ -1474,10 +1474,10 @@ namespace USDKDemo
                 {
                     tbOutputAppendText("Extended Status Code: 0x" + String.Format("{0:X8}", extError) + ": " + errorCode.getExtendedStatusCode((EXTENDED_STATUS_CODES)extError) + "\r\n",ident);
                 }
-                string tempS = IDT_Device.getlastErrorString("");
-                if (tempS != null && tempS.Length > 0)
+                string lastError = IDT_Device.getlastErrorString("");
+                if (lastError != null && lastError.Length > 0)
                 {
-                    tbOutputAppendText("Additional Logging Code: " + tempS + "\r\n",ident);
+                    tbOutputAppendText("Additional Logging Code: " + lastError + "\r\n",ident);
                 }
             }
 
@@ -1664,16 +1664,16 @@ namespace USDKDemo
                         current = "";
                     }
 
-                    string temp = "";
+                    string firstDevice = "";
                     bool selectionInList = false;
 
                     lock (SDKDemo.connectedDevices)
                     {
                         foreach (KeyValuePair<string, IDT_Device.connectionInfo> entry in SDKDemo.connectedDevices)
                         {
-                            if (temp.Length == 0)
+                            if (firstDevice.Length == 0)
                             {
-                                temp = entry.Key;
+                                firstDevice = entry.Key;
                             }
                             if (current.Equals(entry.Key))
                             {
@@ -1701,9 +1701,9 @@ namespace USDKDemo
 
                     if (!selectionInList)
                     {
-                        sel = temp;
-                        activateTab(temp);
-                        current = temp;
+                        sel = firstDevice;
+                        activateTab(firstDevice);
+                        current = firstDevice;
                     }
                     DeviceListView.SelectedItem = SDKDemoTerminalApp._devices.IndexOf(current);
 
@@ -2031,118 +2031,118 @@ namespace USDKDemo
             /// <param name="type">IDT_DEVICE_Types</param>
             public void loadCommandTree(IDT_DEVICE_Types type, int isAlt=0)
             {
-                string t = "";
-                string f = "";
+                string identTree = "";
+                string defaultTree = "";
                 string contents = "";
                 if (sel != null && sel.Contains(":"))
                 {
-                    t = sel.Split(Convert.ToChar(':'))[0];
+                    identTree = sel.Split(Convert.ToChar(':'))[0];
                 }
                 switch (type)
                 {
                     case IDT_DEVICE_Types.IDT_DEVICE_BTMAG:
-                        f = "BTMAG_DEFAULT";
+                        defaultTree = "BTMAG_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_UNIPAY:
-                        f = "UNIPAY_DEFAULT";
+                        defaultTree = "UNIPAY_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_UNIPAYIII:
-                        f = "UNIPAYV_DEFAULT";
+                        defaultTree = "UNIPAYV_DEFAULT";
                         if (isAlt == 1)
                         {
-                            f = "UNIPAYV1_DEFAULT";
+                            defaultTree = "UNIPAYV1_DEFAULT";
                         }
                         if (isAlt == 2)
                         {
-                            f = "UNIPAYV2_DEFAULT";
+                            defaultTree = "UNIPAYV2_DEFAULT";
                         }
 
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_SPECTRUMPRO:
-                        f = "SPECTRUMPRO_DEFAULT";
+                        defaultTree = "SPECTRUMPRO_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_MINISMARTII:
-                        f = "MINISMARTII_DEFAULT";
+                        defaultTree = "MINISMARTII_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_AUGUSTA:
-                        f = "AUGUSTA_DEFAULT";
+                        defaultTree = "AUGUSTA_DEFAULT";
                         if (isAlt == 1)
                         {
-                            f = "AUGUSTA1_DEFAULT";
+                            defaultTree = "AUGUSTA1_DEFAULT";
                         }
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_AUGUSTAKB:
-                        f = "AUGUSTAKB_DEFAULT";
+                        defaultTree = "AUGUSTAKB_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_KIOSKIII:
-                        f = "KIOSKIII_DEFAULT";
+                        defaultTree = "KIOSKIII_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_CM1000:
-                        f = "CM100_DEFAULT";
+                        defaultTree = "CM100_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_VENDI:
-                        f = "VENDI_DEFAULT";
+                        defaultTree = "VENDI_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_L100:
-                        f = "L100_DEFAULT";
+                        defaultTree = "L100_DEFAULT";
                         if (isAlt == 1)
                         {
-                            f = "L100-1_DEFAULT";
+                            defaultTree = "L100-1_DEFAULT";
                         }
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_VENDIII:
-                        f = "VENDIII_DEFAULT";
+                        defaultTree = "VENDIII_DEFAULT";
                         break;
 
                     case IDT_DEVICE_Types.IDT_DEVICE_VP3300:
-                        f = "VP3300_DEFAULT";
+                        defaultTree = "VP3300_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_VP8800:
-                        f = "VP8800_DEFAULT";
+                        defaultTree = "VP8800_DEFAULT";
                         if (isAlt == 1)
                         {
-                            f = "VP8800-1_DEFAULT";
+                            defaultTree = "VP8800-1_DEFAULT";
                         }
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_SECUREMAG:
-                        f = "SECUREMAG_DEFAULT";
+                        defaultTree = "SECUREMAG_DEFAULT";
                         if (isAlt == 1)
                         {
-                            f = "SECUREMAG1_DEFAULT";
+                            defaultTree = "SECUREMAG1_DEFAULT";
                         }
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_K100:
-                        f = "K100_DEFAULT";
+                        defaultTree = "K100_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_NEO:
-                        f = "NEO2_DEFAULT";
+                        defaultTree = "NEO2_DEFAULT";
                         if (isAlt == 1)
                         {
-                            f = "NEO3_DEFAULT";
+                            defaultTree = "NEO3_DEFAULT";
                         }
                         if (isAlt == 2)
                         {
-                            f = "FWUPDATE_DEFAULT";
+                            defaultTree = "FWUPDATE_DEFAULT";
                         }
                         if (isAlt == 3)
                         {
-                            f = "TMS_DEFAULT";
+                            defaultTree = "TMS_DEFAULT";
                         }
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_SECUREKEY:
-                        f = "SECUREMAG_DEFAULT";
+                        defaultTree = "SECUREMAG_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_SREDKEY2:
-                        f = "SREDKey2_DEFAULT";
+                        defaultTree = "SREDKey2_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_PIP:
-                        f = "PIP_DEFAULT";
+                        defaultTree = "PIP_DEFAULT";
                         break;
                     case IDT_DEVICE_Types.IDT_DEVICE_L80:
-                        f = "L80_DEFAULT";
+                        defaultTree = "L80_DEFAULT";
                         if (isAlt == 1)
                         {
-                            f = "L80-1_DEFAULT";
+                            defaultTree = "L80-1_DEFAULT";
                         }
                         break;
                     default:
@@ -2150,21 +2150,21 @@ namespace USDKDemo
                 }
                 string folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-                if (t.Length > 0 && File.Exists(folder + "\\CommandTree\\" + t + ".json"))
+                if (identTree.Length > 0 && File.Exists(folder + "\\CommandTree\\" + identTree + ".json"))
                 {
-                    contents = File.ReadAllText(folder + "\\CommandTree\\" + t + ".json");
+                    contents = File.ReadAllText(folder + "\\CommandTree\\" + identTree + ".json");
                 }
-                else if (f.Length > 0 && File.Exists(folder + "\\CommandTree\\" + f + ".json"))
+                else if (defaultTree.Length > 0 && File.Exists(folder + "\\CommandTree\\" + defaultTree + ".json"))
                 {
-                    contents = File.ReadAllText(folder + "\\CommandTree\\" + f + ".json");
+                    contents = File.ReadAllText(folder + "\\CommandTree\\" + defaultTree + ".json");
                 }
-                else if (t.Length > 0 && File.Exists(folder + "/CommandTree/" + t + ".json"))
+                else if (identTree.Length > 0 && File.Exists(folder + "/CommandTree/" + identTree + ".json"))
                 {
-                    contents = File.ReadAllText(folder + "/CommandTree/" + t + ".json");
+                    contents = File.ReadAllText(folder + "/CommandTree/" + identTree + ".json");
                 }
-                else if (f.Length > 0 && File.Exists(folder + "/CommandTree/" + f + ".json"))
+                else if (defaultTree.Length > 0 && File.Exists(folder + "/CommandTree/" + defaultTree + ".json"))
                 {
-                    contents = File.ReadAllText(folder + "/CommandTree/" + f + ".json");
+                    contents = File.ReadAllText(folder + "/CommandTree/" + defaultTree + ".json");
                 }
 
                 if (string.IsNullOrEmpty(contents))
@@ -2273,23 +2273,23 @@ namespace USDKDemo
                     Height = 8,
                     ColorScheme = Colors.Dialog,
                 };
-                var box1 = new TextView()
+                var messageView = new TextView()
                 {
                     Text = "",
                     Width = Dim.Fill(0),
                     Height = Dim.Fill(0),
                     CanFocus = true,
                 };
-                topBox.Add(box1);
+                topBox.Add(messageView);
 
-                var batBox = new FrameView()
+                var logFrame = new FrameView()
                 {
                     X = 0,
                     Y = 0,
                     Width = Dim.Fill(0),
                     Height = Dim.Fill(0),
                 };
-                var box4 = new TextView()
+                var logView = new TextView()
                 {
                     Text = "",
                     Width = Dim.Fill(0),
@@ -2297,7 +2297,7 @@ namespace USDKDemo
                     CanFocus = true,
                     WordWrap = true,
                 };
-                batBox.Add(box4);
+                logFrame.Add(logView);
 
                 var topPane = new ScrollView()
                 {
@@ -2309,9 +2309,9 @@ namespace USDKDemo
                     ShowVerticalScrollIndicator = true,
                     ShowHorizontalScrollIndicator = false,
                 };
-                topPane.Add(batBox);
+                topPane.Add(logFrame);
 
-                var pnl = new FrameView()
+                var resultFrame = new FrameView()
                 {
                     X = 0,
                     Y = 0,
@@ -2320,7 +2320,7 @@ namespace USDKDemo
 
                 };
 
-                var box2 = new TextView()
+                var resultView = new TextView()
                 {
                     Text = "",
                     Width = Dim.Fill(0),
@@ -2328,7 +2328,7 @@ namespace USDKDemo
                     CanFocus = true,
                     WordWrap = true,
                 };
-                pnl.Add(box2);
+                resultFrame.Add(resultView);
 
                 var botPane = new ScrollView()
                 {
@@ -2340,7 +2340,7 @@ namespace USDKDemo
                     ShowVerticalScrollIndicator = true,
                     ShowHorizontalScrollIndicator = false,
                 };
-                botPane.Add(pnl);
+                botPane.Add(resultFrame);
 
                 var console = new FrameView()
                 {
@@ -2354,7 +2354,7 @@ namespace USDKDemo
                 console.Add(topBox);
                 console.Add(topPane);
                 console.Add(botPane);
-                var newItem = new DeviceTab(tabName, console, box1, box2, box4);
+                var newItem = new DeviceTab(tabName, console, messageView, resultView, logView);
                 tabView.AddTab(newItem,false);
             }
 
@@ -2543,7 +2543,7 @@ namespace USDKDemo
                 commands.tvCommands_AfterSelect(currentCommand);
             }
 
-            private void TreeListView_KeyPress(View.KeyEventEventArgs obj)
+            private void TreeListView_KeyPress(View.KeyEventEventArgs e)
             {
             }
             #endregion UIHandlers
