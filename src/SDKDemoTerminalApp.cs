@@ -1533,7 +1533,7 @@ namespace USDKDemo
                 }
 
 
-                int percent = (int)(((float)start / (float)end) * 100);
+                int percent = (int)(((float)start / end) * 100);
                 if (percent > lastPercent)
                 {
                     tab._message.Text = label + ": " + percent.ToString() + "%";
@@ -2036,7 +2036,7 @@ namespace USDKDemo
                 string contents = "";
                 if (sel != null && sel.Contains(":"))
                 {
-                    identTree = sel.Split(Convert.ToChar(':'))[0];
+                    identTree = sel.Split(':')[0];
                 }
                 switch (type)
                 {
@@ -2537,8 +2537,7 @@ namespace USDKDemo
 
             private void TreeView_SelectionChanged(object sender, SelectionChangedEventArgs<ITreeNode> e)
             {
-                ITreeNode treeItem = e.NewValue;
-                currentCommand = treeItem.Text;
+                currentCommand = e.NewValue.Text;
                 tvCommands_AfterSelect(currentCommand);
                 commands.tvCommands_AfterSelect(currentCommand);
             }
