@@ -10,8 +10,6 @@ using System.Diagnostics;
 using System.Text;
 using System.Text.Json;
 using System.Reflection;
-using System.Dynamic;
-using System.Security.Cryptography;
 using System.IO;
 using Terminal.Gui.Trees;
 using Newtonsoft.Json;
