@@ -76,7 +76,7 @@ namespace IDTechSDK
             if (rc == OK) { p1 = n; p2 = d; }
             return rc;
         }
-        public RETURN_CODE lcd_queryScreenbyName(string p0, ref byte p1, string p2) { byte f = 0; var rc = Query(p2, r => (object)(Screen(r, p0) != null), x => f = (byte)((bool)x ? 1 : 0)); if (rc == OK) p1 = f; return rc; }
+        public RETURN_CODE lcd_queryScreenbyName(string p0, ref byte p1, string p2) { byte f = 0; var rc = Query(p2, r => Screen(r, p0) != null, x => f = (byte)(x ? 1 : 0)); if (rc == OK) p1 = f; return rc; }
         public RETURN_CODE lcd_queryScreenbyID(ushort p0, ref byte p1, ref string p2, string p3)
         {
             string name = null;

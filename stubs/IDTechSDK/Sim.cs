@@ -106,7 +106,7 @@ namespace IDTechSDK
                 case null: return JValue.CreateNull();
                 case JToken t: return t;
                 case byte[] b: return Common.getHexStringFromBytes(b);
-                case byte[][] bb: return new JArray(bb.Select(x => (object)Common.getHexStringFromBytes(x)));
+                case byte[][] bb: return new JArray(bb.Select(x => Common.getHexStringFromBytes(x)));
                 case Enum e: return e.ToString();
                 default: return JToken.FromObject(o);
             }
