@@ -14,15 +14,15 @@ namespace IDTechSDK
     {
         // Keyed stores: AID (tag 9F06 or given), CAPK (RID + index = first 6 bytes), CRL entries (9 bytes each), exceptions (12 bytes each), configuration group (tag FFE4).
         static string Tag(byte[] tlv, string tag) => Common.processTLVUnencrypted(tlv, false).TryGetValue(tag, out string v) ? v : null;
-        public RETURN_CODE emv_setApplicationData(byte[] p0, byte[] p1, string p2) => (p0 != null && p0.Length > 0 ? p0 : Common.getByteArray(Tag(p1, "9F06"))) is byte[] aid && aid.Length > 0 ? Put(p2, K("emv_ApplicationData", aid), p1) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
-        public RETURN_CODE ctls_setApplicationData(byte[] p0, string p1) => Tag(p0, "9F06") is string aid ? Put(p1, K("ctls_ApplicationData", aid), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
-        public RETURN_CODE emv_setCAPK(byte[] p0, string p1) => p0 != null && p0.Length >= 6 ? Put(p1, K("emv_CAPK", p0.Take(6).ToArray()), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
-        public RETURN_CODE ctls_setCAPK(byte[] p0, string p1) => p0 != null && p0.Length >= 6 ? Put(p1, K("ctls_CAPK", p0.Take(6).ToArray()), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
-        public RETURN_CODE ctls_setConfigurationGroup(byte[] p0, string p1) => Tag(p0, "FFE4") is string g ? Put(p1, K("ctls_ConfigurationGroup", Convert.ToInt32(g, 16)), p0) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
-        public RETURN_CODE emv_setCRL(byte[] p0, string p1) => p0 == null || p0.Length == 0 || p0.Length % 9 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : On(p1, r => { foreach (var c in p0.Chunk(9)) r.memory[K("emv_CRL", c)] = Sim.From(c); return OK; });
-        public RETURN_CODE emv_removeCRL(byte[] p0, string p1) => On(p1, r => { foreach (var c in (p0 ?? new byte[0]).Chunk(9)) r.memory.Remove(K("emv_CRL", c)); return OK; });
-        public RETURN_CODE emv_setException(byte[] p0, string p1) => p0 == null || p0.Length == 0 || p0.Length % 12 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : Put(p1, K("emv_Exception", p0), p0);
-        public RETURN_CODE emv_removeAllExceptions(string p0) => Del(p0, "emv_Exception", true);
+        public RETURN_CODE emv_setApplicationData(byte[] aidBytes, byte[] tlv, string ident) => (aidBytes != null && aidBytes.Length > 0 ? aidBytes : Common.getByteArray(Tag(tlv, "9F06"))) is byte[] aid && aid.Length > 0 ? Put(ident, K("emv_ApplicationData", aid), tlv) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
+        public RETURN_CODE ctls_setApplicationData(byte[] tlv, string ident) => Tag(tlv, "9F06") is string aid ? Put(ident, K("ctls_ApplicationData", aid), tlv) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
+        public RETURN_CODE emv_setCAPK(byte[] capk, string ident) => capk != null && capk.Length >= 6 ? Put(ident, K("emv_CAPK", capk.Take(6).ToArray()), capk) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
+        public RETURN_CODE ctls_setCAPK(byte[] capk, string ident) => capk != null && capk.Length >= 6 ? Put(ident, K("ctls_CAPK", capk.Take(6).ToArray()), capk) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
+        public RETURN_CODE ctls_setConfigurationGroup(byte[] tlv, string ident) => Tag(tlv, "FFE4") is string g ? Put(ident, K("ctls_ConfigurationGroup", Convert.ToInt32(g, 16)), tlv) : RETURN_CODE.RETURN_CODE_INVALID_ARG;
+        public RETURN_CODE emv_setCRL(byte[] crl, string ident) => crl == null || crl.Length == 0 || crl.Length % 9 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : On(ident, r => { foreach (var c in crl.Chunk(9)) r.memory[K("emv_CRL", c)] = Sim.From(c); return OK; });
+        public RETURN_CODE emv_removeCRL(byte[] crl, string ident) => On(ident, r => { foreach (var c in (crl ?? new byte[0]).Chunk(9)) r.memory.Remove(K("emv_CRL", c)); return OK; });
+        public RETURN_CODE emv_setException(byte[] exception, string ident) => exception == null || exception.Length == 0 || exception.Length % 12 != 0 ? RETURN_CODE.RETURN_CODE_INVALID_ARG : Put(ident, K("emv_Exception", exception), exception);
+        public RETURN_CODE emv_removeAllExceptions(string ident) => Del(ident, "emv_Exception", true);
 
         /// <summary>The key parts of every subject stored under a prefix ("emv_CAPK" -> each RID+index).</summary>
         static RETURN_CODE Keys(string ident, string prefix, out List<byte[]> keys)
@@ -34,33 +34,33 @@ namespace IDTechSDK
         }
         static RETURN_CODE List(string ident, string prefix, ref byte[][] v) { var rc = Keys(ident, prefix, out var k); if (rc == OK) v = k.ToArray(); return rc; }
         static RETURN_CODE Concat(string ident, string prefix, ref byte[] v) { var rc = Keys(ident, prefix, out var k); if (rc == OK) v = k.SelectMany(x => x).ToArray(); return rc; }
-        public RETURN_CODE emv_retrieveAIDList(ref byte[][] p0, string p1) => List(p1, "emv_ApplicationData", ref p0);
-        public RETURN_CODE device_retrieveAIDList(ref byte[][] p0, string p1) => List(p1, "emv_ApplicationData", ref p0);
-        public RETURN_CODE ctls_retrieveAIDList(ref byte[][] p0, string p1) => List(p1, "ctls_ApplicationData", ref p0);
-        public RETURN_CODE emv_retrieveCAPKList(ref byte[] p0, string p1) => Concat(p1, "emv_CAPK", ref p0);
-        public RETURN_CODE ctls_retrieveCAPKList(ref byte[] p0, string p1) => Concat(p1, "ctls_CAPK", ref p0);
-        public RETURN_CODE emv_retrieveCRLList(ref byte[] p0, string p1) => Concat(p1, "emv_CRL", ref p0);
+        public RETURN_CODE emv_retrieveAIDList(ref byte[][] aids, string ident) => List(ident, "emv_ApplicationData", ref aids);
+        public RETURN_CODE device_retrieveAIDList(ref byte[][] aids, string ident) => List(ident, "emv_ApplicationData", ref aids);
+        public RETURN_CODE ctls_retrieveAIDList(ref byte[][] aids, string ident) => List(ident, "ctls_ApplicationData", ref aids);
+        public RETURN_CODE emv_retrieveCAPKList(ref byte[] capkIds, string ident) => Concat(ident, "emv_CAPK", ref capkIds);
+        public RETURN_CODE ctls_retrieveCAPKList(ref byte[] capkIds, string ident) => Concat(ident, "ctls_CAPK", ref capkIds);
+        public RETURN_CODE emv_retrieveCRLList(ref byte[] crl, string ident) => Concat(ident, "emv_CRL", ref crl);
         // CRL status from the CRLs stored: version (none kept: 0), number of records, size of a record, 4 bytes each.
-        public RETURN_CODE emv_getCRLStatus(ref byte[] p0, string p1) { var rc = Keys(p1, "emv_CRL", out var k); if (rc == OK) p0 = new byte[4].Concat(Common.getByteArray(k.Count.ToString("X8") + k[0].Length.ToString("X8"))).ToArray(); return rc; }
-        public RETURN_CODE emv_retrieveExceptionList(ref byte[] p0, string p1) => Concat(p1, "emv_Exception", ref p0);
-        public RETURN_CODE ctls_getAllConfigurationGroups(out byte[][] p0, string p1)
+        public RETURN_CODE emv_getCRLStatus(ref byte[] status, string ident) { var rc = Keys(ident, "emv_CRL", out var k); if (rc == OK) status = new byte[4].Concat(Common.getByteArray(k.Count.ToString("X8") + k[0].Length.ToString("X8"))).ToArray(); return rc; }
+        public RETURN_CODE emv_retrieveExceptionList(ref byte[] exceptions, string ident) => Concat(ident, "emv_Exception", ref exceptions);
+        public RETURN_CODE ctls_getAllConfigurationGroups(out byte[][] configs, string ident)
         {
             var groups = new List<byte[]>();
-            var rc = On(p1, r => { groups.AddRange(r.memory.Properties().Where(p => p.Name.StartsWith("ctls_ConfigurationGroup:")).Select(p => To<byte[]>(p.Value))); return groups.Count == 0 ? RETURN_CODE.RETURN_CODE_NO_DATA : OK; });
-            p0 = groups.ToArray();
+            var rc = On(ident, r => { groups.AddRange(r.memory.Properties().Where(p => p.Name.StartsWith("ctls_ConfigurationGroup:")).Select(p => To<byte[]>(p.Value))); return groups.Count == 0 ? RETURN_CODE.RETURN_CODE_NO_DATA : OK; });
+            configs = groups.ToArray();
             return rc;
         }
 
         // Settings by function id.
         RETURN_CODE GetOne<T>(string ident, string key, ref T v) { var rc = Get(ident, key, 1, out var t); if (t != null) v = To<T>(t[0]); return rc; }
-        public RETURN_CODE icc_setSetting(byte p0, byte p1, string p2) => Put(p2, K("icc_Setting", p0), p1);
-        public RETURN_CODE icc_getSetting(byte p0, ref byte p1, string p2) => GetOne(p2, K("icc_Setting", p0), ref p1);
-        public RETURN_CODE icc_setSettings(byte p0, byte[] p1, string p2) => Put(p2, K("icc_Settings", p0), p1);
-        public RETURN_CODE icc_getSettings(byte p0, ref byte[] p1, string p2) => GetOne(p2, K("icc_Settings", p0), ref p1);
-        public RETURN_CODE msr_setSetting(byte p0, byte p1, string p2) => Put(p2, K("msr_Setting", p0), p1);
-        public RETURN_CODE msr_getSetting(byte p0, ref byte p1, string p2) => GetOne(p2, K("msr_Setting", p0), ref p1);
-        public RETURN_CODE msr_setSettings(byte p0, byte[] p1, string p2) => Put(p2, K("msr_Settings", p0), p1);
-        public RETURN_CODE msr_getSettings(byte p0, ref byte[] p1, string p2) => GetOne(p2, K("msr_Settings", p0), ref p1);
+        public RETURN_CODE icc_setSetting(byte functionId, byte setting, string ident) => Put(ident, K("icc_Setting", functionId), setting);
+        public RETURN_CODE icc_getSetting(byte functionId, ref byte setting, string ident) => GetOne(ident, K("icc_Setting", functionId), ref setting);
+        public RETURN_CODE icc_setSettings(byte functionId, byte[] settings, string ident) => Put(ident, K("icc_Settings", functionId), settings);
+        public RETURN_CODE icc_getSettings(byte functionId, ref byte[] settings, string ident) => GetOne(ident, K("icc_Settings", functionId), ref settings);
+        public RETURN_CODE msr_setSetting(byte functionId, byte setting, string ident) => Put(ident, K("msr_Setting", functionId), setting);
+        public RETURN_CODE msr_getSetting(byte functionId, ref byte setting, string ident) => GetOne(ident, K("msr_Setting", functionId), ref setting);
+        public RETURN_CODE msr_setSettings(byte functionId, byte[] settings, string ident) => Put(ident, K("msr_Settings", functionId), settings);
+        public RETURN_CODE msr_getSettings(byte functionId, ref byte[] settings, string ident) => GetOne(ident, K("msr_Settings", functionId), ref settings);
         // MSR options kept as the reader reports them: one bit a track; the function status [enabled, buffer mode, notification].
         static byte Bits(params bool[] on) => (byte)on.Select((b, i) => b ? 1 << i : 0).Sum();
         RETURN_CODE Status(string ident, string action, int at, params bool[] v) => On(ident, r =>
@@ -80,15 +80,15 @@ namespace IDTechSDK
         static Action<SimReader, JToken> Amounts(double amount, double other) => Amounts(Common.getByteArray("9F0206" + ((long)Math.Round(amount * 100)).ToString("D12") + "9F0306" + ((long)Math.Round(other * 100)).ToString("D12")));
         static bool Approving(byte[] code) => Common.getHexStringFromBytes(code) is "" or "3030";
         static void Declined(SimReader r, JToken ev) => (ev is JArray a ? a.Last : ev)["emv_resultCode"] = Sim.From(EMV_RESULT_CODE.EMV_RESULT_CODE_DECLINED);
-        public RETURN_CODE msr_getTerminalData(byte[] p0, ref byte[] p1, string p2) { var rc = GetOne(p2, "msr_TerminalData", ref p1); if (rc == OK) p1 = Only(p1, p0); return rc; }
-        public RETURN_CODE emv_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, bool p3, string p4) { p1 = new byte[0]; p2 = new byte[0]; return Put(p4, "emv_TerminalData", p0); }
-        public RETURN_CODE ctls_trySetTerminalData(byte[] p0, ref byte[] p1, ref byte[] p2, string p3) { p1 = new byte[0]; p2 = new byte[0]; return Put(p3, "ctls_TerminalData", p0); }
+        public RETURN_CODE msr_getTerminalData(byte[] tags, ref byte[] tlv, string ident) { var rc = GetOne(ident, "msr_TerminalData", ref tlv); if (rc == OK) tlv = Only(tlv, tags); return rc; }
+        public RETURN_CODE emv_trySetTerminalData(byte[] tlv, ref byte[] rejected, ref byte[] converted, bool option, string ident) { rejected = new byte[0]; converted = new byte[0]; return Put(ident, "emv_TerminalData", tlv); }
+        public RETURN_CODE ctls_trySetTerminalData(byte[] tlv, ref byte[] rejected, ref byte[] updated, string ident) { rejected = new byte[0]; updated = new byte[0]; return Put(ident, "ctls_TerminalData", tlv); }
 
         // The last transaction's result: what is stored under "card" (buffered MSR data: "msr_MSRData", the last swipe in buffer mode, which msr_clearMSRData removes).
-        public RETURN_CODE device_getTransactionResults(ref IDTTransactionData p0, string p1) => GetOne(p1, "card", ref p0);
+        public RETURN_CODE device_getTransactionResults(ref IDTTransactionData cardData, string ident) => GetOne(ident, "card", ref cardData);
         static void Buffered(SimReader r, JToken ev) { if ((bool?)r.memory["msr_FunctionStatus"]?[1] == true) r.memory["msr_MSRData"] = ev is JArray a ? a.Last : ev; }
-        public RETURN_CODE msr_getMSRData(ref IDTTransactionData p0, string p1) => GetOne(p1, "msr_MSRData", ref p0);
-        public RETURN_CODE emv_retrieveTransactionResult(byte[] p0, ref IDTTransactionData p1, string p2) { var rc = GetOne(p2, "card", ref p1); if (rc == OK) { p1.emv_unencryptedTags = Only(p1.emv_unencryptedTags, p0); p1.emv_encryptedTags = Only(p1.emv_encryptedTags, p0); p1.emv_maskedTags = Only(p1.emv_maskedTags, p0); } return rc; }
+        public RETURN_CODE msr_getMSRData(ref IDTTransactionData cardData, string ident) => GetOne(ident, "msr_MSRData", ref cardData);
+        public RETURN_CODE emv_retrieveTransactionResult(byte[] tags, ref IDTTransactionData cardData, string ident) { var rc = GetOne(ident, "card", ref cardData); if (rc == OK) { cardData.emv_unencryptedTags = Only(cardData.emv_unencryptedTags, tags); cardData.emv_encryptedTags = Only(cardData.emv_encryptedTags, tags); cardData.emv_maskedTags = Only(cardData.emv_maskedTags, tags); } return rc; }
 
         // Raw commands: reply stored under "VivoCommand:CCSS[:data]" (command, sub-command in hex) or "DataCommand:<command hex>".
         RETURN_CODE Vivo(string ident, int cmd, int sub, byte[] data, ref byte[] resp)
@@ -100,38 +100,38 @@ namespace IDTechSDK
             resp = To<byte[]>(reply?.DeepClone());
             return rc;
         }
-        public RETURN_CODE device_sendVivoCommandP2(int p0, int p1, byte[] p2, ref byte[] p3, string p4) => Vivo(p4, p0, p1, p2, ref p3);
-        public RETURN_CODE device_sendVivoCommandP2_ext(byte p0, byte p1, byte[] p2, ref byte[] p3, int p4, bool p5, string p6) => Vivo(p6, p0, p1, p2, ref p3);
-        public RETURN_CODE device_sendVivoCommandP3_ext(byte p0, byte p1, byte[] p2, ref byte[] p3, int p4, bool p5, string p6) => Vivo(p6, p0, p1, p2, ref p3);
-        public RETURN_CODE device_sendVivoCommandP4_ext(byte p0, byte p1, byte[] p2, ref byte[] p3, int p4, bool p5, string p6) => Vivo(p6, p0, p1, p2, ref p3);
-        public RETURN_CODE device_sendDataCommand(string p0, bool p1, ref byte[] p2) => device_sendDataCommand_ext(p0, p1, ref p2, 0, false, "");
-        public RETURN_CODE device_sendDataCommand_ext(string p0, bool p1, ref byte[] p2, int p3, bool p4, string p5)
+        public RETURN_CODE device_sendVivoCommandP2(int command, int subCommand, byte[] data, ref byte[] response, string ident) => Vivo(ident, command, subCommand, data, ref response);
+        public RETURN_CODE device_sendVivoCommandP2_ext(byte command, byte subCommand, byte[] data, ref byte[] response, int timeout, bool noResponse, string ident) => Vivo(ident, command, subCommand, data, ref response);
+        public RETURN_CODE device_sendVivoCommandP3_ext(byte command, byte subCommand, byte[] data, ref byte[] response, int timeout, bool noResponse, string ident) => Vivo(ident, command, subCommand, data, ref response);
+        public RETURN_CODE device_sendVivoCommandP4_ext(byte command, byte subCommand, byte[] data, ref byte[] response, int timeout, bool noResponse, string ident) => Vivo(ident, command, subCommand, data, ref response);
+        public RETURN_CODE device_sendDataCommand(string command, bool option, ref byte[] response) => device_sendDataCommand_ext(command, option, ref response, 0, false, "");
+        public RETURN_CODE device_sendDataCommand_ext(string command, bool option, ref byte[] response, int timeout, bool noResponse, string ident)
         {
-            var rc = Cmd(p5, K("DataCommand", Common.getByteArray(p0)), 1, out var v);
-            p2 = To<byte[]>(At(v, 0));
+            var rc = Cmd(ident, K("DataCommand", Common.getByteArray(command)), 1, out var v);
+            response = To<byte[]>(At(v, 0));
             // a reader with nothing to say lets the caller's timeout run out (unless no response is expected)
-            if (rc == OK && v == null && p3 > 0 && !p4) { System.Threading.Thread.Sleep(p3); rc = RETURN_CODE.RETURN_CODE_NO_DATA; }
+            if (rc == OK && v == null && timeout > 0 && !noResponse) { System.Threading.Thread.Sleep(timeout); rc = RETURN_CODE.RETURN_CODE_NO_DATA; }
             return rc;
         }
 
         // Files: "file:<path>" holds {size, time}.
         static string FileKey(string dir, string name, bool sd) => "file:" + (sd ? "sd/" : "") + Path.Combine(dir ?? "", name ?? "").Replace('\\', '/').TrimStart('/');
-        public RETURN_CODE device_transferFile(string p0, byte[] p1, bool p2, string p3) => Progress(p3, "device_transferFile", p1, FIRMWARE_TYPE.FIRMWARE_UNASSIGNED, Transfer.File, r => r.memory[FileKey("", p0, p2)] = new JObject { ["size"] = p1.Length, ["time"] = DateTime.Now.ToString("yyyyMMddHHmmss") });
-        public RETURN_CODE device_deleteFile(string p0, bool p1, string p2) => On(p2, r => r.memory.Remove(FileKey("", p0, p1)) ? OK : RETURN_CODE.RETURN_CODE_NO_DATA);
-        public RETURN_CODE device_queryFile(string p0, string p1, bool p2, ref bool p3, ref string p4, ref int p5, string p6)
+        public RETURN_CODE device_transferFile(string fileName, byte[] data, bool sdCard, string ident) => Progress(ident, "device_transferFile", data, FIRMWARE_TYPE.FIRMWARE_UNASSIGNED, Transfer.File, r => r.memory[FileKey("", fileName, sdCard)] = new JObject { ["size"] = data.Length, ["time"] = DateTime.Now.ToString("yyyyMMddHHmmss") });
+        public RETURN_CODE device_deleteFile(string fileName, bool sdCard, string ident) => On(ident, r => r.memory.Remove(FileKey("", fileName, sdCard)) ? OK : RETURN_CODE.RETURN_CODE_NO_DATA);
+        public RETURN_CODE device_queryFile(string directory, string fileName, bool sdCard, ref bool exists, ref string time, ref int size, string ident)
         {
             JToken f = null;
-            var rc = On(p6, r => { f = r.memory[FileKey(p0, p1, p2)]?.DeepClone(); return OK; });
-            p3 = f != null;
-            if (f != null) { p4 = (string)f["time"]; p5 = (int)f["size"]; }
+            var rc = On(ident, r => { f = r.memory[FileKey(directory, fileName, sdCard)]?.DeepClone(); return OK; });
+            exists = f != null;
+            if (f != null) { time = (string)f["time"]; size = (int)f["size"]; }
             return rc;
         }
-        public RETURN_CODE device_listDirectory(object p0, bool p1, bool p2, ref string p3, string p4)
+        public RETURN_CODE device_listDirectory(object directory, bool option, bool sdCard, ref string files, string ident)
         {
-            string prefix = FileKey(p0 as string, "", p2);
+            string prefix = FileKey(directory as string, "", sdCard);
             string list = null;
-            var rc = On(p4, r => { list = string.Join(",", r.memory.Properties().Select(p => p.Name).Where(n => n.StartsWith(prefix) && (p2 || !n.StartsWith("file:sd/"))).Select(n => n.Substring(prefix.Length))); return OK; });
-            p3 = list ?? p3;
+            var rc = On(ident, r => { list = string.Join(",", r.memory.Properties().Select(p => p.Name).Where(n => n.StartsWith(prefix) && (sdCard || !n.StartsWith("file:sd/"))).Select(n => n.Substring(prefix.Length))); return OK; });
+            files = list ?? files;
             return rc;
         }
 
@@ -165,13 +165,13 @@ namespace IDTechSDK
             return OK;
         });
         static byte[] ReadFile(string path) => path != null && File.Exists(path) ? File.ReadAllBytes(path) : null;
-        public RETURN_CODE device_updateFirmware(byte[] p0, string p1, int p2, object p3, string p4) => Progress(p4, "device_updateFirmware", p0, FIRMWARE_TYPE.DEVICE_APP, Transfer.Firmware);
-        public RETURN_CODE device_updateDeviceFirmware(byte[] p0, string p1) => Progress(p1, "device_updateDeviceFirmware", p0, FIRMWARE_TYPE.DEVICE_APP, Transfer.Firmware);
-        public RETURN_CODE device_updateFirmwareType(FIRMWARE_TYPE p0, byte[] p1, string p2) => Progress(p2, "device_updateFirmwareType", p1, p0, Transfer.Firmware);
-        public RETURN_CODE device_updateFirmwareFromZip(byte[] p0, string p1) => Progress(p1, "device_updateFirmwareFromZip", p0, FIRMWARE_TYPE.DEVICE_APP, Transfer.Zip);
-        public RETURN_CODE device_updateDeviceFromManifest(string p0, string p1) => Progress(p1, "device_updateDeviceFromManifest", ReadFile(p0), FIRMWARE_TYPE.DEVICE_APP, Transfer.Zip);
-        public RETURN_CODE device_updateFirmwareIP(string p0, int p1, FirmwareUpdateCallback p2, string p3) => Progress(p3, "device_updateFirmwareIP", ReadFile(p0), FIRMWARE_TYPE.DEVICE_APP, Transfer.Callback, null, p2);
-        public RETURN_CODE device_rrcDownloadApp(string p0, byte[] p1, string p2) => Progress(p2, "device_rrcDownloadApp", p1, FIRMWARE_TYPE.DEVICE_APP, Transfer.File, r => r.memory[K("device_rrcApp", p0)] = p1.Length);
+        public RETURN_CODE device_updateFirmware(byte[] firmware, string fileName, int value, object signature, string ident) => Progress(ident, "device_updateFirmware", firmware, FIRMWARE_TYPE.DEVICE_APP, Transfer.Firmware);
+        public RETURN_CODE device_updateDeviceFirmware(byte[] firmware, string ident) => Progress(ident, "device_updateDeviceFirmware", firmware, FIRMWARE_TYPE.DEVICE_APP, Transfer.Firmware);
+        public RETURN_CODE device_updateFirmwareType(FIRMWARE_TYPE type, byte[] firmware, string ident) => Progress(ident, "device_updateFirmwareType", firmware, type, Transfer.Firmware);
+        public RETURN_CODE device_updateFirmwareFromZip(byte[] zip, string ident) => Progress(ident, "device_updateFirmwareFromZip", zip, FIRMWARE_TYPE.DEVICE_APP, Transfer.Zip);
+        public RETURN_CODE device_updateDeviceFromManifest(string fileName, string ident) => Progress(ident, "device_updateDeviceFromManifest", ReadFile(fileName), FIRMWARE_TYPE.DEVICE_APP, Transfer.Zip);
+        public RETURN_CODE device_updateFirmwareIP(string fileName, int value, FirmwareUpdateCallback callback, string ident) => Progress(ident, "device_updateFirmwareIP", ReadFile(fileName), FIRMWARE_TYPE.DEVICE_APP, Transfer.Callback, null, callback);
+        public RETURN_CODE device_rrcDownloadApp(string appName, byte[] data, string ident) => Progress(ident, "device_rrcDownloadApp", data, FIRMWARE_TYPE.DEVICE_APP, Transfer.File, r => r.memory[K("device_rrcApp", appName)] = data.Length);
 
         // Configuration (ViVOconfig): writes keep the file under "device_Configuration"; verify compares; read copies it to memory.
         RETURN_CODE Configure(string ident, byte[] bytes, VC_OPERATION_TYPE op) => bytes == null ? RETURN_CODE.RETURN_CODE_INVALID_ARG : On(ident, r =>
@@ -185,20 +185,20 @@ namespace IDTechSDK
             Sim.Post(r, DeviceState.DV_UPLOAD_MESSAGE, Encoding.UTF8.GetBytes(errorCode.getErrorString(rc) + "\r\n"), null, null, rc);
             return OK;
         });
-        public RETURN_CODE device_sendConfiguration(string p0, VC_OPERATION_TYPE p1, bool p2, string p3, bool p4) => Configure(p3, ReadFile(p0), p1);
-        public RETURN_CODE device_sendConfigurationFromZip(byte[] p0, string p1, VC_OPERATION_TYPE p2, bool p3, string p4, bool p5) => Configure(p4, p0, p2);
-        public RETURN_CODE device_readConfigurationToMemory(string p0, InstallRules p1, List<DeviceCommand> p2, string p3, bool p4) => On(p3, r =>
+        public RETURN_CODE device_sendConfiguration(string fileName, VC_OPERATION_TYPE operation, bool abort, string ident, bool option) => Configure(ident, ReadFile(fileName), operation);
+        public RETURN_CODE device_sendConfigurationFromZip(byte[] zip, string fileName, VC_OPERATION_TYPE operation, bool abort, string ident, bool option) => Configure(ident, zip, operation);
+        public RETURN_CODE device_readConfigurationToMemory(string memo, InstallRules rules, List<DeviceCommand> commands, string ident, bool option) => On(ident, r =>
         {
             var cfg = r.memory["device_Configuration"];
             var rc = cfg == null ? RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_FAILED : RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_SUCCESS;
             if (cfg != null) r.memory["device_ConfigurationFromMemory"] = cfg.DeepClone();
-            Log(r, "device_readConfigurationToMemory", p0, p1);
+            Log(r, "device_readConfigurationToMemory", memo, rules);
             Sim.Post(r, DeviceState.DV_UPLOAD_MESSAGE, Encoding.UTF8.GetBytes(errorCode.getErrorString(rc) + "\r\n"), null, null, rc);
             return OK;
         });
 
         // The reader's log ("device_log"), handed to the given callback.
-        public RETURN_CODE device_logRead(LogReadCallback p0, string p1) => On(p1, r => { if (r.memory["device_log"] is JToken l) { string s = (string)l, k = r.ident; Sim.Queue(() => p0?.Invoke(s, k)); return OK; } return RETURN_CODE.RETURN_CODE_NO_DATA; });
-        public RETURN_CODE device_logClear(string p0) => Del(p0, "device_log", false);
+        public RETURN_CODE device_logRead(LogReadCallback callback, string ident) => On(ident, r => { if (r.memory["device_log"] is JToken l) { string s = (string)l, k = r.ident; Sim.Queue(() => callback?.Invoke(s, k)); return OK; } return RETURN_CODE.RETURN_CODE_NO_DATA; });
+        public RETURN_CODE device_logClear(string ident) => Del(ident, "device_log", false);
     }
 }
