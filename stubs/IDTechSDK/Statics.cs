@@ -22,7 +22,7 @@ namespace IDTechSDK
 
         public static string SDK_Version() => "stand-in " + typeof(IDT_Device).Assembly.GetName().Version;
 
-        public static RETURN_CODE setCallbackIP(SDKMessageCallback p0, string p1) { Sim.callback = p0; return OK; }
+        public static RETURN_CODE setCallbackIP(SDKMessageCallback callback, string ident) { Sim.callback = callback; return OK; }
 
         /// <summary>Reports every attached reader as Connected, from the stand-in's own thread.</summary>
         public static RETURN_CODE startUSBMonitoring()
@@ -38,43 +38,43 @@ namespace IDTechSDK
         }
 
         static byte[] encodeConnectionInfo(connectionInfo c) => Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(c));
-        public static connectionInfo decodeConnectionInfo(byte[] p0) => p0 == null || p0.Length == 0 ? null : JsonConvert.DeserializeObject<connectionInfo>(Encoding.UTF8.GetString(p0));
+        public static connectionInfo decodeConnectionInfo(byte[] data) => data == null || data.Length == 0 ? null : JsonConvert.DeserializeObject<connectionInfo>(Encoding.UTF8.GetString(data));
 
         public static IDT_DEVICE_Types getDeviceType() => Sim.Find("")?.type ?? default(IDT_DEVICE_Types);
         public static DEVICE_INTERFACE_Types getConnectionType() => Enum.TryParse((string)Sim.Find("")?.memory["connectionType"], out DEVICE_INTERFACE_Types t) ? t : default(DEVICE_INTERFACE_Types);
         public static DEVICE_PROTOCOL_Types getProtocolType() => Enum.TryParse((string)Sim.Find("")?.memory["protocolType"], out DEVICE_PROTOCOL_Types t) ? t : default(DEVICE_PROTOCOL_Types);
 
-        public static RETURN_CODE calcNextITP(bool p0, string p1) => SharedController.Do(p1, "calcNextITP", p0);
-        public static RETURN_CODE calcNextNGA(bool p0, string p1) => SharedController.Do(p1, "calcNextNGA", p0);
-        public static RETURN_CODE device_wakeDevice(string p0, string p1) => Keep("device_wakeDevice", new[] { p0, p1 });
-        public static RETURN_CODE emv_allowFallback(bool p0, string p1) => SharedController.Put(p1, "emv_allowFallback", p0);
-        public static RETURN_CODE emv_autoAuthenticate(bool p0, string p1) => SharedController.Put(p1, "emv_autoAuthenticate", p0);
-        public static RETURN_CODE emv_forceOnline(bool p0, string p1) => SharedController.Put(p1, "emv_forceOnline", p0);
-        public static RETURN_CODE getRKI_URL(ref string p0, string p1) { lock (settings) { if (!settings.TryGetValue("RKI_URL", out object v)) return RETURN_CODE.RETURN_CODE_NO_DATA; p0 = (string)v; } return OK; }
-        public static RETURN_CODE setRKI_URL(string p0, string p1) => Keep("RKI_URL", p0);
-        public static RETURN_CODE setdelay9003Read(string p0, int p1) => Keep("delay9003Read:" + p0, p1);
-        public static RETURN_CODE setdelayRead(string p0, int p1) => Keep("delayRead:" + p0, p1);
-        public static RETURN_CODE setdelayWrite(string p0, int p1) => Keep("delayWrite:" + p0, p1);
-        public static RETURN_CODE hasUI(bool p0) => Keep("hasUI", p0);
+        public static RETURN_CODE calcNextITP(bool isItp, string ident) => SharedController.Do(ident, "calcNextITP", isItp);
+        public static RETURN_CODE calcNextNGA(bool isNga, string ident) => SharedController.Do(ident, "calcNextNGA", isNga);
+        public static RETURN_CODE device_wakeDevice(string macAddress, string ipAddress) => Keep("device_wakeDevice", new[] { macAddress, ipAddress });
+        public static RETURN_CODE emv_allowFallback(bool enable, string ident) => SharedController.Put(ident, "emv_allowFallback", enable);
+        public static RETURN_CODE emv_autoAuthenticate(bool enable, string ident) => SharedController.Put(ident, "emv_autoAuthenticate", enable);
+        public static RETURN_CODE emv_forceOnline(bool enable, string ident) => SharedController.Put(ident, "emv_forceOnline", enable);
+        public static RETURN_CODE getRKI_URL(ref string url, string ident) { lock (settings) { if (!settings.TryGetValue("RKI_URL", out object v)) return RETURN_CODE.RETURN_CODE_NO_DATA; url = (string)v; } return OK; }
+        public static RETURN_CODE setRKI_URL(string url, string ident) => Keep("RKI_URL", url);
+        public static RETURN_CODE setdelay9003Read(string ident, int delay) => Keep("delay9003Read:" + ident, delay);
+        public static RETURN_CODE setdelayRead(string ident, int delay) => Keep("delayRead:" + ident, delay);
+        public static RETURN_CODE setdelayWrite(string ident, int delay) => Keep("delayWrite:" + ident, delay);
+        public static RETURN_CODE hasUI(bool hasUi) => Keep("hasUI", hasUi);
         public static bool isClientSDK() => false;
         public static int lastExtendedErrorCode() { lock (settings) return settings.TryGetValue("lastExtendedErrorCode", out object v) ? (int)v : 0; }
-        public static string getlastErrorString(string p0) { lock (settings) return settings.TryGetValue("lastErrorString", out object v) ? (string)v : ""; }
+        public static string getlastErrorString(string ident) { lock (settings) return settings.TryGetValue("lastErrorString", out object v) ? (string)v : ""; }
 
         // IP sockets: the stand-in opens none; addresses are only stored.
-        public static RETURN_CODE ip_closeSocket(string p0, IDT_DEVICE_Types p1, DEVICE_PROTOCOL_Types p2) { lock (settings) settings.Remove("socket:" + p0); return OK; }
+        public static RETURN_CODE ip_closeSocket(string ident, IDT_DEVICE_Types type, DEVICE_PROTOCOL_Types protocol) { lock (settings) settings.Remove("socket:" + ident); return OK; }
         public static List<string> ip_getSocketList() { lock (settings) return settings.Keys.Where(k => k.StartsWith("socket:")).Select(k => k.Substring(7)).ToList(); }
-        public static bool ip_isConnected(string p0, int p1) { lock (settings) return settings.ContainsKey("socket:" + p0); }
+        public static bool ip_isConnected(string ident, int value) { lock (settings) return settings.ContainsKey("socket:" + ident); }
         /// <summary>Fills fastEMV from the record's unencrypted tags (tag=value lines); false when there are none.</summary>
-        public bool createFastEMVData(ref IDTTransactionData p0, string p1)
+        public bool createFastEMVData(ref IDTTransactionData cardData, string ident)
         {
-            if (p0?.emv_unencryptedTags == null || p0.emv_unencryptedTags.Length == 0) return false;
-            p0.fastEMV = string.Join("\n", Common.processTLVUnencrypted(p0.emv_unencryptedTags, false).Select(kv => kv.Key + "=" + kv.Value));
+            if (cardData?.emv_unencryptedTags == null || cardData.emv_unencryptedTags.Length == 0) return false;
+            cardData.fastEMV = string.Join("\n", Common.processTLVUnencrypted(cardData.emv_unencryptedTags, false).Select(kv => kv.Key + "=" + kv.Value));
             return true;
         }
 
         /// <summary>Connects to the attached readers whose ident is an IP address (the stand-in's list of IP devices).</summary>
         public RETURN_CODE ip_autoConnectToSocket() { foreach (var r in Sim.Readers.Where(r => System.Net.IPAddress.TryParse(r.ident, out _))) Keep("socket:" + r.ident, true); return Keep("ip_autoConnectToSocket", true); }
-        public RETURN_CODE ip_monitorSocketConnectionStatus(bool p0, bool p1, int p2, int p3) => Keep("ip_monitorSocketConnectionStatus", new object[] { p0, p1, p2, p3 });
+        public RETURN_CODE ip_monitorSocketConnectionStatus(bool enable, bool option, int value1, int value2) => Keep("ip_monitorSocketConnectionStatus", new object[] { enable, option, value1, value2 });
     }
 
     public static class ICCVOLTAGE
