@@ -1,15 +1,10 @@
 namespace USDKDemo
 {
     using IDTechSDK;
-    using NStack;
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.Drawing;
-    using System.IO.Ports;
-    using System.Net.Http;
     using System.Reflection;
-    using System.Runtime.InteropServices.ComTypes;
     using System.Text;
     using Terminal.Gui;
     using Color = System.Drawing.Color;

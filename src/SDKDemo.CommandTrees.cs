@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using IDTechSDK;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
 using Terminal.Gui;
 using static IDTechSDK.IDT_Device;
 namespace USDKDemo

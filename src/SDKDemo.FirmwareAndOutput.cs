@@ -2,20 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Drawing;
-using TG = Terminal.Gui;
 using IDTechSDK;
 using static IDTechSDK.errorCode;
 using static IDTechSDK.IDT_Device;
 using static IDTechSDK.Common;
-using System.Net.Http.Json;
-using System.Xml.Linq;
-using System.Linq;
-using System.Dynamic;
-using NStack;
-using System.Net.Sockets;
 using System.IO;
-using System.Security.Cryptography;
-using System.Net.Http;
 
 
 namespace USDKDemo

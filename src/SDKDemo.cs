@@ -3,10 +3,6 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using System.Threading;
-using System.Net.Sockets;
-using System.Net.NetworkInformation;
-using System.Security;
-using System.Security.Cryptography.X509Certificates;
 
 namespace USDKDemo
 {
