@@ -19,7 +19,7 @@ namespace USDKDemo
 
             RETURN_CODE rt = IDT_Device.SharedController.msr_getFunctionStatus(ref enabled, ref buffMode, ref listenerEnabled, ident);
 
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (enabled == true)
                     tbOutputAppendText("MSR Reader " + (enabled ? "Enabled " : "Disabled ") + (buffMode ? "Buffer Mode " : "Auto Mode ") + (listenerEnabled ? " with Notification." : " without Notification.") + "\r\n", ident);
@@ -40,7 +40,7 @@ namespace USDKDemo
             bool btnSetmsrchecked = Controls.checkBoxEncryptControlMSR.Checked;
             bool btnSetemvchecked = Controls.checkBoxEncryptControlEMV.Checked;
             RETURN_CODE rt = IDT_Device.SharedController.config_setEncryptionControl(btnSetmsrchecked, btnSetemvchecked, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set Encryption Control successfully" + "\r\n", ident);
             }
@@ -58,7 +58,7 @@ namespace USDKDemo
 			bool enabled_emv = false;
 
 			RETURN_CODE rt = IDT_Device.SharedController.config_getEncryptionControl(ref enabled_msr, ref enabled_emv, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Encryption Control Status: " + (enabled_msr ? "MSR: ON " : "MSR: OFF ") + (enabled_emv ? "ICC: ON " : "ICC: OFF ") + "\r\n", ident);
 			}
@@ -333,7 +333,7 @@ namespace USDKDemo
                     byte[] trx = File.ReadAllBytes(app1);
 
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_APP, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("App update successful...\r\n", ident);
                     else
                     {
@@ -351,7 +351,7 @@ namespace USDKDemo
                     byte[] trx = File.ReadAllBytes(app2);
 
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_APP, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("App update successful...\r\n", ident);
                     else
                     {
@@ -369,7 +369,7 @@ namespace USDKDemo
                     byte[] trx = File.ReadAllBytes(app3);
 
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_APP, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("App update successful...\r\n", ident);
                     else
                     {
@@ -393,7 +393,7 @@ namespace USDKDemo
                     SetOutputText("Downloading SDK. " + sdk1 + ". Please Wait", ident);
                     byte[] trx = File.ReadAllBytes(sdk1);
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_SRED, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("SDK update successful...\r\n", ident);
                     else
                     {
@@ -407,7 +407,7 @@ namespace USDKDemo
                     SetOutputText("Downloading SDK. " + sdk2 + ". Please Wait", ident);
                     byte[] trx = File.ReadAllBytes(sdk2);
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_SRED, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("SDK update successful...\r\n", ident);
                     else
                     {
@@ -421,7 +421,7 @@ namespace USDKDemo
                     SetOutputText("Downloading SDK. " + sdk3 + ". Please Wait", ident);
                     byte[] trx = File.ReadAllBytes(sdk3);
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_SRED, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("SDK update successful...\r\n", ident);
                     else
                     {
@@ -609,7 +609,7 @@ namespace USDKDemo
 
 
             RETURN_CODE rt = IDT_Device.SharedController.device_getRKIStatus(isProduction, multiKey, ref infoString, ref rkiInfo, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (infoString == null || infoString.Length == 0)
                     infoString = "No value returned";
@@ -629,7 +629,7 @@ namespace USDKDemo
             int val = 0;
 
             RETURN_CODE rt = IDT_Device.SharedController.device_getPIPMode(ref val, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (val == 0) SetOutputText("PIP is in HID Mode-\r\n", ident);
                 if (val == 1) SetOutputText("PIP is in KB Mode-\r\n", ident);
@@ -649,7 +649,7 @@ namespace USDKDemo
         {
             string ident = getIdentValue();
             RETURN_CODE rt = IDT_Device.SharedController.device_setPIPMode(val, ref ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 ident = getIdentValue();
                 if (val == 0) tbOutputAppendText(" Enter into  HID Mode successful.\r\n", ident);
