@@ -4,7 +4,6 @@ namespace USDKDemo
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using System.Reflection;
     using System.Text;
     using Terminal.Gui;
     using Color = System.Drawing.Color;
@@ -25,24 +24,24 @@ namespace USDKDemo
             }
             if (cardData.Event == EVENT_TRANSACTION_DATA_Types.EVENT_TRANSACTION_PIN_DATA)
             {
-                this.SetOutputText("PIN Data received:\r\n", ident, new Color?(color_success));
+                this.SetOutputText("PIN Data received:\r\n", ident, color_success);
                 if ((cardData.pin_KSN != null) && (cardData.pin_KSN.Length > 0))
                 {
-                    this.SetOutputText("KSN: " + cardData.pin_KSN + "\r\n", ident, new Color?(color_success));
+                    this.SetOutputText("KSN: " + cardData.pin_KSN + "\r\n", ident, color_success);
                 }
                 if ((cardData.pin_pinblock != null) && (cardData.pin_pinblock.Length > 0))
                 {
-                    this.SetOutputText("PINBLOCK: " + cardData.pin_pinblock + "\r\n", ident, new Color?(color_success));
+                    this.SetOutputText("PINBLOCK: " + cardData.pin_pinblock + "\r\n", ident, color_success);
                 }
                 if ((cardData.pin_KeyEntry != null) && (cardData.pin_KeyEntry.Length > 0))
                 {
-                    this.SetOutputText("Key Entry: " + cardData.pin_KeyEntry + "\r\n", ident, new Color?(color_success));
+                    this.SetOutputText("Key Entry: " + cardData.pin_KeyEntry + "\r\n", ident, color_success);
                 }
                 return;
             }
             if ((cardData.Event == EVENT_TRANSACTION_DATA_Types.EVENT_TRANSACTION_DATA_CARD_DATA) && (cardData.msr_rawData != null))
             {
-                this.SetOutputText("Raw Data (HEX): \r\n" + Common.getHexStringFromBytes(cardData.msr_rawData) + "\r\n", ident, new Color?(color_success));
+                this.SetOutputText("Raw Data (HEX): \r\n" + Common.getHexStringFromBytes(cardData.msr_rawData) + "\r\n", ident, color_success);
             }
             if (cardData.captured_KSN != null)
             {
@@ -431,7 +430,7 @@ namespace USDKDemo
                         break;
                 }
             }
-            this.SetOutputText(str, ident, new Color?(color_success));
+            this.SetOutputText(str, ident, color_success);
             str = "";
             byte[] captureData = new byte[0];
             this.clearCallbackData(ref captureData, ref cardData);
@@ -456,7 +455,7 @@ namespace USDKDemo
             RETURN_CODE rc = IDT_Device.SharedController.device_getVersions(ref spectrumInfo, ident);
             if ((rc != RETURN_CODE.RETURN_CODE_EXE_SUCCESS) || (spectrumInfo == null))
             {
-                this.tbOutputAppendText("Get Version Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, new Color?(color_error));
+                this.tbOutputAppendText("Get Version Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
                 return;
             }
@@ -492,7 +491,6 @@ namespace USDKDemo
 		
 		private void btnDeviceTree_Click(bool isDeviceTree, string model="")
         {
-            var method = MethodBase.GetCurrentMethod();
             string ident = getIdentValue();
             string deviceTreeVer = "";
             RETURN_CODE rc = IDT_Device.SharedController.device_getDeviceTreeVersion(ref deviceTreeVer, isDeviceTree, ident);
@@ -509,14 +507,13 @@ namespace USDKDemo
             }
             else
             {
-                this.tbOutputAppendText("Get Device Tree Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, new Color?(color_error));
+                this.tbOutputAppendText("Get Device Tree Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
         }
 
         private void btnFirmware_Click(object sender, System.EventArgs e)
         {
-            var method = MethodBase.GetCurrentMethod();
             string ident = getIdentValue();
             string deviceFirmwareVer = "";
             RETURN_CODE rc = IDT_Device.SharedController.device_getFirmwareVersion(ref deviceFirmwareVer, ident);
@@ -526,7 +523,7 @@ namespace USDKDemo
             }
             else
             {
-                this.tbOutputAppendText("Get Firmware Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, new Color?(color_error));
+                this.tbOutputAppendText("Get Firmware Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
         }
@@ -542,7 +539,7 @@ namespace USDKDemo
             }
             else
             {
-                this.tbOutputAppendText("Get Bootloader Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, new Color?(color_error));
+                this.tbOutputAppendText("Get Bootloader Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
 		}
@@ -551,7 +548,7 @@ namespace USDKDemo
         private void bootloader1050_Click(object sender, System.EventArgs e)
         {
             string gen = "RT1050";
-            if ((currentFlags != null) && (currentFlags.Gen == ((ushort)3)))
+            if ((currentFlags != null) && (currentFlags.Gen == 3))
             {
                 gen = "RT1052";
             }
@@ -564,7 +561,7 @@ namespace USDKDemo
             }
             else
             {
-                this.tbOutputAppendText("Get " + gen+" Bootloader Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, new Color?(color_error));
+                this.tbOutputAppendText("Get " + gen+" Bootloader Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
         }
@@ -574,7 +571,7 @@ namespace USDKDemo
             string ident = getIdentValue();
             string rt1050FirmwareVer = "";
             string gen = "RT1050";
-            if ((currentFlags != null) && (currentFlags.Gen == ((ushort)3)))
+            if ((currentFlags != null) && (currentFlags.Gen == 3))
             {
                 gen = "RT1052";
             }
@@ -585,7 +582,7 @@ namespace USDKDemo
             }
             else
             {
-                this.tbOutputAppendText("Get "+gen+"Firmware Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, new Color?(color_error));
+                this.tbOutputAppendText("Get "+gen+"Firmware Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
         }
@@ -643,7 +640,7 @@ namespace USDKDemo
             }
             else
             {
-                this.tbOutputAppendText("RKI Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, new Color?(color_error));
+                this.tbOutputAppendText("RKI Fail Error Code: 0x" + ((ushort)rc).ToString("X") + ": " + errorCode.getErrorString(rc) + "\r\n", ident, color_error);
                 checkLastExtendedErrorCode(ident);
             }
         }

@@ -172,7 +172,6 @@ namespace USDKDemo
 
         void buildVP8800Tree(IDT_Device.connectionInfo flags)
         {
-            var sel = SDKDemoTerminalApp.sel;
 
 
             loadCommandTree(IDT_DEVICE_Types.IDT_DEVICE_VP8800, flags.isAlternate );

@@ -435,7 +435,7 @@ namespace USDKDemo
         (dataType != FIRMWARE_TYPE.BOOTLOADER_UNIFIED) &&
         (dataType != FIRMWARE_TYPE.BOOTLOADER_UNIFIED_TREE) &&
         (dataType != FIRMWARE_TYPE.BOOTLOADER_UNIFIED_PRJ) &&
-        (((int)dataType < (int)FIRMWARE_TYPE.EMV_CTL2_KERNEL) || ((int)dataType > (int)FIRMWARE_TYPE.ADF_APP_KERNEL)))
+        ((dataType < FIRMWARE_TYPE.EMV_CTL2_KERNEL) || (dataType > FIRMWARE_TYPE.ADF_APP_KERNEL)))
             {
                 tbOutputAppendText("Invalid type selected\r\n", ident);
                 return;

@@ -734,7 +734,7 @@ namespace USDKDemo
                 case DeviceState.SIGNATURE:
                     SetOutputText(" Signature\n", ident);
                     System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                    ms.Write(data, 0, Convert.ToInt32(data.Length));
+                    ms.Write(data, 0, data.Length);
                     try
                     {
                         ms.Dispose();
@@ -839,7 +839,7 @@ namespace USDKDemo
 
                             tbOutputAppendText(null, ident);
                         
-                            int pct = (int)(((float)chunk / (float)chunktotal) * 100);
+                            int pct = (int)(((float)chunk / chunktotal) * 100);
                             if (pct > lastPercent)
                             {
                                 lastPercent = pct;
