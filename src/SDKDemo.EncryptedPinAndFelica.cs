@@ -332,16 +332,16 @@ namespace USDKDemo
 
             string inputResult = "";
             string amounttmpstr = null;
-            string tmpEMV = null;
+            string currencySymbol = null;
             inputResult = InputBox("Please enter amount to display without currency symbol. Will use $", "Amount", "1.00", -1, -1, 1, "Prompt Debit/Credit", 1, 1);
             if (inputResult.Equals("BYPASS")) return;
             if (inputResult.Length > 0)
             {
-                tmpEMV = '$'.ToString();
+                currencySymbol = '$'.ToString();
 
                 amounttmpstr = inputResult;
             }
-            RETURN_CODE rt = IDT_Device.SharedController.pin_promptCreditDebit(tmpEMV, amounttmpstr, 20, identValue);
+            RETURN_CODE rt = IDT_Device.SharedController.pin_promptCreditDebit(currencySymbol, amounttmpstr, 20, identValue);
 
             if (rt == RETURN_CODE.XST_SUCCESS)
             {

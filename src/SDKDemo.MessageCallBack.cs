@@ -713,8 +713,8 @@ namespace USDKDemo
                     }
                     if (data.Length == 1)
                     {
-                        string temp = System.Text.Encoding.ASCII.GetString(data);
-                        SetOutputText(" PINPad Key <" + temp + "> was pressed\n", ident);
+                        string pressedKey = System.Text.Encoding.ASCII.GetString(data);
+                        SetOutputText(" PINPad Key <" + pressedKey + "> was pressed\n", ident);
                     }
                     break;
 
@@ -1002,13 +1002,13 @@ namespace USDKDemo
                     break;
 
 				case DeviceState.DEVICE_LONG_PRESS_EVENT:
-					byte ar = data[2];
+					byte area = data[2];
 
 					UInt16 longPressScreenId = (UInt16)((data[0] * 256) + data[1]);
 					SetOutputText("Long Press, Screen ID: " + longPressScreenId + "\r\n", ident);
-					if (ar == 0)
+					if (area == 0)
 						SetOutputText("Top Left Area\r\n", ident);
-					if (ar == 1)
+					if (area == 1)
 						SetOutputText("Top Right Area\r\n", ident);
 
 					break;

@@ -259,15 +259,15 @@ namespace USDKDemo
         ////////////////////
         void LoggingCallback(byte[] data, bool isOutgoing, DateTime timestamp, string ident)
         {
-            string s1 = timestamp.ToString("HH:mm:ss.fff") + "  ";
+            string timeText = timestamp.ToString("HH:mm:ss.fff") + "  ";
             System.Drawing.Color c = color_in;
-            string s2 = "IN: ";
+            string direction = "IN: ";
             if (isOutgoing)
             {
                 c = color_out;
-                s2 = "OUT: ";
+                direction = "OUT: ";
             }
-            SetOutputTextLog(s1 + s2 + IDTechSDK.Common.getHexStringFromBytes(data), c, ident);
+            SetOutputTextLog(timeText + direction + IDTechSDK.Common.getHexStringFromBytes(data), c, ident);
         }
 
 
