@@ -230,8 +230,8 @@ namespace USDKDemo
                 return;
             }
 
-            bool keyType = false;
-            keyType = input.Equals("2");        //2 = Production Keys, else Demo Keys
+            bool isProduction = false;
+            isProduction = input.Equals("2");        //2 = Production Keys, else Demo Keys
 
 
             if (skipCheck == false)
@@ -241,13 +241,13 @@ namespace USDKDemo
                 string resultMessageSelectable = null;
                 Dictionary<string, RKI_KEY_TYPE> selectableKeys = null;
                 tbOutputAppendText($"Checking server for available keys. Please wait...\r\n", ident);
-                if (IDT_Device.SharedController.device_getRKIStatus(keyType, false, ref resultMessage, ref activeKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
+                if (IDT_Device.SharedController.device_getRKIStatus(isProduction, false, ref resultMessage, ref activeKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
                 {
                     tbOutputAppendText($"Could not retrieve active key info from server\r\n", ident);
                     return;
                 }
 
-                if (IDT_Device.SharedController.device_getRKIStatus(keyType, true, ref resultMessageSelectable, ref selectableKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
+                if (IDT_Device.SharedController.device_getRKIStatus(isProduction, true, ref resultMessageSelectable, ref selectableKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
                 {
                     tbOutputAppendText($"Could not retrieve selectaable key info from server\r\n", ident);
                     return;

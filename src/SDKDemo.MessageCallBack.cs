@@ -585,8 +585,8 @@ namespace USDKDemo
                                         || cardData.Event == EVENT_TRANSACTION_DATA_Types.CTLS_PAYPASS
                                                 || cardData.Event == EVENT_TRANSACTION_DATA_Types.CTLS_PAYWAVE)
                                 {
-                                    bool ctlsPayWave = cardData.Event != EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
-                                    bool ctlsSwiped = cardData.Event == EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
+                                    bool isContactless = cardData.Event != EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
+                                    bool isSwiped = cardData.Event == EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
                                     if (cardData.Event != EVENT_TRANSACTION_DATA_Types.CTLS_PAYWAVE)
                                     {
                                         SoftwareController.MSR_LED_GREEN_SOLID();
@@ -603,16 +603,16 @@ namespace USDKDemo
                                         }
                                     }
                                     if (transactionResultCode == RETURN_CODE.EMV_GO_ONLINE
-                                       && ((ctlsPayWave && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
-                                                (ctlsSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK())))
+                                       && ((isContactless && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
+                                                (isSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK())))
                                     {
                                         btnOnlineOK(null, null, ident);
                                     }
                                     else
                                         if (cardData.isCTLS == 1)
                                     {
-                                        if ((ctlsPayWave && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
-                                            (ctlsSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK()))
+                                        if ((isContactless && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
+                                            (isSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK()))
                                         {
                                             approveOnline(ident);
                                         }
