@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using IDTechSDK;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
 using Terminal.Gui;
 using static IDTechSDK.IDT_Device;
 namespace USDKDemo
@@ -23,7 +19,7 @@ namespace USDKDemo
 
             RETURN_CODE rt = IDT_Device.SharedController.msr_getFunctionStatus(ref enabled, ref buffMode, ref listenerEnabled, ident);
 
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (enabled == true)
                     tbOutputAppendText("MSR Reader " + (enabled ? "Enabled " : "Disabled ") + (buffMode ? "Buffer Mode " : "Auto Mode ") + (listenerEnabled ? " with Notification." : " without Notification.") + "\r\n", ident);
@@ -44,7 +40,7 @@ namespace USDKDemo
             bool btnSetmsrchecked = Controls.checkBoxEncryptControlMSR.Checked;
             bool btnSetemvchecked = Controls.checkBoxEncryptControlEMV.Checked;
             RETURN_CODE rt = IDT_Device.SharedController.config_setEncryptionControl(btnSetmsrchecked, btnSetemvchecked, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set Encryption Control successfully" + "\r\n", ident);
             }
@@ -62,7 +58,7 @@ namespace USDKDemo
 			bool enabled_emv = false;
 
 			RETURN_CODE rt = IDT_Device.SharedController.config_getEncryptionControl(ref enabled_msr, ref enabled_emv, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Encryption Control Status: " + (enabled_msr ? "MSR: ON " : "MSR: OFF ") + (enabled_emv ? "ICC: ON " : "ICC: OFF ") + "\r\n", ident);
 			}
@@ -176,7 +172,6 @@ namespace USDKDemo
 
         void buildVP8800Tree(IDT_Device.connectionInfo flags)
         {
-            var sel = SDKDemoTerminalApp.sel;
 
 
             loadCommandTree(IDT_DEVICE_Types.IDT_DEVICE_VP8800, flags.isAlternate );
@@ -337,7 +332,7 @@ namespace USDKDemo
                     byte[] trx = File.ReadAllBytes(app1);
 
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_APP, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("App update successful...\r\n", ident);
                     else
                     {
@@ -355,7 +350,7 @@ namespace USDKDemo
                     byte[] trx = File.ReadAllBytes(app2);
 
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_APP, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("App update successful...\r\n", ident);
                     else
                     {
@@ -373,7 +368,7 @@ namespace USDKDemo
                     byte[] trx = File.ReadAllBytes(app3);
 
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_APP, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("App update successful...\r\n", ident);
                     else
                     {
@@ -397,7 +392,7 @@ namespace USDKDemo
                     SetOutputText("Downloading SDK. " + sdk1 + ". Please Wait", ident);
                     byte[] trx = File.ReadAllBytes(sdk1);
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_SRED, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("SDK update successful...\r\n", ident);
                     else
                     {
@@ -411,7 +406,7 @@ namespace USDKDemo
                     SetOutputText("Downloading SDK. " + sdk2 + ". Please Wait", ident);
                     byte[] trx = File.ReadAllBytes(sdk2);
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_SRED, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("SDK update successful...\r\n", ident);
                     else
                     {
@@ -425,7 +420,7 @@ namespace USDKDemo
                     SetOutputText("Downloading SDK. " + sdk3 + ". Please Wait", ident);
                     byte[] trx = File.ReadAllBytes(sdk3);
                     res = IDT_Device.SharedController.device_updateFirmwareType(FIRMWARE_TYPE.DEVICE_SRED, trx, ident);
-                    if ((int)res == 0)
+                    if (res == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                         tbOutputAppendText("SDK update successful...\r\n", ident);
                     else
                     {
@@ -613,7 +608,7 @@ namespace USDKDemo
 
 
             RETURN_CODE rt = IDT_Device.SharedController.device_getRKIStatus(isProduction, multiKey, ref infoString, ref rkiInfo, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (infoString == null || infoString.Length == 0)
                     infoString = "No value returned";
@@ -633,7 +628,7 @@ namespace USDKDemo
             int val = 0;
 
             RETURN_CODE rt = IDT_Device.SharedController.device_getPIPMode(ref val, ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (val == 0) SetOutputText("PIP is in HID Mode-\r\n", ident);
                 if (val == 1) SetOutputText("PIP is in KB Mode-\r\n", ident);
@@ -653,7 +648,7 @@ namespace USDKDemo
         {
             string ident = getIdentValue();
             RETURN_CODE rt = IDT_Device.SharedController.device_setPIPMode(val, ref ident);
-            if ((int)rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 ident = getIdentValue();
                 if (val == 0) tbOutputAppendText(" Enter into  HID Mode successful.\r\n", ident);

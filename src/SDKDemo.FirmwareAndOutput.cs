@@ -2,20 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Drawing;
-using TG = Terminal.Gui;
 using IDTechSDK;
 using static IDTechSDK.errorCode;
 using static IDTechSDK.IDT_Device;
 using static IDTechSDK.Common;
-using System.Net.Http.Json;
-using System.Xml.Linq;
-using System.Linq;
-using System.Dynamic;
-using NStack;
-using System.Net.Sockets;
 using System.IO;
-using System.Security.Cryptography;
-using System.Net.Http;
 
 
 namespace USDKDemo
@@ -239,8 +230,8 @@ namespace USDKDemo
                 return;
             }
 
-            bool keyType = false;
-            keyType = input.Equals("2");        //2 = Production Keys, else Demo Keys
+            bool isProduction = false;
+            isProduction = input.Equals("2");        //2 = Production Keys, else Demo Keys
 
 
             if (skipCheck == false)
@@ -250,13 +241,13 @@ namespace USDKDemo
                 string resultMessageSelectable = null;
                 Dictionary<string, RKI_KEY_TYPE> selectableKeys = null;
                 tbOutputAppendText($"Checking server for available keys. Please wait...\r\n", ident);
-                if (IDT_Device.SharedController.device_getRKIStatus(keyType, false, ref resultMessage, ref activeKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
+                if (IDT_Device.SharedController.device_getRKIStatus(isProduction, false, ref resultMessage, ref activeKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
                 {
                     tbOutputAppendText($"Could not retrieve active key info from server\r\n", ident);
                     return;
                 }
 
-                if (IDT_Device.SharedController.device_getRKIStatus(keyType, true, ref resultMessageSelectable, ref selectableKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
+                if (IDT_Device.SharedController.device_getRKIStatus(isProduction, true, ref resultMessageSelectable, ref selectableKeys, ident) != RETURN_CODE.DEVICE_SUCCESS)
                 {
                     tbOutputAppendText($"Could not retrieve selectaable key info from server\r\n", ident);
                     return;
@@ -444,7 +435,7 @@ namespace USDKDemo
         (dataType != FIRMWARE_TYPE.BOOTLOADER_UNIFIED) &&
         (dataType != FIRMWARE_TYPE.BOOTLOADER_UNIFIED_TREE) &&
         (dataType != FIRMWARE_TYPE.BOOTLOADER_UNIFIED_PRJ) &&
-        (((int)dataType < (int)FIRMWARE_TYPE.EMV_CTL2_KERNEL) || ((int)dataType > (int)FIRMWARE_TYPE.ADF_APP_KERNEL)))
+        ((dataType < FIRMWARE_TYPE.EMV_CTL2_KERNEL) || (dataType > FIRMWARE_TYPE.ADF_APP_KERNEL)))
             {
                 tbOutputAppendText("Invalid type selected\r\n", ident);
                 return;

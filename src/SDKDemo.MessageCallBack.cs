@@ -585,8 +585,8 @@ namespace USDKDemo
                                         || cardData.Event == EVENT_TRANSACTION_DATA_Types.CTLS_PAYPASS
                                                 || cardData.Event == EVENT_TRANSACTION_DATA_Types.CTLS_PAYWAVE)
                                 {
-                                    bool ctlsPayWave = cardData.Event != EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
-                                    bool ctlsSwiped = cardData.Event == EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
+                                    bool isContactless = cardData.Event != EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
+                                    bool isSwiped = cardData.Event == EVENT_TRANSACTION_DATA_Types.CARD_SWIPED;
                                     if (cardData.Event != EVENT_TRANSACTION_DATA_Types.CTLS_PAYWAVE)
                                     {
                                         SoftwareController.MSR_LED_GREEN_SOLID();
@@ -603,16 +603,16 @@ namespace USDKDemo
                                         }
                                     }
                                     if (transactionResultCode == RETURN_CODE.EMV_GO_ONLINE
-                                       && ((ctlsPayWave && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
-                                                (ctlsSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK())))
+                                       && ((isContactless && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
+                                                (isSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK())))
                                     {
                                         btnOnlineOK(null, null, ident);
                                     }
                                     else
                                         if (cardData.isCTLS == 1)
                                     {
-                                        if ((ctlsPayWave && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
-                                            (ctlsSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK()))
+                                        if ((isContactless && Controls.cbAutoCompleteCtls.Checked && !IDTechSDK.IDT_Device.isClientSDK()) ||
+                                            (isSwiped && Controls.cbAutoComplete.Checked && !IDTechSDK.IDT_Device.isClientSDK()))
                                         {
                                             approveOnline(ident);
                                         }
@@ -713,8 +713,8 @@ namespace USDKDemo
                     }
                     if (data.Length == 1)
                     {
-                        string temp = System.Text.Encoding.ASCII.GetString(data);
-                        SetOutputText(" PINPad Key <" + temp + "> was pressed\n", ident);
+                        string pressedKey = System.Text.Encoding.ASCII.GetString(data);
+                        SetOutputText(" PINPad Key <" + pressedKey + "> was pressed\n", ident);
                     }
                     break;
 
@@ -734,7 +734,7 @@ namespace USDKDemo
                 case DeviceState.SIGNATURE:
                     SetOutputText(" Signature\n", ident);
                     System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                    ms.Write(data, 0, Convert.ToInt32(data.Length));
+                    ms.Write(data, 0, data.Length);
                     try
                     {
                         ms.Dispose();
@@ -839,7 +839,7 @@ namespace USDKDemo
 
                             tbOutputAppendText(null, ident);
                         
-                            int pct = (int)(((float)chunk / (float)chunktotal) * 100);
+                            int pct = (int)(((float)chunk / chunktotal) * 100);
                             if (pct > lastPercent)
                             {
                                 lastPercent = pct;
@@ -1002,13 +1002,13 @@ namespace USDKDemo
                     break;
 
 				case DeviceState.DEVICE_LONG_PRESS_EVENT:
-					byte ar = data[2];
+					byte area = data[2];
 
 					UInt16 longPressScreenId = (UInt16)((data[0] * 256) + data[1]);
 					SetOutputText("Long Press, Screen ID: " + longPressScreenId + "\r\n", ident);
-					if (ar == 0)
+					if (area == 0)
 						SetOutputText("Top Left Area\r\n", ident);
-					if (ar == 1)
+					if (area == 1)
 						SetOutputText("Top Right Area\r\n", ident);
 
 					break;
