@@ -59,7 +59,7 @@ namespace USDKDemo
                 case "Get Bootloader Version": bootloader_Click(null, null); break;
                 case "Get 1050 Bootloader Version": bootloader1050_Click(null, null); break;
                 case "Get RT1050 Firmware Version": btnRT1050Firmware_Click(null, null); break;
-                case "Is IP Connected": button8_Click(null, null); break;
+                case "Is IP Connected": btnIsIPConnected_Click(null, null); break;
                 // Device housekeeping: reboot, power and poll modes
                 case "Enter Stop Mode": btnenterSleepMode_Click(null, null); break;
                 case "Set Sleep Mode": btnsetSleepMode_Click(null, null); break;
@@ -160,11 +160,11 @@ namespace USDKDemo
                 case "Set Wireless Work Mode": setWorkMode(); break;
                 case "Start Socket Monitor": startMonitor(); break;
                 case "Stop Socket Monitor": stopMonitor(); break;
-                case "  close": button5_Click(null, null); break;
-                case "Auto Connect To Socket": button6_Click(null, null); break;
-                case " standby": button9_Click(null, null); break;
-                case " mac": button10_Click(null, null); break;
-                case " Wake IP": button11_Click(null, null); break;
+                case "  close": btnCloseSocket_Click(null, null); break;
+                case "Auto Connect To Socket": btnAutoConnectToSocket_Click(null, null); break;
+                case " standby": btnEnterStandby_Click(null, null); break;
+                case " mac": btnWakeByMAC_Click(null, null); break;
+                case " Wake IP": btnWakeByIP_Click(null, null); break;
                 // MSR swipe and keyed capture
                 case "Auto Capture MSR On": btnAutoCaptureMSROn(null, null); break;
                 case "Auto Capture MSR Off": btnAutoCaptureMSROff(null, null); break;
@@ -530,7 +530,7 @@ namespace USDKDemo
                 case "Set UID": setUID(null, null); break;
                 case "Set Merchant Record": btnsetMerchantRecord(null, null); break;
                 case "Get Merchant Record": btngetMerchantRecord(null, null); break;
-                case "Parsomatic": button12_Click(null, null); break;
+                case "Parsomatic": btnOpenParsomatic_Click(null, null); break;
                 case "UniPay Script": btnUniPayScript(null, null); break;
                 case "Send Data Command": btnSendDataCommand_Click(null, null); break;
                 case "Arm To Read": ArmToRead(); break;

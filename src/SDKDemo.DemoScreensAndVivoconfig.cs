@@ -380,7 +380,7 @@ namespace USDKDemo
 
         }
 
-        private void button5_Click(object sender, EventArgs e)
+        private void btnCloseSocket_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             string ipAddress = this.currentIPAddress;
@@ -403,7 +403,7 @@ namespace USDKDemo
             IDT_Device.ip_closeSocket(add, IDT_DEVICE_Types.IDT_DEVICE_AUGUSTA_S3, DEVICE_PROTOCOL_Types.DEVICE_PROTOCOL_socket);
         }
 
-        private void button6_Click(object sender, EventArgs e)
+        private void btnAutoConnectToSocket_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             DialogResult result = MessageBox.Show("Would you like to scan for IP devices as listed in NEO2_Devices.xml?", "Scan for devices", MessageBoxButtons.YesNo);
@@ -416,7 +416,7 @@ namespace USDKDemo
 
         }
 
-        private void button8_Click(object sender, EventArgs e)
+        private void btnIsIPConnected_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             if (_ident.Length == 0)
@@ -441,7 +441,7 @@ namespace USDKDemo
 
         }
 
-        private void button9_Click(object sender, EventArgs e)
+        private void btnEnterStandby_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             string theIdent = this.currentIPAddress;
@@ -474,7 +474,7 @@ namespace USDKDemo
             }
         }
 
-        private void button10_Click(object sender, EventArgs e)
+        private void btnWakeByMAC_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
 
@@ -503,7 +503,7 @@ namespace USDKDemo
             }
         }
 
-        private void button11_Click(object sender, EventArgs e)
+        private void btnWakeByIP_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
 
@@ -534,7 +534,7 @@ namespace USDKDemo
             }
         }
 
-        private void button12_Click(object sender, EventArgs e)
+        private void btnOpenParsomatic_Click(object sender, EventArgs e)
         {
 
             if (MessageBox.Show("Open Fabrikam Parsomatic in Web Browser?", "Parsomatic", MessageBoxButtons.OKCancel) == DialogResult.OK)
