@@ -454,7 +454,7 @@ namespace USDKDemo
 
         }
 
-        private void btnSaveTermCTLS2_Click(object sender, EventArgs e)
+        private void btnTrySaveTermCTLS_Click(object sender, EventArgs e)
         {
             var identValue = getIdentValue();
 

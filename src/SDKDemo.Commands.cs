@@ -47,7 +47,7 @@ namespace USDKDemo
                 case "Get Certificate Type": certType(); break;
                 case "Get USB Bootloader": getUsbBootLoader(); break;
                 case "Get Drive Free Space": btnFreeSpace(null, null); break;
-                case "Check SDK Status": sdk(null, null); break;
+                case "Check SDK Status": btnCheckSDKStatus_Click(null, null); break;
                 case "Get EMV Config Check Value": btnGetConfigurationCV_Click(null, null); break;
                 case "Get DRS": btnGet_DRS_Click(null, null); break;
                 case "Self Check": btnSelfCheck_Click(null, null); break;
@@ -312,7 +312,7 @@ namespace USDKDemo
                 case "Try Save Terminal Data": btnSaveTerm2_Click(null, null); break;
                 case "Set Terminal Data": btnSaveTerm3_Click(null, null); break;
                 case "Save Terminal Data": btnSaveTerm_Click(null, null); break;
-                case "Try Save Terminal Data ": btnSaveTermCTLS2_Click(null, null); break;
+                case "Try Save Terminal Data ": btnTrySaveTermCTLS_Click(null, null); break;
                 case "Set Major Term Config": btnSaveMajorConfig_Click(null, null); break;
                 case "Get Major Term Config": btnGetMajorConfig_Click(null, null); break;
                 case "Save Terminal Data ": btnSaveTermCTLS_Click(null, null); break;
@@ -371,8 +371,8 @@ namespace USDKDemo
                 case "Custom Display Mode On": customdisplay(true); break;
                 case "Custom Display Mode Off": customdisplay(false); break;
                 case "Clear Line #": btnclearLineNumber_Click(null, null); break;
-                case "Clear Display": btnclearDisplay_Click2(null, null); break;
-                case "Clear All Lines": btnclearDisplay_Click(null, null); break;
+                case "Clear Display": btnclearDisplay_Click(null, null); break;
+                case "Clear All Lines": btnclearAllLines_Click(null, null); break;
                 case "Save Prompt": btnsavePrompt_Click(null, null); break;
                 case "Display Prompt": btndisplayPrompt_Click(null, null); break;
                 case "Display Message": btndisplayMessage_Click(null, null); break;

@@ -643,7 +643,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnclearDisplay_Click2(object sender, EventArgs e)
+        private void btnclearDisplay_Click(object sender, EventArgs e)
         {
             String ident = getIdentValue();
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
@@ -662,7 +662,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnclearDisplay_Click(object sender, EventArgs e)
+        private void btnclearAllLines_Click(object sender, EventArgs e)
         {
             String ident = getIdentValue();
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;

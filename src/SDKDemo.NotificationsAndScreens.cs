@@ -215,7 +215,7 @@ namespace USDKDemo
 
         #region Device
 
-        private void sdk(object sender, EventArgs e)
+        private void btnCheckSDKStatus_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
 
@@ -241,7 +241,7 @@ namespace USDKDemo
                 return;
             }
 
-            notify(true, response);
+            setCardNotification(true, response);
         }
         private void notifyOFF()
         {
@@ -251,10 +251,10 @@ namespace USDKDemo
             {
                 return;
             }
-            notify(false, response);
+            setCardNotification(false, response);
         }
 
-        private void notify(bool enable, string response)
+        private void setCardNotification(bool enable, string response)
         {
             string ident = getIdentValue();
 
