@@ -19,8 +19,8 @@ namespace USDKDemo {
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1,identValue);
             byte[] vivoResponse = null;
             rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, IDTechSDK.Common.getByteArray("3000313500000031003900300043544c53204d656e7500"), ref vivoResponse, identValue);
-            byte[] resultsCallbackValue = null;
-            rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, IDTechSDK.Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref resultsCallbackValue, identValue);
+            byte[] executeButtonId = null;
+            rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, IDTechSDK.Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref executeButtonId, identValue);
             byte[] newMenuResponse = null;
             rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, IDTechSDK.Common.getByteArray("313100353500313700313100310034000000001F"), ref newMenuResponse, identValue);
             string newMenuResults = IDTechSDK.Common.getHexStringFromBytes(newMenuResponse);
@@ -49,8 +49,8 @@ namespace USDKDemo {
                                 IDTechSDK.IDT_Device.SharedController.lcd_resetInitialState(identValue);
                                 return;
                             }
-                        } else if(sensorResponse.Length > 16 && resultsCallbackValue != null && resultsCallbackValue.Length == 4) {
-                            if(sensorResponse[1] == 3 && sensorResponse[4] == resultsCallbackValue[0] && sensorResponse[5] == resultsCallbackValue[1] && sensorResponse[6] == resultsCallbackValue[2] && sensorResponse[7] == resultsCallbackValue[3]) {
+                        } else if(sensorResponse.Length > 16 && executeButtonId != null && executeButtonId.Length == 4) {
+                            if(sensorResponse[1] == 3 && sensorResponse[4] == executeButtonId[0] && sensorResponse[5] == executeButtonId[1] && sensorResponse[6] == executeButtonId[2] && sensorResponse[7] == executeButtonId[3]) {
                                 sensorLoopFlag = false;
                             }
                         }
@@ -153,8 +153,8 @@ namespace USDKDemo {
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1, identValue);
             byte[] vivoResponse = null;
             rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, IDTechSDK.Common.getByteArray("30003135000000310039003000446576696365204d656e7500"), ref vivoResponse, identValue);
-            byte[] resultsCallbackValue = null;
-            rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, IDTechSDK.Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref resultsCallbackValue, identValue);
+            byte[] executeButtonId = null;
+            rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, IDTechSDK.Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref executeButtonId, identValue);
             byte[] newMenuResponse = null;
             rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, IDTechSDK.Common.getByteArray("313100353500313700313100310034000000001F"), ref newMenuResponse, identValue);
             string newMenuResults = IDTechSDK.Common.getHexStringFromBytes(newMenuResponse);
@@ -188,8 +188,8 @@ namespace USDKDemo {
                                 IDTechSDK.IDT_Device.SharedController.lcd_resetInitialState(identValue);
                                 return;
                             }
-                        } else if(sensorResponse.Length > 16 && resultsCallbackValue != null && resultsCallbackValue.Length == 4) {
-                            if(sensorResponse[1] == 3 && sensorResponse[4] == resultsCallbackValue[0] && sensorResponse[5] == resultsCallbackValue[1] && sensorResponse[6] == resultsCallbackValue[2] && sensorResponse[7] == resultsCallbackValue[3]) {
+                        } else if(sensorResponse.Length > 16 && executeButtonId != null && executeButtonId.Length == 4) {
+                            if(sensorResponse[1] == 3 && sensorResponse[4] == executeButtonId[0] && sensorResponse[5] == executeButtonId[1] && sensorResponse[6] == executeButtonId[2] && sensorResponse[7] == executeButtonId[3]) {
                                 sensorLoopFlag = false;
                             }
                         }
@@ -318,8 +318,8 @@ namespace USDKDemo {
             rCode = IDTechSDK.IDT_Device.SharedController.lcd_clearDisplay(1, identValue);
             byte[] vivoResponse = null;
             rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, IDTechSDK.Common.getByteArray("30003135000000310039003000454d56204d656e7500"), ref vivoResponse, identValue);
-            byte[] resultsCallbackValue = null;
-            rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, IDTechSDK.Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref resultsCallbackValue, identValue);
+            byte[] executeButtonId = null;
+            rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, IDTechSDK.Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref executeButtonId, identValue);
             byte[] newMenuResponse = null;
             rCode = IDTechSDK.IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, IDTechSDK.Common.getByteArray("313100353500313700313100310034000000001F"), ref newMenuResponse, identValue);
             string newMenuResults = IDTechSDK.Common.getHexStringFromBytes(newMenuResponse);
@@ -352,8 +352,8 @@ namespace USDKDemo {
                                 IDTechSDK.IDT_Device.SharedController.lcd_resetInitialState(identValue);
                                 return;
                             }
-                        } else if(sensorResponse.Length > 16 && resultsCallbackValue != null && resultsCallbackValue.Length == 4) {
-                            if(sensorResponse[1] == 3 && sensorResponse[4] == resultsCallbackValue[0] && sensorResponse[5] == resultsCallbackValue[1] && sensorResponse[6] == resultsCallbackValue[2] && sensorResponse[7] == resultsCallbackValue[3]) {
+                        } else if(sensorResponse.Length > 16 && executeButtonId != null && executeButtonId.Length == 4) {
+                            if(sensorResponse[1] == 3 && sensorResponse[4] == executeButtonId[0] && sensorResponse[5] == executeButtonId[1] && sensorResponse[6] == executeButtonId[2] && sensorResponse[7] == executeButtonId[3]) {
                                 sensorLoopFlag = false;
                             }
                         }

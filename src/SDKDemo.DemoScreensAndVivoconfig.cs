@@ -44,15 +44,15 @@ namespace USDKDemo
             retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             byte[] rData = null;
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("300031350000003100390030004c4344204d656e7500"), ref rData, _ident);
-            byte[] menuId = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref menuId, _ident);
-            byte[] tempResult = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref tempResult, _ident);
-            string hex3 = Common.getHexStringFromBytes(tempResult);
+            byte[] executeButtonId = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref executeButtonId, _ident);
+            byte[] newMenuResponse = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref newMenuResponse, _ident);
+            string newMenuResults = Common.getHexStringFromBytes(newMenuResponse);
 
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e204261636b20546f204d61696e204d656e7500352e310000000001"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e2043617074757265205369676e617475726500352e320000000000"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e2053746172742044656661756c7420536c69646573686f7700352e330000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e204261636b20546f204d61696e204d656e7500352e310000000001"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e2043617074757265205369676e617475726500352e320000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e2053746172742044656661756c7420536c69646573686f7700352e330000000000"), ref rData, _ident);
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 6, Common.getByteArray("00"), ref rData, _ident);
             // INPUT LOOP
             Boolean inLcdMenu = true;
@@ -93,15 +93,15 @@ namespace USDKDemo
                             return;
                         }
                     }
-                    else if (userCaptureDataTemp.Length > 16 && menuId != null && menuId.Length == 4 &&
+                    else if (userCaptureDataTemp.Length > 16 && executeButtonId != null && executeButtonId.Length == 4 &&
                          userCaptureDataTemp[1] == (byte)0x03 &&
-                        userCaptureDataTemp[4] == menuId[0] && userCaptureDataTemp[5] == menuId[1] && userCaptureDataTemp[6] == menuId[2] && userCaptureDataTemp[7] == menuId[3])
+                        userCaptureDataTemp[4] == executeButtonId[0] && userCaptureDataTemp[5] == executeButtonId[1] && userCaptureDataTemp[6] == executeButtonId[2] && userCaptureDataTemp[7] == executeButtonId[3])
                     {
                         inUserInputLoop = false;
                     }
                 }
                 byte[] menuCaptureData = null;
-                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, tempResult, ref menuCaptureData, _ident);
+                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, newMenuResponse, ref menuCaptureData, _ident);
                 if (menuCaptureData != null)
                 {
                     int itemClicked = 0;
@@ -158,15 +158,15 @@ namespace USDKDemo
             byte[] rData = null;
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("3000313500000031003900300050494E204d656e7500"), ref rData, _ident);
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("3000313500000031003900300050494E204d656e7500"), ref rData, _ident);
-            byte[] menuId = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref menuId, _ident);
-            byte[] tempResult = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref tempResult, _ident);
-            string hex3 = Common.getHexStringFromBytes(tempResult);
+            byte[] executeButtonId = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref executeButtonId, _ident);
+            byte[] newMenuResponse = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref newMenuResponse, _ident);
+            string newMenuResults = Common.getHexStringFromBytes(newMenuResponse);
 
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e204261636b20546f204d61696e204d656e7500362e310000000001"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e20436170747572652050494e00362e320000000000"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e2050726f6d7074204372656469742f446562697400362e330000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e204261636b20546f204d61696e204d656e7500362e310000000001"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e20436170747572652050494e00362e320000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e2050726f6d7074204372656469742f446562697400362e330000000000"), ref rData, _ident);
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 6, Common.getByteArray("00"), ref rData, _ident);
             // INPUT LOOP
             Boolean inPINMenu = true;
@@ -208,15 +208,15 @@ namespace USDKDemo
                             return;
                         }
                     }
-                    else if (userCaptureDataTemp.Length > 16 && menuId != null && menuId.Length == 4 &&
+                    else if (userCaptureDataTemp.Length > 16 && executeButtonId != null && executeButtonId.Length == 4 &&
                          userCaptureDataTemp[1] == (byte)0x03 &&
-                        userCaptureDataTemp[4] == menuId[0] && userCaptureDataTemp[5] == menuId[1] && userCaptureDataTemp[6] == menuId[2] && userCaptureDataTemp[7] == menuId[3])
+                        userCaptureDataTemp[4] == executeButtonId[0] && userCaptureDataTemp[5] == executeButtonId[1] && userCaptureDataTemp[6] == executeButtonId[2] && userCaptureDataTemp[7] == executeButtonId[3])
                     {
                         inUserInputLoop = false;
                     }
                 }
                 byte[] menuCaptureData = null;
-                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, tempResult, ref menuCaptureData, _ident);
+                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, newMenuResponse, ref menuCaptureData, _ident);
                 if (menuCaptureData != null)
                 {
                     int itemClicked = 0;
@@ -277,8 +277,8 @@ namespace USDKDemo
             retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             byte[] rData = null;
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("30003135000000310039003000526573706f6e736500"), ref rData, _ident);
-            byte[] menuId = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004261636b00FFFFFF0000000000"), ref menuId, _ident);
+            byte[] backButtonId = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004261636b00FFFFFF0000000000"), ref backButtonId, _ident);
 
             // Put 20 character break every 20 characters
             byte[] bData = System.Text.Encoding.ASCII.GetBytes(results);
@@ -362,9 +362,9 @@ namespace USDKDemo
                         return;
                     }
                 }
-                else if (userCaptureDataTemp.Length > 16 && menuId != null && menuId.Length == 4 &&
+                else if (userCaptureDataTemp.Length > 16 && backButtonId != null && backButtonId.Length == 4 &&
                      userCaptureDataTemp[1] == (byte)0x03 &&
-                    userCaptureDataTemp[4] == menuId[0] && userCaptureDataTemp[5] == menuId[1] && userCaptureDataTemp[6] == menuId[2] && userCaptureDataTemp[7] == menuId[3])
+                    userCaptureDataTemp[4] == backButtonId[0] && userCaptureDataTemp[5] == backButtonId[1] && userCaptureDataTemp[6] == backButtonId[2] && userCaptureDataTemp[7] == backButtonId[3])
                 {
                     inUserInputLoop = false;
                 }

@@ -571,8 +571,8 @@ namespace USDKDemo
             IDT_Device.SharedController.device_sendVivoCommandP2(0x83, 0x11, Common.getByteArray(styleTagHex + "3e3e205374617274204d5352205472616e73616374696f6e00342e320000000000"), ref unusedResponse, identString);
             IDT_Device.SharedController.device_sendVivoCommandP2(0x83, 0x06, Common.getByteArray("00"), ref unusedResponse, identString);
 
-            Boolean loop1 = true;
-            while (loop1)
+            Boolean inMSRMenu = true;
+            while (inMSRMenu)
             {
                 IDT_Device.SharedController.device_sendVivoCommandP2(0x83, 0x0C, null, ref unusedResponse, identString);
                 Boolean loop = true;
@@ -631,12 +631,12 @@ namespace USDKDemo
                     switch (touchedItem)
                     {
                         case 1:
-                            loop1 = false;
+                            inMSRMenu = false;
                             piscesMainMenu();
                             break;
                         case 2:
                             {
-                                loop1 = false;
+                                inMSRMenu = false;
                                 showPiscesResults("TODO MSR->Start MSR Transaction");
                             }
                             break;
