@@ -39,11 +39,11 @@ namespace USDKDemo
         {
             var identValue = getIdentValue();
 
-            string _outValue = null;
+            string bleName = null;
 
-            RETURN_CODE rt = IDT_Device.SharedController.device_getBLEName(ref _outValue, identValue);
+            RETURN_CODE rt = IDT_Device.SharedController.device_getBLEName(ref bleName, identValue);
             if (RETURN_CODE.RETURN_CODE_DO_SUCCESS == rt)
-                tbOutputAppendText("BLE Name = " + _outValue + "\r\n", identValue);
+                tbOutputAppendText("BLE Name = " + bleName + "\r\n", identValue);
             else
             {
                 tbOutputAppendText("Get BLE Name failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + getErrorString(rt) + "\r\n", identValue, color_error);
@@ -283,12 +283,12 @@ namespace USDKDemo
                 return;
             }
 
-            lcdItem _outValue = new lcdItem();
+            lcdItem createdItem = new lcdItem();
 
-            RETURN_CODE rt = IDT_Device.SharedController.lcd_addButton(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.buttonCB.SelectedItem + 1), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), Controls.labelt.Text.ToString(), ref _outValue, null, identValue);
+            RETURN_CODE rt = IDT_Device.SharedController.lcd_addButton(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.buttonCB.SelectedItem + 1), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), Controls.labelt.Text.ToString(), ref createdItem, null, identValue);
 
             if (RETURN_CODE.RETURN_CODE_DO_SUCCESS == rt)
-                tbOutputAppendText("Create button successful.  Assigned Screen: " + _outValue.screenID + " / ID: " + _outValue.objectID + "\r\n", identValue);
+                tbOutputAppendText("Create button successful.  Assigned Screen: " + createdItem.screenID + " / ID: " + createdItem.objectID + "\r\n", identValue);
             else
             {
                 tbOutputAppendText("Create  Button failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + getErrorString(rt) + "\r\n", identValue, color_error);
@@ -327,12 +327,12 @@ namespace USDKDemo
                 return;
             }
 
-            lcdItem _outValue = new lcdItem();
+            lcdItem createdItem = new lcdItem();
 
-            RETURN_CODE rt = IDT_Device.SharedController.lcd_addText(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), Convert.ToUInt16(Controls.widtht.Text.ToString()), Convert.ToUInt16(Controls.heightt.Text.ToString()), Convert.ToByte(Controls.fontidt.Text.ToString()), Common.getByteArray(Controls.colort.Text.ToString()), Controls.labelt.Text.ToString(), ref _outValue, identValue);
+            RETURN_CODE rt = IDT_Device.SharedController.lcd_addText(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), Convert.ToUInt16(Controls.widtht.Text.ToString()), Convert.ToUInt16(Controls.heightt.Text.ToString()), Convert.ToByte(Controls.fontidt.Text.ToString()), Common.getByteArray(Controls.colort.Text.ToString()), Controls.labelt.Text.ToString(), ref createdItem, identValue);
 
             if (RETURN_CODE.RETURN_CODE_DO_SUCCESS == rt)
-                tbOutputAppendText("Create text successful.  Assigned Screen: " + _outValue.screenID + " / ID: " + _outValue.objectID + "\r\n", identValue);
+                tbOutputAppendText("Create text successful.  Assigned Screen: " + createdItem.screenID + " / ID: " + createdItem.objectID + "\r\n", identValue);
             else
             {
                 tbOutputAppendText("Create Text failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + getErrorString(rt) + "\r\n", identValue, color_error);
@@ -371,12 +371,12 @@ namespace USDKDemo
                 return;
             }
 
-            lcdItem _outValue = new lcdItem();
+            lcdItem createdItem = new lcdItem();
 
-            RETURN_CODE rt = IDT_Device.SharedController.lcd_addImage(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), Controls.labelt.Text.ToString(), ref _outValue, identValue);
+            RETURN_CODE rt = IDT_Device.SharedController.lcd_addImage(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), Controls.labelt.Text.ToString(), ref createdItem, identValue);
 
             if (RETURN_CODE.RETURN_CODE_DO_SUCCESS == rt)
-                tbOutputAppendText("Create Image successful.  Assigned Screen: " + _outValue.screenID + " / ID: " + _outValue.objectID + "\r\n", identValue);
+                tbOutputAppendText("Create Image successful.  Assigned Screen: " + createdItem.screenID + " / ID: " + createdItem.objectID + "\r\n", identValue);
             else
             {
                 tbOutputAppendText("Create Image failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + getErrorString(rt) + "\r\n", identValue, color_error);
@@ -409,10 +409,10 @@ namespace USDKDemo
 
 
 
-            byte[] vasParams = null;
-            RETURN_CODE rt = IDT_Device.SharedController.device_getDrlReaderRiskPara(index, ref vasParams, identValue);
+            byte[] drlParams = null;
+            RETURN_CODE rt = IDT_Device.SharedController.device_getDrlReaderRiskPara(index, ref drlParams, identValue);
             if (RETURN_CODE.RETURN_CODE_DO_SUCCESS == rt)
-                tbOutputAppendText("Get DRL Reader Risk Parameters Successful: " + Common.getHexStringFromBytes(vasParams) + "\r\n", identValue);
+                tbOutputAppendText("Get DRL Reader Risk Parameters Successful: " + Common.getHexStringFromBytes(drlParams) + "\r\n", identValue);
             else
             {
                 tbOutputAppendText("Get DRL Reader Risk Parameters failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + getErrorString(rt) + "\r\n", identValue, color_error);

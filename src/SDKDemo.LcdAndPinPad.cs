@@ -173,8 +173,8 @@ namespace USDKDemo
             }
             else
             {
-                string disPlayMessage = "";
-                string disPlayMessage2 = "";
+                string messageLine1 = "";
+                string messageLine2 = "";
                 ASCIIEncoding asciiEncoding = new ASCIIEncoding();
                 string languageStr = asciiEncoding.GetString(language, 0, 2).ToUpper();
                 DisplayMessages.DISPLAY_MESSAGE_LANGUAGE messageLanguage = DisplayMessages.DISPLAY_MESSAGE_LANGUAGE.ENGLISH;
@@ -184,8 +184,8 @@ namespace USDKDemo
                 if (languageStr.Equals("PT")) messageLanguage = DisplayMessages.DISPLAY_MESSAGE_LANGUAGE.PORTUGUESA;
                 if (languageStr.Equals("ZH")) messageLanguage = DisplayMessages.DISPLAY_MESSAGE_LANGUAGE.ZHONGWEN;
                 if (languageStr.Equals("JA")) messageLanguage = DisplayMessages.DISPLAY_MESSAGE_LANGUAGE.NIHONGO;
-                DisplayMessages.retrieveMessage(messageLanguage, (DisplayMessages.DISPLAY_MESSAGE_IDENTIFIER)id, ref disPlayMessage, ref disPlayMessage2);
-                return disPlayMessage + "\r\n" + disPlayMessage2;
+                DisplayMessages.retrieveMessage(messageLanguage, (DisplayMessages.DISPLAY_MESSAGE_IDENTIFIER)id, ref messageLine1, ref messageLine2);
+                return messageLine1 + "\r\n" + messageLine2;
             }
 
         }
@@ -250,7 +250,7 @@ namespace USDKDemo
             {
                 return;
             }
-            StringBuilder message2 = new StringBuilder();
+            StringBuilder lcdText = new StringBuilder();
             int i = 0;
             while (i < message.Length)
             {
@@ -259,51 +259,51 @@ namespace USDKDemo
                 {
                     if ((id & 0x80) == 0x80)
                     {
-                        message2.Append(getLCDDisplayMessage(language, message[i++]));
+                        lcdText.Append(getLCDDisplayMessage(language, message[i++]));
                     }
                     else
                     {
-                        StringBuilder message3 = new StringBuilder();
+                        StringBuilder entryText = new StringBuilder();
                         while (i < message.Length && message[i] != 0x1c)
                         {
-                            message3.Append(Encoding.ASCII.GetString(new byte[] { message[i++] }, 0, 1));
+                            entryText.Append(Encoding.ASCII.GetString(new byte[] { message[i++] }, 0, 1));
                         }
                         if (IDTechSoftwareDevice.emvCallbackInfo.lcd_displayMode == EMV_LCD_DISPLAY_MODE.EMV_LCD_DISPLAY_MODE_LANGUAGE_SELECT)
                         {
 
-                            message2.Append(String.Format("{0:D}", id) + " : " + getLanguageCode(message3.ToString()));
+                            lcdText.Append(String.Format("{0:D}", id) + " : " + getLanguageCode(entryText.ToString()));
                         }
                         else if (IDTechSoftwareDevice.emvCallbackInfo.lcd_displayMode == EMV_LCD_DISPLAY_MODE.EMV_LCD_DISPLAY_MODE_APP_SELECT)
                         {
-                            message2.Append(String.Format("{0:D}", id) + " : " + message3);
+                            lcdText.Append(String.Format("{0:D}", id) + " : " + entryText);
                         }
                         else
                         {
-                            message2.Append(message3.ToString());
+                            lcdText.Append(entryText.ToString());
                         }
                     }
                     i++;
                     if (i < message.Length)
                     {
-                        message2.AppendLine();
+                        lcdText.AppendLine();
                     }
                 }
             }
             if (IDTechSoftwareDevice.emvCallbackInfo.lcd_displayMode == EMV_LCD_DISPLAY_MODE.EMV_LCD_DISPLAY_MODE_LANGUAGE_SELECT)
             {
-                message2.AppendLine("");
-                message2.Append("--Select Language--");
-                SetOutputTextLCD(message2.ToString(), ident, true);
+                lcdText.AppendLine("");
+                lcdText.Append("--Select Language--");
+                SetOutputTextLCD(lcdText.ToString(), ident, true);
             }
             else if (IDTechSoftwareDevice.emvCallbackInfo.lcd_displayMode == EMV_LCD_DISPLAY_MODE.EMV_LCD_DISPLAY_MODE_APP_SELECT)
             {
-                message2.AppendLine("");
-                message2.Append("--Select App--");
-                SetOutputTextLCD(message2.ToString(), ident, true);
+                lcdText.AppendLine("");
+                lcdText.Append("--Select App--");
+                SetOutputTextLCD(lcdText.ToString(), ident, true);
             }
             else
             {
-                SetOutputTextLCD(message2.ToString(), ident);
+                SetOutputTextLCD(lcdText.ToString(), ident);
             }
         }
 

@@ -618,16 +618,16 @@ namespace USDKDemo
             }
             else
             {
-                byte[] der2 = null;
+                byte[] derData = null;
                 if (der.StartsWith("--"))
                 {
-                    der2 = Encoding.ASCII.GetBytes(der);
+                    derData = Encoding.ASCII.GetBytes(der);
                 }
                 else
                 {
                     try
                     {
-                        der2 = Common.getByteArray(der);
+                        derData = Common.getByteArray(der);
                     }
                     catch
                     {
@@ -635,7 +635,7 @@ namespace USDKDemo
                         return;
                     }
                 }
-                RETURN_CODE rt = IDT_Device.SharedController.device_setTransArmorEncryption(der2, ident);
+                RETURN_CODE rt = IDT_Device.SharedController.device_setTransArmorEncryption(derData, ident);
 
                 if (rt == 0)
                 {
