@@ -38,7 +38,7 @@ namespace USDKDemo
 
             byte[] r = null;
             RETURN_CODE rt = IDT_Device.SharedController.ctls_nfcCommand(d, out r, ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Send NFC Command Success: " + IDTechSDK.Common.getHexStringFromBytes(r) + "\r\n", ident);
             }
@@ -56,7 +56,7 @@ namespace USDKDemo
 
             RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.msr_setConfiguration(Common.getByteArray(Controls.tbInterfaceControl.Text.ToString()), ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("\r\nSet Configuratiuon Successful-\r\n", ident);
             }
@@ -73,7 +73,7 @@ namespace USDKDemo
             byte[] configResponse = null;
             RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.msr_getConfiguration(out configResponse, ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("\r\nGet Configuratiuon Successful-\r\n", ident);
                 if (configResponse != null)
@@ -94,7 +94,7 @@ namespace USDKDemo
             byte trackops = 0;
             RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.config_getTrackFormat(out trackops, ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("\r\nRetrieve Track Options Successful-\r\n", ident);
                 if (trackops == 0)
@@ -133,7 +133,7 @@ namespace USDKDemo
             }
 
             RETURN_CODE rt = IDT_Device.SharedController.device_capturePINFromLast12((byte)4, (byte)8, (byte)(20), response, ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Start getPAN Successful" + "\r\n", ident);
             }
@@ -149,7 +149,7 @@ namespace USDKDemo
 
             bool on = false;
             RETURN_CODE rt = IDT_Device.SharedController.pin_getKeypressCapture(out on, ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (on == true)
                 {
@@ -172,7 +172,7 @@ namespace USDKDemo
             string ident = getIdentValue();
 
             RETURN_CODE rt = IDT_Device.SharedController.pin_setKeypressCapture(isOn, ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (isOn == true)
                 {
@@ -221,7 +221,7 @@ namespace USDKDemo
 
             RETURN_CODE rt_sdk = IDT_Device.SharedController.checkSDKStatus(ident);
 
-            if (rt_sdk == 0)
+            if (rt_sdk == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("SDK Not Busy" + "\r\n", ident);
             }
@@ -261,7 +261,7 @@ namespace USDKDemo
             bool autoCapture = response.Equals("YES");
 
             RETURN_CODE rt = IDT_Device.SharedController.device_cardNotification(enable, (byte)2, autoCapture, ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (enable == true)
                 {
@@ -291,7 +291,7 @@ namespace USDKDemo
 
             RETURN_CODE rt = IDT_Device.SharedController.device_enableSecureHeadForMSII(ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Enable Secure Head successful" + "\r\n", ident);
             }
@@ -345,7 +345,7 @@ namespace USDKDemo
 
             RETURN_CODE rt = IDT_Device.SharedController.device_lowPowerMode(stop, wake, ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Low Power Mode Successful." + "\r\n", ident);
             }
@@ -392,7 +392,7 @@ namespace USDKDemo
 
             UInt16 cloneID = 0;
             RETURN_CODE rt = IDT_Device.SharedController.lcd_cloneScreen(original, clone, out cloneID, ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Clone Screen Successful.  Screen ID: " + cloneID.ToString() + "\r\n", ident);
             }
@@ -412,7 +412,7 @@ namespace USDKDemo
             string ident = getIdentValue();
 
             RETURN_CODE rt = IDT_Device.SharedController.device_enterStandbyMode(ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Standby Mode Successful.  " + "\r\n", ident);
             }
@@ -441,7 +441,7 @@ namespace USDKDemo
             }
 
             RETURN_CODE rt = IDT_Device.SharedController.config_setWhiteList(Common.getByteArray(response), ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set White List Successful.  " + "\r\n", ident);
             }
@@ -460,7 +460,7 @@ namespace USDKDemo
 
             RETURN_CODE rt = IDT_Device.SharedController.config_getWhiteList(out whitelist, ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("get White List Executed Successful.  " + "\r\n", ident);
                 if (whitelist != null && whitelist.Count > 0)
@@ -528,7 +528,7 @@ namespace USDKDemo
                 lcdItem i = new lcdItem();
                 RETURN_CODE rt = IDT_Device.SharedController.lcd_addLED(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), out i, Common.getByteArray(Controls.ledt.Text.ToString()), ident);
 
-                if (rt == 0)
+                if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {
                     tbOutputAppendText("Create LED successful.  Assigned Screen: " + i.screenID.ToString() + " / ID: " + i.objectID.ToString() + "\r\n", ident);
                 }
@@ -585,7 +585,7 @@ namespace USDKDemo
 
                 lcdItem i = new lcdItem();
                 RETURN_CODE rt = IDT_Device.SharedController.lcd_addEthernet(Controls.screenIDT.Text.ToString(), Controls.objectIDt.Text.ToString(), Convert.ToByte(Controls.alignmentT.Text.ToString()), Convert.ToUInt16(Controls.xt.Text.ToString()), Convert.ToUInt16(Controls.yt.Text.ToString()), out i, ident);
-                if (rt == 0)
+                if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {
                     tbOutputAppendText("Add Ethernet successful.  Assigned Screen: " + i.screenID.ToString() + " / ID: " + i.objectID.ToString() + "\r\n", ident);
                 }
@@ -637,7 +637,7 @@ namespace USDKDemo
                 }
                 RETURN_CODE rt = IDT_Device.SharedController.device_setTransArmorEncryption(derData, ident);
 
-                if (rt == 0)
+                if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {
                     tbOutputAppendText("Set TransArmor Encryption Successful." + "\r\n", ident);
                 }
@@ -667,7 +667,7 @@ namespace USDKDemo
 
             RETURN_CODE rt = IDT_Device.SharedController.device_setTransArmorID(response, ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set TransArmor ID Successful." + "\r\n", ident);
             }
@@ -685,7 +685,7 @@ namespace USDKDemo
             string s = null;
             RETURN_CODE rt = IDT_Device.SharedController.device_getTransArmorID(out s, ident);
 
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Get TransArmor ID Successful. ID: " + s + "\r\n", ident);
             }
@@ -707,7 +707,7 @@ namespace USDKDemo
             string activeScreen = "";
 
             RETURN_CODE rt = IDT_Device.SharedController.lcd_getActiveScreen(out activeScreen, ident);
-            if (rt == 0)
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Get Active Screen Successful." + "\r\n", ident);
                 tbOutputAppendText("Screen Name: " + activeScreen + "\r\n", ident);
@@ -736,7 +736,7 @@ namespace USDKDemo
             else
             {
                 RETURN_CODE rt = IDT_Device.SharedController.lcd_destroyScreen(response, ident);
-                if (rt == 0)
+                if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {
                     tbOutputAppendText("Destroy Screen Successful." + "\r\n", ident);
                 }
@@ -766,7 +766,7 @@ namespace USDKDemo
             else
             {
                 RETURN_CODE rt = IDT_Device.SharedController.lcd_createScreen(response, out screenID, ident);
-                if (rt == 0)
+                if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {
                     tbOutputAppendText("Create Screen Successful.  Screen ID: " + screenID.ToString() + "\r\n", ident);
                 }
