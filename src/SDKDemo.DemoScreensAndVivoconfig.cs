@@ -76,16 +76,16 @@ namespace USDKDemo
                     else if (userCaptureDataTemp.Length == 11)
                     {
                         // hardware buttons flow: 8 = clear, 13 = OK, 27 = cancel
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)13)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 13)
                         {
                             inUserInputLoop = false;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)8)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 8)
                         {
                             piscesMainMenu();
                             return;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)27)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 27)
                         {
                             // exit from demo mode
                             retCode = IDT_Device.SharedController.lcd_customDisplayMode(false, _ident);
@@ -94,7 +94,7 @@ namespace USDKDemo
                         }
                     }
                     else if (userCaptureDataTemp.Length > 16 && executeButtonId != null && executeButtonId.Length == 4 &&
-                         userCaptureDataTemp[1] == (byte)0x03 &&
+                         userCaptureDataTemp[1] == 0x03 &&
                         userCaptureDataTemp[4] == executeButtonId[0] && userCaptureDataTemp[5] == executeButtonId[1] && userCaptureDataTemp[6] == executeButtonId[2] && userCaptureDataTemp[7] == executeButtonId[3])
                     {
                         inUserInputLoop = false;
@@ -191,16 +191,16 @@ namespace USDKDemo
                     else if (userCaptureDataTemp.Length == 11)
                     {
                         // hardware buttons flow: 8 = clear, 13 = OK, 27 = cancel
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)13)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 13)
                         {
                             inUserInputLoop = false;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)8)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 8)
                         {
                             piscesMainMenu();
                             return;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)27)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 27)
                         {
                             // exit from demo mode
                             retCode = IDT_Device.SharedController.lcd_customDisplayMode(false, _ident);
@@ -209,7 +209,7 @@ namespace USDKDemo
                         }
                     }
                     else if (userCaptureDataTemp.Length > 16 && executeButtonId != null && executeButtonId.Length == 4 &&
-                         userCaptureDataTemp[1] == (byte)0x03 &&
+                         userCaptureDataTemp[1] == 0x03 &&
                         userCaptureDataTemp[4] == executeButtonId[0] && userCaptureDataTemp[5] == executeButtonId[1] && userCaptureDataTemp[6] == executeButtonId[2] && userCaptureDataTemp[7] == executeButtonId[3])
                     {
                         inUserInputLoop = false;
@@ -345,16 +345,16 @@ namespace USDKDemo
                 else if (userCaptureDataTemp.Length == 11)
                 {
                     // hardware buttons flow: 8 = clear, 13 = OK, 27 = cancel
-                    if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)13)
+                    if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 13)
                     {
                         inUserInputLoop = false;
                     }
 
-                    if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)8)
+                    if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 8)
                     {
                         inUserInputLoop = false;
                     }
-                    if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)27)
+                    if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 27)
                     {
                         // exit from demo mode
                         retCode = IDT_Device.SharedController.lcd_customDisplayMode(false, _ident);
@@ -363,7 +363,7 @@ namespace USDKDemo
                     }
                 }
                 else if (userCaptureDataTemp.Length > 16 && backButtonId != null && backButtonId.Length == 4 &&
-                     userCaptureDataTemp[1] == (byte)0x03 &&
+                     userCaptureDataTemp[1] == 0x03 &&
                     userCaptureDataTemp[4] == backButtonId[0] && userCaptureDataTemp[5] == backButtonId[1] && userCaptureDataTemp[6] == backButtonId[2] && userCaptureDataTemp[7] == backButtonId[3])
                 {
                     inUserInputLoop = false;

@@ -132,7 +132,7 @@ namespace USDKDemo
                 return;
             }
 
-            RETURN_CODE rt = IDT_Device.SharedController.device_capturePINFromLast12((byte)4, (byte)8, (byte)(20), response, ident);
+            RETURN_CODE rt = IDT_Device.SharedController.device_capturePINFromLast12(4, 8, 20, response, ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Start getPAN Successful" + "\r\n", ident);
@@ -260,7 +260,7 @@ namespace USDKDemo
 
             bool autoCapture = response.Equals("YES");
 
-            RETURN_CODE rt = IDT_Device.SharedController.device_cardNotification(enable, (byte)2, autoCapture, ident);
+            RETURN_CODE rt = IDT_Device.SharedController.device_cardNotification(enable, 2, autoCapture, ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (enable == true)
