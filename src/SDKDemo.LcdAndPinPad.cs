@@ -200,8 +200,7 @@ namespace USDKDemo
                 return new byte[] { 0x45, 0x4E };
             }
 
-            byte[] bRet = System.Text.Encoding.ASCII.GetBytes(_sLanguage);
-            return bRet;
+            return System.Text.Encoding.ASCII.GetBytes(_sLanguage);
         }
         public static String getLanguageCode(String sLanguage)
         {
@@ -392,8 +391,7 @@ namespace USDKDemo
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     Stream responseStream = response.GetResponseStream();
-                    string responseStr = new StreamReader(responseStream).ReadToEnd();
-                    return responseStr;
+                    return new StreamReader(responseStream).ReadToEnd();
                 }
             }
             catch (WebException we)
