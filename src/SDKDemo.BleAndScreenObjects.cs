@@ -2,12 +2,10 @@ using IDTechSDK;
 using Terminal.Gui;
 using System;
 using NStack;
-using System.Security.Cryptography;
 using System.Linq;
 using System.Drawing;
 using System.Diagnostics;
 using static IDTechSDK.errorCode;
-using Microsoft.VisualBasic;
 
 namespace USDKDemo
 {

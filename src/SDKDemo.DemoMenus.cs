@@ -1,7 +1,5 @@
 using System.Linq;
-using System.Reflection.PortableExecutable;
 using System.Text;
-using System.Xml.Linq;
 
 namespace USDKDemo {
     internal partial class SDKDemo {

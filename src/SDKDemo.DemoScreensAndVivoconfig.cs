@@ -10,7 +10,6 @@ using System.IO;
 using Terminal.Gui;
 using System.Net.Sockets;
 using System.Threading;
-using System.Data;
 using System.Drawing;
 using Newtonsoft.Json;
 
