@@ -737,36 +737,36 @@ namespace USDKDemo
             }
             this.saveConfigurationFile(ident);
         }
-        private void vcComplete(RETURN_CODE verify, string ident)
+        private void vcComplete(RETURN_CODE resultCode, string ident)
         {
 
 
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_SUCCESS)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_SUCCESS)
             {
                 MessageBox.Show("Verification process completed successfully. No differences found.", "Verify Success", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_SUCCESS_WITH_WARNING)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_SUCCESS_WITH_WARNING)
             {
                 MessageBox.Show("Verification process completed with warnings. Please evaluate the log.", "Verify with Errors", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_FAILED)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_FAILED)
             {
                 MessageBox.Show("Verification process FAILED. Please evaluate the log.", "Verify Failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
 
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS)
             {
                 MessageBox.Show("Write process completed successfully.", "Write Success", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS_WITH_WARNING)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS_WITH_WARNING)
             {
                 MessageBox.Show("Write process completed with warnings. Please evaluate the log.", "Write with Errors", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_FAILED)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_FAILED)
             {
                 MessageBox.Show("Write process FAILED. Please evaluate the log.", "Write Failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_SUCCESS)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_SUCCESS)
             {
 
                 if (MessageBox.Show("Read process completed successfully. Save file to disk?", "Read Success", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
@@ -774,7 +774,7 @@ namespace USDKDemo
                     this.saveConfigurationFile(ident);
                 }
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_FAILED)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_FAILED)
             {
                 MessageBox.Show("Read process FAILED. Please evaluate the log.", "Read Failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -785,18 +785,18 @@ namespace USDKDemo
             string ident = cbIdent;
 
 
-            string t = InputBox("Please enter PIN Blob as Hex Data", "Data", "", -1, -1, 10, "_callbackEMV", 1, 1);
-            if (t.Equals("BYPASS"))
+            string pinBlobHex = InputBox("Please enter PIN Blob as Hex Data", "Data", "", -1, -1, 10, "_callbackEMV", 1, 1);
+            if (pinBlobHex.Equals("BYPASS"))
             {
                 return;
             }
-            if (t.Length == 0)
+            if (pinBlobHex.Length == 0)
             {
                 tbOutputAppendText("No data specified.  " + "\r\n", ident);
                 IDT_Device.SharedController.emv_callbackResponsePIN(EMV_PIN_MODE.EMV_PIN_MODE_BYPASS, null, null, ident);
                 return;
             }
-            IDT_Device.SharedController.emv_callbackResponsePIN(emvc.pin_pinMode, null, Common.getByteArray(t), ident);
+            IDT_Device.SharedController.emv_callbackResponsePIN(emvc.pin_pinMode, null, Common.getByteArray(pinBlobHex), ident);
         }
 
         public void executeRead(string ident)
