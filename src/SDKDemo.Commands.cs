@@ -47,7 +47,7 @@ namespace USDKDemo
                 case "Get Certificate Type": certType(); break;
                 case "Get USB Bootloader": getUsbBootLoader(); break;
                 case "Get Drive Free Space": btnFreeSpace(null, null); break;
-                case "Check SDK Status": sdk(null, null); break;
+                case "Check SDK Status": btnCheckSDKStatus_Click(null, null); break;
                 case "Get EMV Config Check Value": btnGetConfigurationCV_Click(null, null); break;
                 case "Get DRS": btnGet_DRS_Click(null, null); break;
                 case "Self Check": btnSelfCheck_Click(null, null); break;
@@ -59,7 +59,7 @@ namespace USDKDemo
                 case "Get Bootloader Version": bootloader_Click(null, null); break;
                 case "Get 1050 Bootloader Version": bootloader1050_Click(null, null); break;
                 case "Get RT1050 Firmware Version": btnRT1050Firmware_Click(null, null); break;
-                case "Is IP Connected": button8_Click(null, null); break;
+                case "Is IP Connected": btnIsIPConnected_Click(null, null); break;
                 // Device housekeeping: reboot, power and poll modes
                 case "Enter Stop Mode": btnenterSleepMode_Click(null, null); break;
                 case "Set Sleep Mode": btnsetSleepMode_Click(null, null); break;
@@ -160,11 +160,11 @@ namespace USDKDemo
                 case "Set Wireless Work Mode": setWorkMode(); break;
                 case "Start Socket Monitor": startMonitor(); break;
                 case "Stop Socket Monitor": stopMonitor(); break;
-                case "  close": button5_Click(null, null); break;
-                case "Auto Connect To Socket": button6_Click(null, null); break;
-                case " standby": button9_Click(null, null); break;
-                case " mac": button10_Click(null, null); break;
-                case " Wake IP": button11_Click(null, null); break;
+                case "  close": btnCloseSocket_Click(null, null); break;
+                case "Auto Connect To Socket": btnAutoConnectToSocket_Click(null, null); break;
+                case " standby": btnEnterStandby_Click(null, null); break;
+                case " mac": btnWakeByMAC_Click(null, null); break;
+                case " Wake IP": btnWakeByIP_Click(null, null); break;
                 // MSR swipe and keyed capture
                 case "Auto Capture MSR On": btnAutoCaptureMSROn(null, null); break;
                 case "Auto Capture MSR Off": btnAutoCaptureMSROff(null, null); break;
@@ -312,7 +312,7 @@ namespace USDKDemo
                 case "Try Save Terminal Data": btnSaveTerm2_Click(null, null); break;
                 case "Set Terminal Data": btnSaveTerm3_Click(null, null); break;
                 case "Save Terminal Data": btnSaveTerm_Click(null, null); break;
-                case "Try Save Terminal Data ": btnSaveTermCTLS2_Click(null, null); break;
+                case "Try Save Terminal Data ": btnTrySaveTermCTLS_Click(null, null); break;
                 case "Set Major Term Config": btnSaveMajorConfig_Click(null, null); break;
                 case "Get Major Term Config": btnGetMajorConfig_Click(null, null); break;
                 case "Save Terminal Data ": btnSaveTermCTLS_Click(null, null); break;
@@ -371,8 +371,8 @@ namespace USDKDemo
                 case "Custom Display Mode On": customdisplay(true); break;
                 case "Custom Display Mode Off": customdisplay(false); break;
                 case "Clear Line #": btnclearLineNumber_Click(null, null); break;
-                case "Clear Display": btnclearDisplay_Click2(null, null); break;
-                case "Clear All Lines": btnclearDisplay_Click(null, null); break;
+                case "Clear Display": btnclearDisplay_Click(null, null); break;
+                case "Clear All Lines": btnclearAllLines_Click(null, null); break;
                 case "Save Prompt": btnsavePrompt_Click(null, null); break;
                 case "Display Prompt": btndisplayPrompt_Click(null, null); break;
                 case "Display Message": btndisplayMessage_Click(null, null); break;
@@ -530,7 +530,7 @@ namespace USDKDemo
                 case "Set UID": setUID(null, null); break;
                 case "Set Merchant Record": btnsetMerchantRecord(null, null); break;
                 case "Get Merchant Record": btngetMerchantRecord(null, null); break;
-                case "Parsomatic": button12_Click(null, null); break;
+                case "Parsomatic": btnOpenParsomatic_Click(null, null); break;
                 case "UniPay Script": btnUniPayScript(null, null); break;
                 case "Send Data Command": btnSendDataCommand_Click(null, null); break;
                 case "Arm To Read": ArmToRead(); break;

@@ -10,7 +10,6 @@ using System.IO;
 using Terminal.Gui;
 using System.Net.Sockets;
 using System.Threading;
-using System.Data;
 using System.Drawing;
 using Newtonsoft.Json;
 
@@ -44,15 +43,15 @@ namespace USDKDemo
             retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             byte[] rData = null;
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("300031350000003100390030004c4344204d656e7500"), ref rData, _ident);
-            byte[] menuId = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref menuId, _ident);
-            byte[] tempResult = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref tempResult, _ident);
-            string hex3 = Common.getHexStringFromBytes(tempResult);
+            byte[] executeButtonId = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref executeButtonId, _ident);
+            byte[] newMenuResponse = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref newMenuResponse, _ident);
+            string newMenuResults = Common.getHexStringFromBytes(newMenuResponse);
 
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e204261636b20546f204d61696e204d656e7500352e310000000001"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e2043617074757265205369676e617475726500352e320000000000"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e2053746172742044656661756c7420536c69646573686f7700352e330000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e204261636b20546f204d61696e204d656e7500352e310000000001"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e2043617074757265205369676e617475726500352e320000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e2053746172742044656661756c7420536c69646573686f7700352e330000000000"), ref rData, _ident);
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 6, Common.getByteArray("00"), ref rData, _ident);
             // INPUT LOOP
             Boolean inLcdMenu = true;
@@ -76,16 +75,16 @@ namespace USDKDemo
                     else if (userCaptureDataTemp.Length == 11)
                     {
                         // hardware buttons flow: 8 = clear, 13 = OK, 27 = cancel
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)13)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 13)
                         {
                             inUserInputLoop = false;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)8)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 8)
                         {
                             piscesMainMenu();
                             return;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)27)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 27)
                         {
                             // exit from demo mode
                             retCode = IDT_Device.SharedController.lcd_customDisplayMode(false, _ident);
@@ -93,15 +92,15 @@ namespace USDKDemo
                             return;
                         }
                     }
-                    else if (userCaptureDataTemp.Length > 16 && menuId != null && menuId.Length == 4 &&
-                         userCaptureDataTemp[1] == (byte)0x03 &&
-                        userCaptureDataTemp[4] == menuId[0] && userCaptureDataTemp[5] == menuId[1] && userCaptureDataTemp[6] == menuId[2] && userCaptureDataTemp[7] == menuId[3])
+                    else if (userCaptureDataTemp.Length > 16 && executeButtonId != null && executeButtonId.Length == 4 &&
+                         userCaptureDataTemp[1] == 0x03 &&
+                        userCaptureDataTemp[4] == executeButtonId[0] && userCaptureDataTemp[5] == executeButtonId[1] && userCaptureDataTemp[6] == executeButtonId[2] && userCaptureDataTemp[7] == executeButtonId[3])
                     {
                         inUserInputLoop = false;
                     }
                 }
                 byte[] menuCaptureData = null;
-                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, tempResult, ref menuCaptureData, _ident);
+                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, newMenuResponse, ref menuCaptureData, _ident);
                 if (menuCaptureData != null)
                 {
                     int itemClicked = 0;
@@ -158,15 +157,15 @@ namespace USDKDemo
             byte[] rData = null;
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("3000313500000031003900300050494E204d656e7500"), ref rData, _ident);
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("3000313500000031003900300050494E204d656e7500"), ref rData, _ident);
-            byte[] menuId = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref menuId, _ident);
-            byte[] tempResult = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref tempResult, _ident);
-            string hex3 = Common.getHexStringFromBytes(tempResult);
+            byte[] executeButtonId = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004578656375746500FFFFFF0000000000"), ref executeButtonId, _ident);
+            byte[] newMenuResponse = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 16, Common.getByteArray("313100353500313700313100310034000000001F"), ref newMenuResponse, _ident);
+            string newMenuResults = Common.getHexStringFromBytes(newMenuResponse);
 
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e204261636b20546f204d61696e204d656e7500362e310000000001"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e20436170747572652050494e00362e320000000000"), ref rData, _ident);
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(hex3 + "3e3e2050726f6d7074204372656469742f446562697400362e330000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e204261636b20546f204d61696e204d656e7500362e310000000001"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e20436170747572652050494e00362e320000000000"), ref rData, _ident);
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 17, Common.getByteArray(newMenuResults + "3e3e2050726f6d7074204372656469742f446562697400362e330000000000"), ref rData, _ident);
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 6, Common.getByteArray("00"), ref rData, _ident);
             // INPUT LOOP
             Boolean inPINMenu = true;
@@ -191,16 +190,16 @@ namespace USDKDemo
                     else if (userCaptureDataTemp.Length == 11)
                     {
                         // hardware buttons flow: 8 = clear, 13 = OK, 27 = cancel
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)13)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 13)
                         {
                             inUserInputLoop = false;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)8)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 8)
                         {
                             piscesMainMenu();
                             return;
                         }
-                        if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)27)
+                        if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 27)
                         {
                             // exit from demo mode
                             retCode = IDT_Device.SharedController.lcd_customDisplayMode(false, _ident);
@@ -208,15 +207,15 @@ namespace USDKDemo
                             return;
                         }
                     }
-                    else if (userCaptureDataTemp.Length > 16 && menuId != null && menuId.Length == 4 &&
-                         userCaptureDataTemp[1] == (byte)0x03 &&
-                        userCaptureDataTemp[4] == menuId[0] && userCaptureDataTemp[5] == menuId[1] && userCaptureDataTemp[6] == menuId[2] && userCaptureDataTemp[7] == menuId[3])
+                    else if (userCaptureDataTemp.Length > 16 && executeButtonId != null && executeButtonId.Length == 4 &&
+                         userCaptureDataTemp[1] == 0x03 &&
+                        userCaptureDataTemp[4] == executeButtonId[0] && userCaptureDataTemp[5] == executeButtonId[1] && userCaptureDataTemp[6] == executeButtonId[2] && userCaptureDataTemp[7] == executeButtonId[3])
                     {
                         inUserInputLoop = false;
                     }
                 }
                 byte[] menuCaptureData = null;
-                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, tempResult, ref menuCaptureData, _ident);
+                retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 21, newMenuResponse, ref menuCaptureData, _ident);
                 if (menuCaptureData != null)
                 {
                     int itemClicked = 0;
@@ -277,8 +276,8 @@ namespace USDKDemo
             retCode = IDT_Device.SharedController.lcd_clearDisplay(1, _ident);
             byte[] rData = null;
             retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 3, Common.getByteArray("30003135000000310039003000526573706f6e736500"), ref rData, _ident);
-            byte[] menuId = null;
-            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004261636b00FFFFFF0000000000"), ref menuId, _ident);
+            byte[] backButtonId = null;
+            retCode = IDT_Device.SharedController.device_sendVivoCommandP2(131, 5, Common.getByteArray("30003335300000003100390030004261636b00FFFFFF0000000000"), ref backButtonId, _ident);
 
             // Put 20 character break every 20 characters
             byte[] bData = System.Text.Encoding.ASCII.GetBytes(results);
@@ -345,16 +344,16 @@ namespace USDKDemo
                 else if (userCaptureDataTemp.Length == 11)
                 {
                     // hardware buttons flow: 8 = clear, 13 = OK, 27 = cancel
-                    if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)13)
+                    if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 13)
                     {
                         inUserInputLoop = false;
                     }
 
-                    if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)8)
+                    if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 8)
                     {
                         inUserInputLoop = false;
                     }
-                    if (userCaptureDataTemp[1] == (byte)0x03 && userCaptureDataTemp[3] == (byte)0x03 && userCaptureDataTemp[10] == (byte)27)
+                    if (userCaptureDataTemp[1] == 0x03 && userCaptureDataTemp[3] == 0x03 && userCaptureDataTemp[10] == 27)
                     {
                         // exit from demo mode
                         retCode = IDT_Device.SharedController.lcd_customDisplayMode(false, _ident);
@@ -362,9 +361,9 @@ namespace USDKDemo
                         return;
                     }
                 }
-                else if (userCaptureDataTemp.Length > 16 && menuId != null && menuId.Length == 4 &&
-                     userCaptureDataTemp[1] == (byte)0x03 &&
-                    userCaptureDataTemp[4] == menuId[0] && userCaptureDataTemp[5] == menuId[1] && userCaptureDataTemp[6] == menuId[2] && userCaptureDataTemp[7] == menuId[3])
+                else if (userCaptureDataTemp.Length > 16 && backButtonId != null && backButtonId.Length == 4 &&
+                     userCaptureDataTemp[1] == 0x03 &&
+                    userCaptureDataTemp[4] == backButtonId[0] && userCaptureDataTemp[5] == backButtonId[1] && userCaptureDataTemp[6] == backButtonId[2] && userCaptureDataTemp[7] == backButtonId[3])
                 {
                     inUserInputLoop = false;
                 }
@@ -380,7 +379,7 @@ namespace USDKDemo
 
         }
 
-        private void button5_Click(object sender, EventArgs e)
+        private void btnCloseSocket_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             string ipAddress = this.currentIPAddress;
@@ -403,7 +402,7 @@ namespace USDKDemo
             IDT_Device.ip_closeSocket(add, IDT_DEVICE_Types.IDT_DEVICE_AUGUSTA_S3, DEVICE_PROTOCOL_Types.DEVICE_PROTOCOL_socket);
         }
 
-        private void button6_Click(object sender, EventArgs e)
+        private void btnAutoConnectToSocket_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             DialogResult result = MessageBox.Show("Would you like to scan for IP devices as listed in NEO2_Devices.xml?", "Scan for devices", MessageBoxButtons.YesNo);
@@ -416,7 +415,7 @@ namespace USDKDemo
 
         }
 
-        private void button8_Click(object sender, EventArgs e)
+        private void btnIsIPConnected_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             if (_ident.Length == 0)
@@ -441,7 +440,7 @@ namespace USDKDemo
 
         }
 
-        private void button9_Click(object sender, EventArgs e)
+        private void btnEnterStandby_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
             string theIdent = this.currentIPAddress;
@@ -474,7 +473,7 @@ namespace USDKDemo
             }
         }
 
-        private void button10_Click(object sender, EventArgs e)
+        private void btnWakeByMAC_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
 
@@ -503,7 +502,7 @@ namespace USDKDemo
             }
         }
 
-        private void button11_Click(object sender, EventArgs e)
+        private void btnWakeByIP_Click(object sender, EventArgs e)
         {
             string _ident = getIdentValue();
 
@@ -534,7 +533,7 @@ namespace USDKDemo
             }
         }
 
-        private void button12_Click(object sender, EventArgs e)
+        private void btnOpenParsomatic_Click(object sender, EventArgs e)
         {
 
             if (MessageBox.Show("Open Fabrikam Parsomatic in Web Browser?", "Parsomatic", MessageBoxButtons.OKCancel) == DialogResult.OK)
@@ -738,36 +737,36 @@ namespace USDKDemo
             }
             this.saveConfigurationFile(ident);
         }
-        private void vcComplete(RETURN_CODE verify, string ident)
+        private void vcComplete(RETURN_CODE resultCode, string ident)
         {
 
 
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_SUCCESS)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_SUCCESS)
             {
                 MessageBox.Show("Verification process completed successfully. No differences found.", "Verify Success", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_SUCCESS_WITH_WARNING)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_SUCCESS_WITH_WARNING)
             {
                 MessageBox.Show("Verification process completed with warnings. Please evaluate the log.", "Verify with Errors", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_FAILED)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_VERIFY_FAILED)
             {
                 MessageBox.Show("Verification process FAILED. Please evaluate the log.", "Verify Failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
 
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS)
             {
                 MessageBox.Show("Write process completed successfully.", "Write Success", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS_WITH_WARNING)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_SUCCESS_WITH_WARNING)
             {
                 MessageBox.Show("Write process completed with warnings. Please evaluate the log.", "Write with Errors", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_FAILED)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_WRITE_FAILED)
             {
                 MessageBox.Show("Write process FAILED. Please evaluate the log.", "Write Failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_SUCCESS)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_SUCCESS)
             {
 
                 if (MessageBox.Show("Read process completed successfully. Save file to disk?", "Read Success", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
@@ -775,7 +774,7 @@ namespace USDKDemo
                     this.saveConfigurationFile(ident);
                 }
             }
-            if (verify == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_FAILED)
+            if (resultCode == RETURN_CODE.RETURN_CODE_DO_CONFIGURATION_READ_FAILED)
             {
                 MessageBox.Show("Read process FAILED. Please evaluate the log.", "Read Failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -786,18 +785,18 @@ namespace USDKDemo
             string ident = cbIdent;
 
 
-            string t = InputBox("Please enter PIN Blob as Hex Data", "Data", "", -1, -1, 10, "_callbackEMV", 1, 1);
-            if (t.Equals("BYPASS"))
+            string pinBlobHex = InputBox("Please enter PIN Blob as Hex Data", "Data", "", -1, -1, 10, "_callbackEMV", 1, 1);
+            if (pinBlobHex.Equals("BYPASS"))
             {
                 return;
             }
-            if (t.Length == 0)
+            if (pinBlobHex.Length == 0)
             {
                 tbOutputAppendText("No data specified.  " + "\r\n", ident);
                 IDT_Device.SharedController.emv_callbackResponsePIN(EMV_PIN_MODE.EMV_PIN_MODE_BYPASS, null, null, ident);
                 return;
             }
-            IDT_Device.SharedController.emv_callbackResponsePIN(emvc.pin_pinMode, null, Common.getByteArray(t), ident);
+            IDT_Device.SharedController.emv_callbackResponsePIN(emvc.pin_pinMode, null, Common.getByteArray(pinBlobHex), ident);
         }
 
         public void executeRead(string ident)
