@@ -302,7 +302,7 @@ namespace USDKDemo
                 case "Remove All CAPK ": btnRemoveAllCAPKCTLS_Click(null, null); break;
                 case "Load CAPK From File ": loadCTLSCAPKDisk(); break;
                 case "Load Default CAPK ": loadCTLSCAPK(); break;
-                case "Load Default CAPK": _button1_Click(null, null); break;
+                case "Load Default CAPK": loadDefaultCAPK(null, null); break;
                 // Terminal data and kernel configuration
                 case "Retrieve Terminal Data": btnRetriveTerm_Click(null, null); break;
                 case "Retrieve Terminal Data ": btnRetriveTermCTLS_Click(null, null); break;

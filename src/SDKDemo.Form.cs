@@ -121,7 +121,7 @@ namespace USDKDemo
         }
 
         /// <summary>
-        /// Load Default CAPK for contactless: the keys of the contact load (_button1_Click), through ctls_setCAPK.
+        /// Load Default CAPK for contactless: the keys of the contact load (loadDefaultCAPK), through ctls_setCAPK.
         /// </summary>
         private void _loadCTLSCAPK()
         {

@@ -16,7 +16,7 @@ namespace USDKDemo
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void _button1_Click(object sender, EventArgs e)
+        private void loadDefaultCAPK(object sender, EventArgs e)
         {
             string identValue = getIdentValue();
             tbOutputAppendText("Please Wait. Loading Default CAPK...\r\n", identValue);
