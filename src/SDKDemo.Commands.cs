@@ -526,7 +526,7 @@ namespace USDKDemo
                 case "Clear Log": clearLog(); break;
                 case "Enable Log": enableLog(true); break;
                 case "Disable Log": enableLog(false); break;
-                case "Send NEO Command": btnP2_Click(null, null); break;
+                case "Send NEO Command": btnSendNeoCommand_Click(null, null); break;
                 case "Set UID": setUID(null, null); break;
                 case "Set Merchant Record": btnsetMerchantRecord(null, null); break;
                 case "Get Merchant Record": btngetMerchantRecord(null, null); break;

@@ -135,7 +135,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnP2_Click(object sender, EventArgs e)
+        private void btnSendNeoCommand_Click(object sender, EventArgs e)
         {
             String guidInfo = getIdentValue();
             byte[] result = null;
