@@ -34,7 +34,7 @@ namespace USDKDemo
                 case "Get Model Number": btnModelNumber_Click(null, null); break;
                 case "Get Battery Voltage": btnBatteryVoltage_Click(null, null); break;
                 case "Get Serial Number": btnGetSerialNumber_Click(null, null); break;
-                case "Get 1050 Fuse Status": SRK1050(null, null); break;
+                case "Get 1050 Fuse Status": get1050FuseStatus(null, null); break;
                 case "Get Product Type": getProductType(); break;
                 case "Get Processor Type": getProcessorType(); break;
                 case "Get Hardware Info": getHardwareInfor(); break;

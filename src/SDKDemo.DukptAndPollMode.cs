@@ -363,7 +363,7 @@ namespace USDKDemo
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void SRK1050(object sender, EventArgs e)
+        private void get1050FuseStatus(object sender, EventArgs e)
         {
             string strDevice = getIdentValue();
 
@@ -442,12 +442,12 @@ namespace USDKDemo
             String strTemp = InputBox("Please enter Poll Mode\r\n", "Poll Mode", "", -1, -1, DialogInputTypeEnum.NUMBER_INPUT, "Set Poll Mode", 1, 1);
             if (strTemp.Equals("BYPASS")) { return; }
 
-            Byte byPowerStatus = 0;
-            try { byPowerStatus = Convert.ToByte(strTemp); }
+            Byte byPollMode = 0;
+            try { byPollMode = Convert.ToByte(strTemp); }
             catch { tbOutputAppendText("Invalid Entry\r\n", strDevice); return; }
-            if (byPowerStatus < 0 || byPowerStatus > 4) { tbOutputAppendText("Invalid Entry\r\n", strDevice); return; }
+            if (byPollMode < 0 || byPollMode > 4) { tbOutputAppendText("Invalid Entry\r\n", strDevice); return; }
 
-            RETURN_CODE rt = IDT_Device.SharedController.device_setPollMode(byPowerStatus, strDevice);
+            RETURN_CODE rt = IDT_Device.SharedController.device_setPollMode(byPollMode, strDevice);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set Poll Mode Successful\r\n", strDevice);
