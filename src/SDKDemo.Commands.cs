@@ -61,7 +61,7 @@ namespace USDKDemo
                 case "Get RT1050 Firmware Version": btnRT1050Firmware_Click(null, null); break;
                 case "Is IP Connected": button8_Click(null, null); break;
                 // Device housekeeping: reboot, power and poll modes
-                case "Enter Stop Mode": btnenterSleepMode_Click(null, null); break;
+                case "Enter Stop Mode": btnEnterStopMode_Click(null, null); break;
                 case "Set Sleep Mode": btnsetSleepMode_Click(null, null); break;
                 case "Set Poll Mode": setPollMode(null, null); break;
                 case "Get Poll Mode": getPollMode(null, null); break;
@@ -84,7 +84,7 @@ namespace USDKDemo
                 case "ICC Indicator Off": VP8800LED(0, false); break;
                 case "MSR Indicator On": VP8800LED(1, true); break;
                 case "MSR Indicator Off": VP8800LED(1, false); break;
-                case "Send Beep": btnbeep_Click(null, null); break;
+                case "Send Beep": btnSendBeep_Click(null, null); break;
                 case "Disable Blue LED Sequence": disBlueLED(); break;
                 case "Enable Blue LED Sequence": enaBlueLED(); break;
                 case "Yellow LED On": onYellowLED(); break;
@@ -141,7 +141,7 @@ namespace USDKDemo
                 case "Switch To USB KB": btnUSBKB_Click(null, null); break;
                 case "Switch To USB HID": btnUSBHID_Click(null, null); break;
                 // Network, Wi-Fi, BLE, IP sockets
-                case "Get Socket List": sockets(null, null); break;
+                case "Get Socket List": getSocketList(null, null); break;
                 case "Get Wireless Work Mode": getWorkMode(); break;
                 case "Reset BLE Password": resetBLEPassword(); break;
                 case "Get BLE Name": getBLEName(); break;
@@ -348,7 +348,7 @@ namespace USDKDemo
                 case "Prompt Key Entry": btnpinKeyEntry_Click(null, null); break;
                 case "Cancel PIN Entry": btnCancelPIN_Click(null, null); break;
                 case "Get PAN Entry": btnGetPan_Click(null, null); break;
-                case "Get Manual PAN Entry": btnGetPan2_Click(null, null); break;
+                case "Get Manual PAN Entry": btnGetManualPan_Click(null, null); break;
                 case "Get Function Key": btngetFunctionKey_Click(null, null); break;
                 case "Prompt Amount Entry": btnpinAmountEntry_Click(null, null); break;
                 case "Prompt Key Input": btnpinKeyEntry2_Click(null, null); break;

@@ -214,7 +214,7 @@ namespace USDKDemo
             }
         }
 
-        private void sockets(Object sender, EventArgs e)
+        private void getSocketList(Object sender, EventArgs e)
         {
             string ident = getIdentValue();
             List<string> socketList = IDTechSDK.IDT_Device.ip_getSocketList();
@@ -304,7 +304,7 @@ namespace USDKDemo
 
         }
 
-        private void btnenterSleepMode_Click(object sender, EventArgs e)
+        private void btnEnterStopMode_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.device_enterStopMode(ident);
@@ -364,7 +364,7 @@ namespace USDKDemo
 
         }
 
-        private void btnbeep_Click(object sender, EventArgs e)
+        private void btnSendBeep_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
             if ((Controls.tbFrequency.Text).ToString().Length == 0 || (Controls.tbDuration.Text).ToString().Length == 0)
@@ -423,7 +423,7 @@ namespace USDKDemo
                 checkLastExtendedErrorCode(ident);
             }
         }
-        private void btnGetPan2_Click(object sender, EventArgs e)
+        private void btnGetManualPan_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.pin_getManualPanEntry(false, false, false, ident);
