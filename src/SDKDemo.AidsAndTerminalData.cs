@@ -444,7 +444,7 @@ namespace USDKDemo
                 return;
             }
         }
-        private void btnSaveTerm2_Click(object sender, EventArgs e)
+        private void btnTrySaveTerm_Click(object sender, EventArgs e)
         {
             String identification = getIdentValue();
             byte[] rejected = null;
@@ -468,7 +468,7 @@ namespace USDKDemo
                 return;
             }
         }
-        private void btnSaveTerm3_Click(object sender, EventArgs e)
+        private void btnSaveTermVP8800_Click(object sender, EventArgs e)
         {
             String identification = getIdentValue();
 
@@ -588,7 +588,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnClearLogStatus_Click(object sender, EventArgs e)
+        private void btnGetLogStatus_Click(object sender, EventArgs e)
         {
             string identification = getIdentValue();
             byte[] logStatus = new byte[0];

@@ -309,8 +309,8 @@ namespace USDKDemo
                 case "Retrieve Terminal Data  ": btnRetriveTermDEVICE_Click(null, null); break;
                 case "Remove Terminal Data": btnRemoveTerm_Click(null, null); break;
                 case "Add Terminal Data": btnAddTerm_Click(null, null); break;
-                case "Try Save Terminal Data": btnSaveTerm2_Click(null, null); break;
-                case "Set Terminal Data": btnSaveTerm3_Click(null, null); break;
+                case "Try Save Terminal Data": btnTrySaveTerm_Click(null, null); break;
+                case "Set Terminal Data": btnSaveTermVP8800_Click(null, null); break;
                 case "Save Terminal Data": btnSaveTerm_Click(null, null); break;
                 case "Try Save Terminal Data ": btnSaveTermCTLS2_Click(null, null); break;
                 case "Set Major Term Config": btnSaveMajorConfig_Click(null, null); break;
@@ -323,7 +323,7 @@ namespace USDKDemo
                 case "Get CRL Status": btnCRLStatus_Click(null, null); break;
                 case "Get Transaction Log Record": btngetLogRecord_Click(null, null); break;
                 case "Remove Transaction Amount Log": btnRemoveTransactionAmountLog_Click(null, null); break;
-                case "Get Transaction Log Status": btnClearLogStatus_Click(null, null); break;
+                case "Get Transaction Log Status": btnGetLogStatus_Click(null, null); break;
                 case "Get Exemption Log Status": btnExemptionStatus_Click(null, null); break;
                 case "Clear Transaction Log": btnClearLog_Click(null, null); break;
                 case "Save Exception": btnSaveExc_Click(null, null); break;
