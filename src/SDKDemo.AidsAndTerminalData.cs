@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Security.Cryptography;
 using System.Linq;
-using System.Linq.Expressions;
 
 using IDTechSDK;
 

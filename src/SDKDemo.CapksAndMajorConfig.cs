@@ -3,12 +3,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using IDTechSDK;
-using Newtonsoft.Json;
 using NStack;
 using Terminal.Gui;
 using Attribute = Terminal.Gui.Attribute;
-using System.Runtime.Intrinsics.X86;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 
 
 namespace USDKDemo

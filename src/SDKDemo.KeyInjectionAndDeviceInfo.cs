@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IDTechSDK;
 using System.Threading;
-using System.Drawing;
-using System.Runtime.InteropServices.ComTypes;
-using Microsoft.Win32.SafeHandles;
 using Terminal.Gui;
-using System.Reflection.PortableExecutable;
 
 namespace USDKDemo
 {
