@@ -17,7 +17,7 @@ namespace USDKDemo
             RETURN_CODE rt = IDT_Device.SharedController.emv_setException(excData, guidInfo);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Save Exception Successful:  " + Convert.ToString("\r\n"), guidInfo);
+                tbOutputAppendText("Save Exception Successful:  " + "\r\n", guidInfo);
             }
             else
             {
@@ -34,7 +34,7 @@ namespace USDKDemo
             RETURN_CODE rt = IDT_Device.SharedController.emv_setCRL(excData, guidInfo);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Save CRL Successful:  " + Convert.ToString("\r\n"), guidInfo);
+                tbOutputAppendText("Save CRL Successful:  " + "\r\n", guidInfo);
             }
             else
             {
@@ -50,7 +50,7 @@ namespace USDKDemo
 
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Remove all Exceptions Successful:  " + Convert.ToString("\r\n"), guidInfo);
+                tbOutputAppendText("Remove all Exceptions Successful:  " + "\r\n", guidInfo);
             }
             else
             {
@@ -66,7 +66,7 @@ namespace USDKDemo
 
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                tbOutputAppendText("Remove all CRL Successful:  " + Convert.ToString("\r\n"), guidInfo);
+                tbOutputAppendText("Remove all CRL Successful:  " + "\r\n", guidInfo);
             }
             else
             {
@@ -116,7 +116,7 @@ namespace USDKDemo
             String guidInfo = getIdentValue();
             byte[] result = null;
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
-            rt = IDT_Device.SharedController.device_sendVivoCommandP2_ext((byte)0x77, (byte)0x06, null, ref result, Convert.ToInt32(Controls.tbTimeoutNeo.Text.ToString()), Controls.cbNoResponseNeo.Checked, guidInfo);
+            rt = IDT_Device.SharedController.device_sendVivoCommandP2_ext(0x77, 0x06, null, ref result, Convert.ToInt32(Controls.tbTimeoutNeo.Text.ToString()), Controls.cbNoResponseNeo.Checked, guidInfo);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 if (result == null)

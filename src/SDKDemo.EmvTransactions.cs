@@ -402,7 +402,7 @@ namespace USDKDemo
                         if (response[0] == 0xDF)
                             offset = 1;
                         byte[] aidGroup = new byte[] { response[3 + offset] };
-                        int dataLen = (int)response[6 + offset];
+                        int dataLen = response[6 + offset];
                         byte[] pbData = new byte[dataLen];
                         string wholeTag = IDTechSDK.Common.getHexStringFromBytes(response).ToUpper();
                         bool isContact = false;

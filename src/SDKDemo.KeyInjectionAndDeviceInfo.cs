@@ -286,7 +286,7 @@ namespace USDKDemo
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.icc_powerOnICC(ref atr, (byte)(IDTechSDK.ICCVOLTAGE.ICC_VOLTAGE__5V + IDTechSDK.ICCVOLTAGE.ICC_VOLTAGE_ASYNC), ident);
             if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                String post = string.Join("", atr.ToArray().Select(b => b.ToString("X2")).ToArray());
+                String post = string.Join("", atr.Select(b => b.ToString("X2")).ToArray());
                 tbOutputAppendText("ATR:" + post + "\r\n", ident, null);
 
                 tbOutputAppendText("ICC Powered On successfully\r\n", ident, null);
