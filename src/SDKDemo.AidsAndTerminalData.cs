@@ -56,10 +56,9 @@ namespace USDKDemo
                 tbOutputAppendText("List AID Successful  \r\n", sDevName);
                 if ((aid != null) && (aid.Count<byte[]>() > 0))
                 {
-                    byte[][] bytesArray = aid;
-                    for (int j = 0; j < bytesArray.Length; j++)
+                    for (int j = 0; j < aid.Length; j++)
                     {
-                        byte[] bytes = bytesArray[j];
+                        byte[] bytes = aid[j];
                         tbOutputAppendText(convertAidResponse(bytes) + " \r\n", sDevName);
                     }
                 }
@@ -81,10 +80,9 @@ namespace USDKDemo
                 tbOutputAppendText("List AID Successful  \r\n", sDevName);
                 if ((aid != null) && (aid.Count<byte[]>() > 0))
                 {
-                    byte[][] bytesArray = aid;
-                    for (int i = 0; i < bytesArray.Length; i++)
+                    for (int i = 0; i < aid.Length; i++)
                     {
-                        byte[] bytes = bytesArray[i];
+                        byte[] bytes = aid[i];
                         tbOutputAppendText(convertAidResponse(bytes) + " \r\n", sDevName);
                     }
                 }
@@ -105,10 +103,9 @@ namespace USDKDemo
         tbOutputAppendText("List All AIDs Successful  \r\n", sDevName);
         if ((aid != null) && (aid.Count<byte[]>() > 0))
         {
-                            byte[][] bytesArray = aid;
-                            for (int i = 0; i < bytesArray.Length; i++)
+                            for (int i = 0; i < aid.Length; i++)
                             {
-                                byte[] bytes = bytesArray[i];
+                                byte[] bytes = aid[i];
                                 tbOutputAppendText(convertAidResponse(bytes) + " \r\n", sDevName);
                             }
         }

@@ -167,9 +167,7 @@ namespace USDKDemo
 
             byte[] aidBytes, conditionsBytes;
             RETURN_CODE rt = RETURN_CODE.TEST_RETURN_CODE;
-            String CurrDev = "";
-            CurrDev = Form.currentDevice;
-            if (IDT_Device.getProtocolType() == DEVICE_PROTOCOL_Types.PROTOCOL_BLUETOOTH && CurrDev.Equals(NEONAME))
+            if (IDT_Device.getProtocolType() == DEVICE_PROTOCOL_Types.PROTOCOL_BLUETOOTH && Form.currentDevice.Equals(NEONAME))
             {
                 aidBytes = Common.getByteArray("A00000002501");
                 conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
