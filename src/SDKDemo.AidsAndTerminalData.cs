@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Security.Cryptography;
 using System.Linq;
-using System.Linq.Expressions;
 
 using IDTechSDK;
 
@@ -59,10 +56,9 @@ namespace USDKDemo
                 tbOutputAppendText("List AID Successful  \r\n", sDevName);
                 if ((aid != null) && (aid.Count<byte[]>() > 0))
                 {
-                    byte[][] bytesArray = aid;
-                    for (int j = 0; j < bytesArray.Length; j++)
+                    for (int j = 0; j < aid.Length; j++)
                     {
-                        byte[] bytes = bytesArray[j];
+                        byte[] bytes = aid[j];
                         tbOutputAppendText(convertAidResponse(bytes) + " \r\n", sDevName);
                     }
                 }
@@ -84,10 +80,9 @@ namespace USDKDemo
                 tbOutputAppendText("List AID Successful  \r\n", sDevName);
                 if ((aid != null) && (aid.Count<byte[]>() > 0))
                 {
-                    byte[][] bytesArray = aid;
-                    for (int i = 0; i < bytesArray.Length; i++)
+                    for (int i = 0; i < aid.Length; i++)
                     {
-                        byte[] bytes = bytesArray[i];
+                        byte[] bytes = aid[i];
                         tbOutputAppendText(convertAidResponse(bytes) + " \r\n", sDevName);
                     }
                 }
@@ -108,10 +103,9 @@ namespace USDKDemo
         tbOutputAppendText("List All AIDs Successful  \r\n", sDevName);
         if ((aid != null) && (aid.Count<byte[]>() > 0))
         {
-                            byte[][] bytesArray = aid;
-                            for (int i = 0; i < bytesArray.Length; i++)
+                            for (int i = 0; i < aid.Length; i++)
                             {
-                                byte[] bytes = bytesArray[i];
+                                byte[] bytes = aid[i];
                                 tbOutputAppendText(convertAidResponse(bytes) + " \r\n", sDevName);
                             }
         }
@@ -444,7 +438,7 @@ namespace USDKDemo
                 return;
             }
         }
-        private void btnSaveTerm2_Click(object sender, EventArgs e)
+        private void btnTrySaveTerm_Click(object sender, EventArgs e)
         {
             String identification = getIdentValue();
             byte[] rejected = null;
@@ -468,7 +462,7 @@ namespace USDKDemo
                 return;
             }
         }
-        private void btnSaveTerm3_Click(object sender, EventArgs e)
+        private void btnSaveTermVP8800_Click(object sender, EventArgs e)
         {
             String identification = getIdentValue();
 
@@ -588,7 +582,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnClearLogStatus_Click(object sender, EventArgs e)
+        private void btnGetLogStatus_Click(object sender, EventArgs e)
         {
             string identification = getIdentValue();
             byte[] logStatus = new byte[0];

@@ -34,7 +34,7 @@ namespace USDKDemo
                 case "Get Model Number": btnModelNumber_Click(null, null); break;
                 case "Get Battery Voltage": btnBatteryVoltage_Click(null, null); break;
                 case "Get Serial Number": btnGetSerialNumber_Click(null, null); break;
-                case "Get 1050 Fuse Status": SRK1050(null, null); break;
+                case "Get 1050 Fuse Status": get1050FuseStatus(null, null); break;
                 case "Get Product Type": getProductType(); break;
                 case "Get Processor Type": getProcessorType(); break;
                 case "Get Hardware Info": getHardwareInfor(); break;
@@ -61,7 +61,7 @@ namespace USDKDemo
                 case "Get RT1050 Firmware Version": btnRT1050Firmware_Click(null, null); break;
                 case "Is IP Connected": btnIsIPConnected_Click(null, null); break;
                 // Device housekeeping: reboot, power and poll modes
-                case "Enter Stop Mode": btnenterSleepMode_Click(null, null); break;
+                case "Enter Stop Mode": btnEnterStopMode_Click(null, null); break;
                 case "Set Sleep Mode": btnsetSleepMode_Click(null, null); break;
                 case "Set Poll Mode": setPollMode(null, null); break;
                 case "Get Poll Mode": getPollMode(null, null); break;
@@ -84,7 +84,7 @@ namespace USDKDemo
                 case "ICC Indicator Off": VP8800LED(0, false); break;
                 case "MSR Indicator On": VP8800LED(1, true); break;
                 case "MSR Indicator Off": VP8800LED(1, false); break;
-                case "Send Beep": btnbeep_Click(null, null); break;
+                case "Send Beep": btnSendBeep_Click(null, null); break;
                 case "Disable Blue LED Sequence": disBlueLED(); break;
                 case "Enable Blue LED Sequence": enaBlueLED(); break;
                 case "Yellow LED On": onYellowLED(); break;
@@ -141,7 +141,7 @@ namespace USDKDemo
                 case "Switch To USB KB": btnUSBKB_Click(null, null); break;
                 case "Switch To USB HID": btnUSBHID_Click(null, null); break;
                 // Network, Wi-Fi, BLE, IP sockets
-                case "Get Socket List": sockets(null, null); break;
+                case "Get Socket List": getSocketList(null, null); break;
                 case "Get Wireless Work Mode": getWorkMode(); break;
                 case "Reset BLE Password": resetBLEPassword(); break;
                 case "Get BLE Name": getBLEName(); break;
@@ -302,15 +302,15 @@ namespace USDKDemo
                 case "Remove All CAPK ": btnRemoveAllCAPKCTLS_Click(null, null); break;
                 case "Load CAPK From File ": loadCTLSCAPKDisk(); break;
                 case "Load Default CAPK ": loadCTLSCAPK(); break;
-                case "Load Default CAPK": _button1_Click(null, null); break;
+                case "Load Default CAPK": loadDefaultCAPK(null, null); break;
                 // Terminal data and kernel configuration
                 case "Retrieve Terminal Data": btnRetriveTerm_Click(null, null); break;
                 case "Retrieve Terminal Data ": btnRetriveTermCTLS_Click(null, null); break;
                 case "Retrieve Terminal Data  ": btnRetriveTermDEVICE_Click(null, null); break;
                 case "Remove Terminal Data": btnRemoveTerm_Click(null, null); break;
                 case "Add Terminal Data": btnAddTerm_Click(null, null); break;
-                case "Try Save Terminal Data": btnSaveTerm2_Click(null, null); break;
-                case "Set Terminal Data": btnSaveTerm3_Click(null, null); break;
+                case "Try Save Terminal Data": btnTrySaveTerm_Click(null, null); break;
+                case "Set Terminal Data": btnSaveTermVP8800_Click(null, null); break;
                 case "Save Terminal Data": btnSaveTerm_Click(null, null); break;
                 case "Try Save Terminal Data ": btnTrySaveTermCTLS_Click(null, null); break;
                 case "Set Major Term Config": btnSaveMajorConfig_Click(null, null); break;
@@ -323,7 +323,7 @@ namespace USDKDemo
                 case "Get CRL Status": btnCRLStatus_Click(null, null); break;
                 case "Get Transaction Log Record": btngetLogRecord_Click(null, null); break;
                 case "Remove Transaction Amount Log": btnRemoveTransactionAmountLog_Click(null, null); break;
-                case "Get Transaction Log Status": btnClearLogStatus_Click(null, null); break;
+                case "Get Transaction Log Status": btnGetLogStatus_Click(null, null); break;
                 case "Get Exemption Log Status": btnExemptionStatus_Click(null, null); break;
                 case "Clear Transaction Log": btnClearLog_Click(null, null); break;
                 case "Save Exception": btnSaveExc_Click(null, null); break;
@@ -348,7 +348,7 @@ namespace USDKDemo
                 case "Prompt Key Entry": btnpinKeyEntry_Click(null, null); break;
                 case "Cancel PIN Entry": btnCancelPIN_Click(null, null); break;
                 case "Get PAN Entry": btnGetPan_Click(null, null); break;
-                case "Get Manual PAN Entry": btnGetPan2_Click(null, null); break;
+                case "Get Manual PAN Entry": btnGetManualPan_Click(null, null); break;
                 case "Get Function Key": btngetFunctionKey_Click(null, null); break;
                 case "Prompt Amount Entry": btnpinAmountEntry_Click(null, null); break;
                 case "Prompt Key Input": btnpinKeyEntry2_Click(null, null); break;
@@ -526,7 +526,7 @@ namespace USDKDemo
                 case "Clear Log": clearLog(); break;
                 case "Enable Log": enableLog(true); break;
                 case "Disable Log": enableLog(false); break;
-                case "Send NEO Command": btnP2_Click(null, null); break;
+                case "Send NEO Command": btnSendNeoCommand_Click(null, null); break;
                 case "Set UID": setUID(null, null); break;
                 case "Set Merchant Record": btnsetMerchantRecord(null, null); break;
                 case "Get Merchant Record": btngetMerchantRecord(null, null); break;

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IDTechSDK;
 using System.Threading;
-using System.Drawing;
-using System.Runtime.InteropServices.ComTypes;
-using Microsoft.Win32.SafeHandles;
 using Terminal.Gui;
-using System.Reflection.PortableExecutable;
 
 namespace USDKDemo
 {
@@ -214,7 +210,7 @@ namespace USDKDemo
             }
         }
 
-        private void sockets(Object sender, EventArgs e)
+        private void getSocketList(Object sender, EventArgs e)
         {
             string ident = getIdentValue();
             List<string> socketList = IDTechSDK.IDT_Device.ip_getSocketList();
@@ -290,7 +286,7 @@ namespace USDKDemo
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.icc_powerOnICC(ref atr, (byte)(IDTechSDK.ICCVOLTAGE.ICC_VOLTAGE__5V + IDTechSDK.ICCVOLTAGE.ICC_VOLTAGE_ASYNC), ident);
             if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
-                String post = string.Join("", atr.ToArray().Select(b => b.ToString("X2")).ToArray());
+                String post = string.Join("", atr.Select(b => b.ToString("X2")).ToArray());
                 tbOutputAppendText("ATR:" + post + "\r\n", ident, null);
 
                 tbOutputAppendText("ICC Powered On successfully\r\n", ident, null);
@@ -304,7 +300,7 @@ namespace USDKDemo
 
         }
 
-        private void btnenterSleepMode_Click(object sender, EventArgs e)
+        private void btnEnterStopMode_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.device_enterStopMode(ident);
@@ -364,7 +360,7 @@ namespace USDKDemo
 
         }
 
-        private void btnbeep_Click(object sender, EventArgs e)
+        private void btnSendBeep_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
             if ((Controls.tbFrequency.Text).ToString().Length == 0 || (Controls.tbDuration.Text).ToString().Length == 0)
@@ -423,7 +419,7 @@ namespace USDKDemo
                 checkLastExtendedErrorCode(ident);
             }
         }
-        private void btnGetPan2_Click(object sender, EventArgs e)
+        private void btnGetManualPan_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.pin_getManualPanEntry(false, false, false, ident);
