@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Text;
-using Microsoft.VisualBasic;
 
 using IDTechSDK;
 using static IDTechSDK.IDT_Device;

@@ -1,9 +1,7 @@
 using System;
-using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using System.Xml.Serialization;
 
 using IDTechSDK;
 

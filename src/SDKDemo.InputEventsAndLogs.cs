@@ -4,7 +4,6 @@ using IDTechSDK;
 using NStack;
 using Terminal.Gui;
 using System.Threading;
-using System.Text.Json;
 using static IDTechSDK.Common;
 
 namespace USDKDemo

@@ -1,7 +1,5 @@
 using IDTechSDK;
 using System;
-using System.Drawing;
-using Color = System.Drawing.Color;
 
 namespace USDKDemo
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
-using System.Net.Sockets;
 using IDTechSDK;
 
 namespace USDKDemo

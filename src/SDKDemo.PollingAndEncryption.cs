@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO.Ports;
 using Terminal.Gui;
 using IDTechSDK;
-using Newtonsoft.Json;
 using System.Text;
 using System.Threading;
-using System.Linq.Expressions;
 
 namespace USDKDemo
 {
