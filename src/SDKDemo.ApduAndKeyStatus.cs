@@ -442,7 +442,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnGetKeyTypeForICCDUKPTKey_Click2(object sender, EventArgs e)
+        private void btnGetDeviceKeyTypeForICCDUKPTKey_Click(object sender, EventArgs e)
         {
             string identifier = getIdentValue();
 
@@ -470,7 +470,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnGetKeyFormatForICCDUKPTKey_Click2(object sender, EventArgs e)
+        private void btnGetDeviceKeyFormatForICCDUKPTKey_Click(object sender, EventArgs e)
         {
             string identifier = getIdentValue();
             byte type = 0;

@@ -261,8 +261,8 @@ namespace USDKDemo
                 case "Send Encrypted APDU (Alt)": btnSendAPDUEncrypted_Click(null, null); break;
                 case "Send Encrypted APDU": btnSendEncryptedAPDU_Click(null, null); break;
                 case "Get APDU KSN": btnGetKSN_Click(null, null); break;
-                case "Get Device ICC DUKPT Key Type": btnGetKeyTypeForICCDUKPTKey_Click2(null, null); break;
-                case "Get Device ICC DUKPT Key Format": btnGetKeyFormatForICCDUKPTKey_Click2(null, null); break;
+                case "Get Device ICC DUKPT Key Type": btnGetDeviceKeyTypeForICCDUKPTKey_Click(null, null); break;
+                case "Get Device ICC DUKPT Key Format": btnGetDeviceKeyFormatForICCDUKPTKey_Click(null, null); break;
                 case "Get ICC DUKPT Key Type": btnGetKeyTypeForICCDUKPTKey_Click(null, null); break;
                 case "Get ICC DUKPT Key Format": btnGetKeyFormatForICCDUKPTKey_Click(null, null); break;
                 case "Set DUKPT Key Type": setKeyTypeforEncryptKey(); break;
