@@ -491,11 +491,11 @@ namespace USDKDemo
                 return;
             }
 
-            int val1 = 0;
+            int year = 0;
 
             try
             {
-                val1 = Convert.ToInt32(s);
+                year = Convert.ToInt32(s);
             }
             catch
             {
@@ -503,7 +503,7 @@ namespace USDKDemo
                 return;
             }
 
-            if (val1 < 0 || val1 > 9999)
+            if (year < 0 || year > 9999)
             {
                 tbOutputAppendText("Invalid Year\r\n", ident);
                 return;
@@ -518,11 +518,11 @@ namespace USDKDemo
                 return;
             }
 
-            short val2 = 0;
+            short month = 0;
 
             try
             {
-                val2 = Convert.ToInt16(s);
+                month = Convert.ToInt16(s);
             }
             catch
             {
@@ -530,7 +530,7 @@ namespace USDKDemo
                 return;
             }
 
-            if (val2 < 1 || val2 > 12)
+            if (month < 1 || month > 12)
             {
                 tbOutputAppendText("Invalid Month\r\n", ident);
                 return;
@@ -545,11 +545,11 @@ namespace USDKDemo
                 return;
             }
 
-            short val3 = 0;
+            short day = 0;
 
             try
             {
-                val3 = Convert.ToInt16(s);
+                day = Convert.ToInt16(s);
             }
             catch
             {
@@ -557,13 +557,13 @@ namespace USDKDemo
                 return;
             }
 
-            if (val3 < 1 || val3 > 31)
+            if (day < 1 || day > 31)
             {
                 tbOutputAppendText("Invalid Day\r\n", ident);
                 return;
             }
 
-            RETURN_CODE ret = IDT_Device.SharedController.config_setDate(val1, val2, val3, ident);
+            RETURN_CODE ret = IDT_Device.SharedController.config_setDate(year, month, day, ident);
             if (ret == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set Date executed successfully.\r\n", ident);
@@ -735,11 +735,11 @@ namespace USDKDemo
                 return;
             }
 
-            short val1 = 0;
+            short workMode = 0;
 
             try
             {
-                val1 = Convert.ToInt16(s);
+                workMode = Convert.ToInt16(s);
             }
             catch
             {
@@ -747,7 +747,7 @@ namespace USDKDemo
                 return;
             }
 
-            RETURN_CODE ret = IDT_Device.SharedController.config_setWirelessWorkMode(val1, ident);
+            RETURN_CODE ret = IDT_Device.SharedController.config_setWirelessWorkMode(workMode, ident);
             if (ret == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set WiFi Work Mode successfully.\r\n", ident);

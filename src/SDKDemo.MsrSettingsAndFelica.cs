@@ -723,11 +723,11 @@ namespace USDKDemo
         private void btnGetMSRWhiteList_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
-            byte[] wellknowns = null;
-            RETURN_CODE rt = IDT_Device.SharedController.msr_RetrieveWhiteList(ref wellknowns, ident);
+            byte[] whitelist = null;
+            RETURN_CODE rt = IDT_Device.SharedController.msr_RetrieveWhiteList(ref whitelist, ident);
             if (rt == RETURN_CODE.DO_SUCCESS)
             {
-                tbOutputAppendText("Get MSR White List " + IDTechSDK.Common.getHexStringFromBytes(wellknowns) + "\r\n", ident);
+                tbOutputAppendText("Get MSR White List " + IDTechSDK.Common.getHexStringFromBytes(whitelist) + "\r\n", ident);
             }
             else
             {

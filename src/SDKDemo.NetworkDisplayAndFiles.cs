@@ -410,10 +410,10 @@ namespace USDKDemo
                 return;
             }
 
-            string msgIDStr = InputBox("Screen Name", "Please Enter Screen Name", "1", -1, -1, true, "Link MessageID to Screen", 2, 2);
-            if( msgIDStr == "BYPASS" )
+            string screenName = InputBox("Screen Name", "Please Enter Screen Name", "1", -1, -1, true, "Link MessageID to Screen", 2, 2);
+            if( screenName == "BYPASS" )
                 return;
-            RETURN_CODE ret_code = IDT_Device.SharedController.lcd_linkUIWithTransactionMessageId(msgID, msgIDStr, ident);
+            RETURN_CODE ret_code = IDT_Device.SharedController.lcd_linkUIWithTransactionMessageId(msgID, screenName, ident);
 
             if (ret_code == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {

@@ -81,17 +81,17 @@ namespace USDKDemo
                 command = Common.getHexStringFromBytes(Encoding.ASCII.GetBytes(Controls.tbCommandAscii.Text.ToString()));
 
 
-            Boolean strIsNGA = false, strIsITP = false;
+            Boolean isNGA = false, isITP = false;
 
 
             if (Controls.NGA_RG.SelectedItem == 2)
-                strIsITP = true;
+                isITP = true;
             if (Controls.NGA_RG.SelectedItem == 1)
-                strIsNGA = true;
+                isNGA = true;
 
-            IDT_Device.calcNextITP(strIsITP, ident);
-            IDT_Device.calcNextNGA(strIsNGA, ident);
-            RETURN_CODE rt = IDT_Device.SharedController.device_sendDataCommand_ext(command, (strIsITP || strIsNGA), ref resp,
+            IDT_Device.calcNextITP(isITP, ident);
+            IDT_Device.calcNextNGA(isNGA, ident);
+            RETURN_CODE rt = IDT_Device.SharedController.device_sendDataCommand_ext(command, (isITP || isNGA), ref resp,
                 Convert.ToInt32(Controls.tbTimout.Text.ToString()), Controls.cbNoResponse.Checked, ident);
             if (rt != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
@@ -286,8 +286,8 @@ namespace USDKDemo
                 if ((pollData[2] & 0x80) == 0x80)
                     tbOutputAppendText("Removal Tamper Error\r\n", ident);
 
-                int intvolt = pollData[3] >> 4; int intvolt2 = pollData[3] & 0x0F;
-                tbOutputAppendText("Battery Voltage " + intvolt.ToString() + "." + intvolt2.ToString() + "V\r\n", ident);
+                int volts = pollData[3] >> 4; int tenths = pollData[3] & 0x0F;
+                tbOutputAppendText("Battery Voltage " + volts.ToString() + "." + tenths.ToString() + "V\r\n", ident);
 
                 if ((pollData[4] & 0x01) == 0x01)
                     tbOutputAppendText("Log is Full\r\n", ident);
@@ -404,16 +404,16 @@ namespace USDKDemo
         private void btnSetPAN_Click(object sender, EventArgs e)
         {
             String ident = getIdentValue();
-            string catpan = InputBox("Clear Pan", "Set Clear Pan Digits", "", -1, -1, 1, "Set PAN Clear Digits", 1, 1);
+            string clearPan = InputBox("Clear Pan", "Set Clear Pan Digits", "", -1, -1, 1, "Set PAN Clear Digits", 1, 1);
 
-            if (catpan.Equals("BYPASS"))
+            if (clearPan.Equals("BYPASS"))
                 return;
 
             RETURN_CODE rt = 0;
             try
             {
-                byte bytcatpan = Convert.ToByte(catpan);
-                rt = IDT_Device.SharedController.msr_setClearPANID(bytcatpan, ident);    
+                byte bytClearPan = Convert.ToByte(clearPan);
+                rt = IDT_Device.SharedController.msr_setClearPANID(bytClearPan, ident);    
             }
             catch
             {
