@@ -70,11 +70,11 @@ namespace USDKDemo
             byte[] macAddress = null;
             RETURN_CODE ret_code = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
 
-            if (parameter == (byte)0)
+            if (parameter == 0)
                 ret_code = IDT_Device.SharedController.config_getEthernetMACAddress(ref macAddress, ident);
-            if (parameter == (byte)1)
+            if (parameter == 1)
                 ret_code = IDT_Device.SharedController.config_getWiFiMACAddress(ref macAddress, ident);
-            if (parameter == (byte)2)
+            if (parameter == 2)
                 ret_code = IDT_Device.SharedController.config_getBLEMACAddress(ref macAddress, ident);
 
 
@@ -188,7 +188,7 @@ namespace USDKDemo
             if (inInit == true)
             {
                 tbOutputAppendText("Execute Calibration: PLEASE SEE VP8800 SCREEN  \r\n", ident);
-                byte Type = (byte)0x02;
+                byte Type = 0x02;
                 IDT_Device.SharedController.device_calibrateParameters(Type, ident);
                 inInit = false;
             }
