@@ -441,19 +441,19 @@ namespace USDKDemo
         void btnCreateDirectory(Object sender, System.EventArgs e)
         {
             string ident = getIdentValue();
-            string file = InputBox("Please Enter Directory Name", "Create Directory", "", -1, -1, 1, "Create Directory", 1, 1);
+            string directoryName = InputBox("Please Enter Directory Name", "Create Directory", "", -1, -1, 1, "Create Directory", 1, 1);
 
-            if (file.Equals("BYPASS"))
+            if (directoryName.Equals("BYPASS"))
             {
                 return;
             }
 
-            if (file == null || file.Length == 0)
+            if (directoryName == null || directoryName.Length == 0)
             {
                 return;
             }
 
-            RETURN_CODE rt = IDT_Device.SharedController.device_createDirectory(file, ident);
+            RETURN_CODE rt = IDT_Device.SharedController.device_createDirectory(directoryName, ident);
 
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {

@@ -319,16 +319,16 @@ namespace USDKDemo
         private void setKeyTypeforEncryptKey()
         {
             string ident = getIdentValue();
-            string encrypKey = InputBox("Set Key Type for ICC DUKPT Key", "Please enter ICC DUKPT key type", "0", -1, -1, true, "Set DUKPT Key Type", 1, 1);
-            if( encrypKey == "BYPASS" )
+            string keyType = InputBox("Set Key Type for ICC DUKPT Key", "Please enter ICC DUKPT key type", "0", -1, -1, true, "Set DUKPT Key Type", 1, 1);
+            if( keyType == "BYPASS" )
                 return;
 
-            if (encrypKey.Length == 0)
+            if (keyType.Length == 0)
             {
                 tbOutputAppendText("No key type specified.  \r\n", ident);
                 return;
             }
-            RETURN_CODE ret_code = IDT_Device.SharedController.icc_setKeyTypeForICCDUKPT(Convert.ToByte(encrypKey), ident);
+            RETURN_CODE ret_code = IDT_Device.SharedController.icc_setKeyTypeForICCDUKPT(Convert.ToByte(keyType), ident);
 
             if (ret_code == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
