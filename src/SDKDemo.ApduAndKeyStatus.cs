@@ -1,9 +1,7 @@
 using System;
-using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using System.Xml.Serialization;
 
 using IDTechSDK;
 
@@ -444,7 +442,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnGetKeyTypeForICCDUKPTKey_Click2(object sender, EventArgs e)
+        private void btnGetDeviceKeyTypeForICCDUKPTKey_Click(object sender, EventArgs e)
         {
             string identifier = getIdentValue();
 
@@ -472,7 +470,7 @@ namespace USDKDemo
             }
         }
 
-        private void btnGetKeyFormatForICCDUKPTKey_Click2(object sender, EventArgs e)
+        private void btnGetDeviceKeyFormatForICCDUKPTKey_Click(object sender, EventArgs e)
         {
             string identifier = getIdentValue();
             byte type = 0;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
-using System.Net.Sockets;
 using IDTechSDK;
 
 namespace USDKDemo
@@ -72,11 +70,11 @@ namespace USDKDemo
             byte[] macAddress = null;
             RETURN_CODE ret_code = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
 
-            if (parameter == (byte)0)
+            if (parameter == 0)
                 ret_code = IDT_Device.SharedController.config_getEthernetMACAddress(ref macAddress, ident);
-            if (parameter == (byte)1)
+            if (parameter == 1)
                 ret_code = IDT_Device.SharedController.config_getWiFiMACAddress(ref macAddress, ident);
-            if (parameter == (byte)2)
+            if (parameter == 2)
                 ret_code = IDT_Device.SharedController.config_getBLEMACAddress(ref macAddress, ident);
 
 
@@ -190,7 +188,7 @@ namespace USDKDemo
             if (inInit == true)
             {
                 tbOutputAppendText("Execute Calibration: PLEASE SEE VP8800 SCREEN  \r\n", ident);
-                byte Type = (byte)0x02;
+                byte Type = 0x02;
                 IDT_Device.SharedController.device_calibrateParameters(Type, ident);
                 inInit = false;
             }
@@ -321,16 +319,16 @@ namespace USDKDemo
         private void setKeyTypeforEncryptKey()
         {
             string ident = getIdentValue();
-            string encrypKey = InputBox("Set Key Type for ICC DUKPT Key", "Please enter ICC DUKPT key type", "0", -1, -1, true, "Set DUKPT Key Type", 1, 1);
-            if( encrypKey == "BYPASS" )
+            string keyType = InputBox("Set Key Type for ICC DUKPT Key", "Please enter ICC DUKPT key type", "0", -1, -1, true, "Set DUKPT Key Type", 1, 1);
+            if( keyType == "BYPASS" )
                 return;
 
-            if (encrypKey.Length == 0)
+            if (keyType.Length == 0)
             {
                 tbOutputAppendText("No key type specified.  \r\n", ident);
                 return;
             }
-            RETURN_CODE ret_code = IDT_Device.SharedController.icc_setKeyTypeForICCDUKPT(Convert.ToByte(encrypKey), ident);
+            RETURN_CODE ret_code = IDT_Device.SharedController.icc_setKeyTypeForICCDUKPT(Convert.ToByte(keyType), ident);
 
             if (ret_code == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
@@ -412,10 +410,10 @@ namespace USDKDemo
                 return;
             }
 
-            string msgIDStr = InputBox("Screen Name", "Please Enter Screen Name", "1", -1, -1, true, "Link MessageID to Screen", 2, 2);
-            if( msgIDStr == "BYPASS" )
+            string screenName = InputBox("Screen Name", "Please Enter Screen Name", "1", -1, -1, true, "Link MessageID to Screen", 2, 2);
+            if( screenName == "BYPASS" )
                 return;
-            RETURN_CODE ret_code = IDT_Device.SharedController.lcd_linkUIWithTransactionMessageId(msgID, msgIDStr, ident);
+            RETURN_CODE ret_code = IDT_Device.SharedController.lcd_linkUIWithTransactionMessageId(msgID, screenName, ident);
 
             if (ret_code == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
