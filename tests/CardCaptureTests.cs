@@ -9,7 +9,7 @@ using Xunit;
 namespace SDKuDemoTerminal.Tests
 {
     /// <summary>
-    /// Card capture jobs (JOBS.md J7, J8, J9, J18) on a SREDKey2 (MSR and PIN pad) beside the shipped Augusta:
+    /// Card capture jobs on a SREDKey2 (MSR and PIN pad) beside the shipped Augusta:
     /// the reader's memory holds a card, a buffered swipe, a keyed entry and a PIN entry.
     /// </summary>
     public class CardCaptureTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace SDKuDemoTerminal.Tests
 {
     /// <summary>
-    /// Jobs J1-J6: device identity, housekeeping, indicators, clock, interface modes and network,
+    /// Device identity, housekeeping, indicators, clock, interface modes and network,
     /// run from the Commands tree against stand-in readers, as a user would.
     /// </summary>
     public class DeviceJobsTests
@@ -71,7 +71,7 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("Get Model Number");
                 Assert.Contains("Get Model Number Fail Error Code: 0x", App.Result);
 
-                // Slip 30: Vendi and UniPay III are named.
+                // Vendi and UniPay III are named.
                 app.Pick("UNIPAY3_D4004");
                 app.Run("Get Hardware Info");
                 Assert.Contains("Get Hardware Information Successful: Unipay III", App.Result);
@@ -97,7 +97,7 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Set Poll Mode Successful", App.Result);
                 Assert.Contains("Successful = 1", App.Result);
 
-                // Slip 25: a bad sleep time is refused before the SDK is called.
+                // A bad sleep time is refused before the SDK is called.
                 app.Pick("AUGUSTA_B2002");
                 app.Select("Set Sleep Mode");
                 Controls.tbSleepMode.Text = "soon";

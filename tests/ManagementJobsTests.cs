@@ -10,7 +10,7 @@ using Xunit;
 namespace SDKuDemoTerminal.Tests
 {
     /// <summary>
-    /// Device management (JOBS.md J24-J28): firmware update, device files and ADF, key injection,
+    /// Device management: firmware update, device files and ADF, key injection,
     /// ViVOconfig files and raw commands, run from the Commands tree against the stand-in readers.
     /// </summary>
     public class ManagementJobsTests
@@ -113,7 +113,7 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Equal(5000, (int)Calls(Neo, "device_updateFirmwareFromZip").Single()[2]);
                 App.WaitFor(() => shown.Any(t => t.EndsWith("app: 100%")));
 
-                // slip 18: the next update (Download Utility's SDK file) shows its own progress
+                // the next update (Download Utility's SDK file) shows its own progress
                 app.Select("Download Utility");
                 Controls.downloadSDK.Checked = true;
                 Controls.sdk1.Text = MakeFile("sdk.bin", new byte[3000]);

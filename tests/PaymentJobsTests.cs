@@ -9,7 +9,7 @@ using Xunit;
 namespace SDKuDemoTerminal.Tests
 {
     /// <summary>
-    /// Payment jobs J10-J17: contact EMV and contactless transactions, ICC/APDU, AIDs, CAPKs, terminal data,
+    /// Payment jobs: contact EMV and contactless transactions, ICC/APDU, AIDs, CAPKs, terminal data,
     /// CRLs and exceptions, configuration groups, run from the Commands tree against the stand-in readers.
     /// </summary>
     public class PaymentJobsTests

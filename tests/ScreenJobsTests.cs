@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SDKuDemoTerminal.Tests
 {
-    /// <summary>Jobs J19-J23: line LCD, graphic LCD screens and objects, media, the on-device demo menu, FeliCa.</summary>
+    /// <summary>Line LCD, graphic LCD screens and objects, media, the on-device demo menu, FeliCa.</summary>
     public class ScreenJobsTests
     {
         const string Pad = "K100_P4004", Spectrum = "SPECTRUMPRO_S5005", Vp = "VP8800_C3003";
