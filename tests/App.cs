@@ -32,8 +32,7 @@ namespace SDKuDemoTerminal.Tests
             // Fresh readers from readers.json, then what Main sets up before it runs the window.
             typeof(IDTechSDK.Sim).GetField("readers", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(SDKDemoTerminalApp).GetField("_devices", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<string>());
-            var driver = new FakeDriver();
-            Application.Init(driver);
+            Application.Init(new FakeDriver());
             try
             {
                 Form = new SDKDemoTerminalApp.UICatalogTopLevel();

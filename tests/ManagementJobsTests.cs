@@ -51,30 +51,30 @@ namespace SDKuDemoTerminal.Tests
             {
                 if (!(Application.Current is Dialog top) || answers.Count == 0)
                     return;
-                string a = answers.Dequeue();
+                string answer = answers.Dequeue();
                 Seen.Add(top.Title.ToString());
                 if (top is FileDialog f)
                 {
-                    if (a == null)
+                    if (answer == null)
                     {
                         App.Click(f, "Cancel");
                         return;
                     }
-                    f.DirectoryPath = Path.GetDirectoryName(a);
-                    f.FilePath = a;
+                    f.DirectoryPath = Path.GetDirectoryName(answer);
+                    f.FilePath = answer;
                     if (f is OpenDialog open && open.AllowsMultipleSelection)
                     {
                         // the user marks the file in the list with the space bar
                         View list = App.Find(f, v => v.GetType().Name == "DirListView");
                         var infos = (System.Collections.IList)list.GetType().GetField("infos", Private).GetValue(list);
-                        int row = infos.Cast<ValueTuple<string, bool, bool>>().ToList().FindIndex(i => i.Item1 == Path.GetFileName(a));
+                        int row = infos.Cast<ValueTuple<string, bool, bool>>().ToList().FindIndex(i => i.Item1 == Path.GetFileName(answer));
                         list.GetType().GetField("selected", Private).SetValue(list, row);
                         list.ProcessKey(new KeyEvent(Key.Space, new KeyModifiers()));
                     }
                     App.Click(f, f is SaveDialog ? "Save" : "Open");
                     return;
                 }
-                App.Click(top, a);
+                App.Click(top, answer);
             }
 
             public void Dispose()

@@ -45,9 +45,9 @@ namespace SDKuDemoTerminal.Tests
             using (var app = new App())
             {
                 app.Pick(Aug);
-                JObject m = App.Memory(Aug);
-                m["card"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_ONLINE_REQUEST','emv_unencryptedTags':'9F0206000000001000'}");
-                m["emv_completeTransaction"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_RESULT_CODE_APPROVED'}");
+                JObject memory = App.Memory(Aug);
+                memory["card"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_ONLINE_REQUEST','emv_unencryptedTags':'9F0206000000001000'}");
+                memory["emv_completeTransaction"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_RESULT_CODE_APPROVED'}");
                 app.Select("Start EMV Trans");
                 Trans("1.00", true, false);
                 Controls.responseCode8A.Text = "3035";
@@ -55,7 +55,7 @@ namespace SDKuDemoTerminal.Tests
                 App.WaitFor(() => App.Result.Contains("EMV_RESULT_CODE_DECLINED"));
                 Assert.Contains("cardData.emv_resultCode = EMV_ONLINE_REQUEST\nGo Online Detected\nAuto Complete Detected", App.Result);
                 Assert.Contains("Online request. Auto Complete EMV Transaction.", App.Result);
-                Assert.Contains(m["log"], e => (string)e[0] == "emv_completeTransaction" && (string)e[2] == "3035");
+                Assert.Contains(memory["log"], e => (string)e[0] == "emv_completeTransaction" && (string)e[2] == "3035");
                 Controls.cbAutoComplete.Checked = false;
                 app.Select("Retrieve Tags");
                 Controls.tbRetrieveTags.Text = "9F02";
@@ -69,10 +69,10 @@ namespace SDKuDemoTerminal.Tests
             using (var app = new App())
             {
                 app.Pick(Aug);
-                JObject m = App.Memory(Aug);
-                m["card"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_RESULT_CODE_AUTHENTICATE_TRANSACTION'}");
-                m["emv_authenticateTransaction"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_ONLINE_REQUEST'}");
-                m["emv_completeTransaction"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_RESULT_CODE_DECLINED'}");
+                JObject memory = App.Memory(Aug);
+                memory["card"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_RESULT_CODE_AUTHENTICATE_TRANSACTION'}");
+                memory["emv_authenticateTransaction"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_ONLINE_REQUEST'}");
+                memory["emv_completeTransaction"] = JObject.Parse("{'Event':'EVENT_TRANSACTION_DATA_EMV_DATA','emv_resultCode':'EMV_RESULT_CODE_DECLINED'}");
                 app.Select("Start EMV Trans");
                 Trans("abc", false, false);
                 Assert.Contains("Invalid amount", Run(app, "Start EMV Trans"));
@@ -86,7 +86,7 @@ namespace SDKuDemoTerminal.Tests
                 App.WaitFor(() => App.Result.Contains("emv_resultCode = EMV_RESULT_CODE_DECLINED"));
 
                 // A cancel before the card answers: its result never comes.
-                m["delayMs"] = 300;
+                memory["delayMs"] = 300;
                 int found = Count(App.Result, "Transaction Data Found");
                 Run(app, "Start EMV Trans");
                 Assert.Contains("Cancel Transaction Successful", Run(app, "Cancel EMV Trans"));
