@@ -56,7 +56,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J1_ReadsIdentityAndNamesTheHardware()
+        public void ReadsIdentityAndNamesTheHardware()
         {
             using (var app = Open())
             {
@@ -81,7 +81,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J2_SetsPollModeAndSleepModeAndRefusesBadValues()
+        public void SetsPollModeAndSleepModeAndRefusesBadValues()
         {
             using (var app = Open())
             {
@@ -112,7 +112,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J3_DrivesBeeperLedsAndInterface()
+        public void DrivesBeeperLedsAndInterface()
         {
             using (var app = Open())
             {
@@ -144,7 +144,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J4_ClockBaudAndDelays()
+        public void ClockBaudAndDelays()
         {
             using (var app = Open())
             {
@@ -184,7 +184,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J5_InterfaceSwitchesRebuildTheTree()
+        public void InterfaceSwitchesRebuildTheTree()
         {
             using (var app = Open())
             {
@@ -221,7 +221,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J6_NetworkWiFiBleAndIpCommands()
+        public void NetworkWiFiBleAndIpCommands()
         {
             using (var app = Open())
             {
