@@ -21,7 +21,7 @@ namespace SDKuDemoTerminal.Tests
         /// <summary>A file made for the try, in a fresh folder of its own.</summary>
         static string MakeFile(string name, byte[] bytes)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "sdkudemo-h9", Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "sdkudemo-files", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, name);
             File.WriteAllBytes(path, bytes);
