@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -32,8 +31,7 @@ namespace SDKuDemoTerminal.Tests
             // Fresh readers from readers.json, then what Main sets up before it runs the window.
             typeof(IDTechSDK.Sim).GetField("readers", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(SDKDemoTerminalApp).GetField("_devices", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<string>());
-            var driver = new FakeDriver();
-            Application.Init(driver);
+            Application.Init(new FakeDriver());
             try
             {
                 Form = new SDKDemoTerminalApp.UICatalogTopLevel();

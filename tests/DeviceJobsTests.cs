@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Terminal.Gui;
 using USDKDemo;
@@ -8,7 +7,7 @@ using Xunit;
 namespace SDKuDemoTerminal.Tests
 {
     /// <summary>
-    /// Jobs J1-J6: device identity, housekeeping, indicators, clock, interface modes and network,
+    /// Device identity, housekeeping, indicators, clock, interface modes and network,
     /// run from the Commands tree against stand-in readers, as a user would.
     /// </summary>
     public class DeviceJobsTests
@@ -57,7 +56,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J1_ReadsIdentityAndNamesTheHardware()
+        public void ReadsIdentityAndNamesTheHardware()
         {
             using (var app = Open())
             {
@@ -71,7 +70,7 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("Get Model Number");
                 Assert.Contains("Get Model Number Fail Error Code: 0x", App.Result);
 
-                // Slip 30: Vendi and UniPay III are named.
+                // Vendi and UniPay III are named.
                 app.Pick("UNIPAY3_D4004");
                 app.Run("Get Hardware Info");
                 Assert.Contains("Get Hardware Information Successful: Unipay III", App.Result);
@@ -82,7 +81,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J2_SetsPollModeAndSleepModeAndRefusesBadValues()
+        public void SetsPollModeAndSleepModeAndRefusesBadValues()
         {
             using (var app = Open())
             {
@@ -97,7 +96,7 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Set Poll Mode Successful", App.Result);
                 Assert.Contains("Successful = 1", App.Result);
 
-                // Slip 25: a bad sleep time is refused before the SDK is called.
+                // A bad sleep time is refused before the SDK is called.
                 app.Pick("AUGUSTA_B2002");
                 app.Select("Set Sleep Mode");
                 Controls.tbSleepMode.Text = "soon";
@@ -113,7 +112,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J3_DrivesBeeperLedsAndInterface()
+        public void DrivesBeeperLedsAndInterface()
         {
             using (var app = Open())
             {
@@ -145,7 +144,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J4_ClockBaudAndDelays()
+        public void ClockBaudAndDelays()
         {
             using (var app = Open())
             {
@@ -185,7 +184,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J5_InterfaceSwitchesRebuildTheTree()
+        public void InterfaceSwitchesRebuildTheTree()
         {
             using (var app = Open())
             {
@@ -222,7 +221,7 @@ namespace SDKuDemoTerminal.Tests
         }
 
         [Fact]
-        public void J6_NetworkWiFiBleAndIpCommands()
+        public void NetworkWiFiBleAndIpCommands()
         {
             using (var app = Open())
             {

@@ -10,7 +10,7 @@ using Xunit;
 namespace SDKuDemoTerminal.Tests
 {
     /// <summary>
-    /// Device management (JOBS.md J24-J28): firmware update, device files and ADF, key injection,
+    /// Device management: firmware update, device files and ADF, key injection,
     /// ViVOconfig files and raw commands, run from the Commands tree against the stand-in readers.
     /// </summary>
     public class ManagementJobsTests
@@ -21,7 +21,7 @@ namespace SDKuDemoTerminal.Tests
         /// <summary>A file made for the try, in a fresh folder of its own.</summary>
         static string MakeFile(string name, byte[] bytes)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "sdkudemo-h9", Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "sdkudemo-files", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, name);
             File.WriteAllBytes(path, bytes);
@@ -51,30 +51,30 @@ namespace SDKuDemoTerminal.Tests
             {
                 if (!(Application.Current is Dialog top) || answers.Count == 0)
                     return;
-                string a = answers.Dequeue();
+                string answer = answers.Dequeue();
                 Seen.Add(top.Title.ToString());
                 if (top is FileDialog f)
                 {
-                    if (a == null)
+                    if (answer == null)
                     {
                         App.Click(f, "Cancel");
                         return;
                     }
-                    f.DirectoryPath = Path.GetDirectoryName(a);
-                    f.FilePath = a;
+                    f.DirectoryPath = Path.GetDirectoryName(answer);
+                    f.FilePath = answer;
                     if (f is OpenDialog open && open.AllowsMultipleSelection)
                     {
                         // the user marks the file in the list with the space bar
                         View list = App.Find(f, v => v.GetType().Name == "DirListView");
                         var infos = (System.Collections.IList)list.GetType().GetField("infos", Private).GetValue(list);
-                        int row = infos.Cast<ValueTuple<string, bool, bool>>().ToList().FindIndex(i => i.Item1 == Path.GetFileName(a));
+                        int row = infos.Cast<ValueTuple<string, bool, bool>>().ToList().FindIndex(i => i.Item1 == Path.GetFileName(answer));
                         list.GetType().GetField("selected", Private).SetValue(list, row);
                         list.ProcessKey(new KeyEvent(Key.Space, new KeyModifiers()));
                     }
                     App.Click(f, f is SaveDialog ? "Save" : "Open");
                     return;
                 }
-                App.Click(top, a);
+                App.Click(top, answer);
             }
 
             public void Dispose()
@@ -113,7 +113,7 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Equal(5000, (int)Calls(Neo, "device_updateFirmwareFromZip").Single()[2]);
                 App.WaitFor(() => shown.Any(t => t.EndsWith("app: 100%")));
 
-                // slip 18: the next update (Download Utility's SDK file) shows its own progress
+                // the next update (Download Utility's SDK file) shows its own progress
                 app.Select("Download Utility");
                 Controls.downloadSDK.Checked = true;
                 Controls.sdk1.Text = MakeFile("sdk.bin", new byte[3000]);
