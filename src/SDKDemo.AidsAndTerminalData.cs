@@ -275,7 +275,7 @@ namespace USDKDemo
                 tbOutputAppendText("Invalid timeout  \r\n", sDevName);
                 return;
             }
-            if (iTimeout < 0 || iTimeout > 255)
+            if (iTimeout < 1 || iTimeout > 255)
             {
                 tbOutputAppendText("Timeout must be between 1 and 255 seconds  \r\n", sDevName); return;
             }

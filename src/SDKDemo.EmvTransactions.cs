@@ -166,34 +166,34 @@ namespace USDKDemo
             tbOutputAppendText("Please Wait. Loading Default AID...\r\n", sID);
 
             byte[] aidBytes, conditionsBytes;
-            RETURN_CODE rt = RETURN_CODE.TEST_RETURN_CODE;
+            RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
             if (IDT_Device.getProtocolType() == DEVICE_PROTOCOL_Types.PROTOCOL_BLUETOOTH && Form.currentDevice.Equals(NEONAME))
             {
                 aidBytes = Common.getByteArray("A00000002501");
                 conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A000000152");
                 conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000001524010");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000041010");
                 conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000042203");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000031010");
                 conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000980840");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A000000333010108");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000006200620");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000651010");
                 conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
             }
             else if (IDT_Device.getProtocolType() == DEVICE_PROTOCOL_Types.PROTOCOL_BLUETOOTH)
             {
@@ -201,92 +201,92 @@ namespace USDKDemo
                 {
                     aidBytes = Common.getByteArray("A00000002501");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400000000df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A000000152");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400000000df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000001524010");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000041010");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400000000df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000042203");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000031010");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400000000df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000980840");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A000000333010108");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000006200620");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000651010");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400000000df25039f3704df28039f0802DFEE150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 }
                 else
                 {
                     aidBytes = Common.getByteArray("A00000002501");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802dfee150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A000000152");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802dfee150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000001524010");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000041010");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802dfee150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000042203");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000031010");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802dfee150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000980840");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A000000333010108");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000006200620");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                     aidBytes = Common.getByteArray("A0000000651010");
                     conditionsBytes = Common.getByteArray("9f01065649534130305f5701005f2a0208409f090200965f3601029f1b0400003a98df25039f3704df28039f0802dfee150101df13050000000000df14050000000000df15050000000000df180100df170400002710df190100");
-                    rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                    rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 }
                 }
             else
             {
             aidBytes = Common.getByteArray("A0000000031010");
                 conditionsBytes = Common.getByteArray("9F01065649534130305F5701005F2A0208409F090200965F3601029F1B0400003A98DF25039F3704DF28039F0802DFEE150101DF13050000000000DF14050000000000DF15050000000000DF180100DF170400002710DF190100");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000980840");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A000000333010108");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000006200620");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 conditionsBytes = Common.getByteArray("9F01065649534130305F5701005F2A0208409F090200965F3601029F1B0400003A98DF25039F3704DF28039F0802DFEE150101DF13050000000000DF14050000000000DF15050000000000DF180100DF170400002710DF190100");
                 aidBytes = Common.getByteArray("A0000000032010");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 conditionsBytes = Common.getByteArray("5F5701005F2A0208409F090200025F3601029F1B0400003A98DF25039F3704DF28039F0802DFEE150101DF13050000000000DF14050000000000DF15050000000000DF180100DF170400002710DF190100");
                 aidBytes = Common.getByteArray("A0000000041010");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000042203");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 conditionsBytes = Common.getByteArray("5F5701005F2A0208409F090200015F3601029F1B0400003A98DF25039F3704DF28039F0802DFEE150101DF13050000000000DF14050000000000DF15050000000000DF180100DF170400002710DF190100");
                 aidBytes = Common.getByteArray("A00000002501");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 conditionsBytes = Common.getByteArray("5F5701005F2A0208409F090200015F3601029F1B0400003A98DF25039F3704DF28039F0802DFEE150101DF13050000000000DF14050000000000DF15050000000000DF180100DF170400002710DF190100");
                 aidBytes = Common.getByteArray("A0000001523010");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 conditionsBytes = Common.getByteArray("5F5701005F2A0208409F090200015F3601029F1B0400003A98DF25039F3704DF28039F0802DFEE150101DF13050000000000DF14050000000000DF15050000000000DF180100DF170400002710DF190100");
                 aidBytes = Common.getByteArray("A0000001524010");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000001524010");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
                 aidBytes = Common.getByteArray("A0000000651010");
                 conditionsBytes = Common.getByteArray("9F01065649534130305F5701005F2A0208409F090200965F3601029F1B0400003A98DF25039F3704DF28039F0802DFEE150101DF13050000000000DF14050000000000DF15050000000000DF180100DF170400002710DF190100");
-                rt = IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID);
+                rt = firstFailure(rt, IDT_Device.SharedController.emv_setApplicationData(aidBytes, conditionsBytes, sID));
             }
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 tbOutputAppendText("Default AID Successful" + "\r\n", sID);
@@ -295,6 +295,14 @@ namespace USDKDemo
                 tbOutputAppendText("Default AID failed Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + IDTechSDK.errorCode.getErrorString(rt) + "\r\n", sID, color_error);
                 checkLastExtendedErrorCode(sID);
             }
+        }
+
+        /// <summary>
+        /// The result of a series of writes: the first failure, else the latest result.
+        /// </summary>
+        private static RETURN_CODE firstFailure(RETURN_CODE results, RETURN_CODE latest)
+        {
+            return results == RETURN_CODE.RETURN_CODE_DO_SUCCESS ? latest : results;
         }
 
         private void btnEMVAuthenticate_Click(object sender, EventArgs e)

@@ -97,7 +97,7 @@ namespace USDKDemo
 
                 byte[] fileContents = System.IO.File.ReadAllBytes(fileTemp);
 
-                lock (fwFileDict)
+                lock (fwLoopCurrentCounter)
                 {
                     if (fwFileDict.ContainsKey(ident))
                     {
@@ -110,7 +110,7 @@ namespace USDKDemo
 
                 if (rc == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {
-                    lock (fwStartTime)
+                    lock (fwLoopCurrentCounter)
                     {
                         if (fwStartTime.ContainsKey(ident))
                         {
@@ -645,7 +645,18 @@ namespace USDKDemo
                 return;
             }
 
-            RETURN_CODE rc = IDT_Device.SharedController.lcd_captureSignature(60, Convert.ToByte(input), ident);
+            byte format = 0;
+            try
+            {
+                format = Convert.ToByte(input);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid image format specified.  \r\n", ident);
+                return;
+            }
+
+            RETURN_CODE rc = IDT_Device.SharedController.lcd_captureSignature(60, format, ident);
 
             if (rc == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
@@ -754,6 +765,7 @@ namespace USDKDemo
             }
             catch (Exception f)
             {
+                tbOutputAppendText(f.Message + "\r\n", ident, color_error);
             }
             data = "";
         }

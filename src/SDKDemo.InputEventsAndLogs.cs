@@ -423,7 +423,7 @@ namespace USDKDemo
             prePan = 0;
             try
             {
-                prePan = (byte)Convert.ToInt32(ans);
+                prePan = Convert.ToByte(ans);
             }
             catch
             {
@@ -445,7 +445,7 @@ namespace USDKDemo
             postPan = 0;
             try
             {
-                postPan = (byte)Convert.ToInt32(ans);
+                postPan = Convert.ToByte(ans);
             }
             catch
             {
@@ -583,7 +583,7 @@ namespace USDKDemo
 
             try
             {
-                timeout = Convert.ToInt32(ans);
+                timeout = Convert.ToByte(ans);
             }
             catch
             {

@@ -368,9 +368,19 @@ namespace USDKDemo
                 tbOutputAppendText("Missing Required Parameters" + "\r\n", ident, null);
                 return;
             }
-            IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.pin_sendBeep(Convert.ToInt32((Controls.tbFrequency.Text).ToString()),
-                Convert.ToInt32(((Controls.tbDuration.Text).ToString()))
-                , ident);
+            int frequency = 0;
+            int duration = 0;
+            try
+            {
+                frequency = Convert.ToInt32((Controls.tbFrequency.Text).ToString());
+                duration = Convert.ToInt32(((Controls.tbDuration.Text).ToString()));
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Parameters" + "\r\n", ident, null);
+                return;
+            }
+            IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.pin_sendBeep(frequency, duration, ident);
             if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Beep  successful\r\n", ident, null);
@@ -569,7 +579,18 @@ namespace USDKDemo
                 return;
             }
 
-            IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.config_setDataKeySlot(Convert.ToInt32(response), ident);
+            int slot = 0;
+            try
+            {
+                slot = Convert.ToInt32(response);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid slot specified.  \r\n", ident, null);
+                return;
+            }
+
+            IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.config_setDataKeySlot(slot, ident);
             if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set Data Key Slot Successful" + "\r\n", ident, null);
@@ -610,7 +631,18 @@ namespace USDKDemo
                 return;
             }
 
-            IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.config_setPINKeySlot(Convert.ToInt32(response), ident);
+            int slot = 0;
+            try
+            {
+                slot = Convert.ToInt32(response);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid slot specified.  \r\n", ident, null);
+                return;
+            }
+
+            IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.config_setPINKeySlot(slot, ident);
             if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set Pin Key Slot Successful" + "\r\n", ident, null);
@@ -670,8 +702,21 @@ namespace USDKDemo
                     return;
                 }
 
+                int index = 0;
+                int slot = 0;
+                try
+                {
+                    index = Convert.ToInt32(response);
+                    slot = Convert.ToInt32(response_slot);
+                }
+                catch
+                {
+                    tbOutputAppendText("Invalid index or slot specified.  \r\n", ident, null);
+                    return;
+                }
+
                 byte[] data = null;
-                IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.config_getKeySlotInfo(Convert.ToInt32(response), Convert.ToInt32(response_slot), ref data, ident);
+                IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.config_getKeySlotInfo(index, slot, ref data, ident);
                 if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
                 {
                     tbOutputAppendText("Key Info " + IDTechSDK.Common.getHexStringFromBytes(data) + "\r\n", ident, null);
@@ -715,9 +760,20 @@ namespace USDKDemo
                 return;
             }
 
+            int delay = 0;
+            try
+            {
+                delay = Convert.ToInt32(secs);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid delay time specified.  \r\n", ident, null);
+                return;
+            }
+
             IDTechSDK.RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.lcd_customDisplayMode(false, ident);
             rt = IDTechSDK.IDT_Device.SharedController.lcd_customDisplayMode(true, ident);
-            rt = IDTechSDK.IDT_Device.SharedController.lcd_startSlideShow(folderName + "/", 0, 0, 2, true, false, true, Convert.ToInt32(secs), 0, true, ident);
+            rt = IDTechSDK.IDT_Device.SharedController.lcd_startSlideShow(folderName + "/", 0, 0, 2, true, false, true, delay, 0, true, ident);
 
             if (rt == IDTechSDK.RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {

@@ -182,7 +182,7 @@ namespace USDKDemo
                         SetOutputText("\nFirmware Update Process Completed with Success\n", ident);
 
                         int loopCur = 0, loopTot = 0;
-                        lock (fwLoopTotalCounter)
+                        lock (fwLoopCurrentCounter)
                         {
                             if (fwLoopCurrentCounter.ContainsKey(ident))
                                 loopCur = fwLoopCurrentCounter[ident];
@@ -255,7 +255,7 @@ namespace USDKDemo
                                 }
                                 else
                                 {
-                                    lock (fwStartTime)
+                                    lock (fwLoopCurrentCounter)
                                     {
                                         if (fwStartTime.ContainsKey(ident))
                                         {
@@ -859,7 +859,7 @@ namespace USDKDemo
                                 chunkErase = (data[0] * 256) + data[1];
                                 chunkEraseTotal = (data[2] * 256) + data[3];
                             }
-                            tbOutputAppendText(" Erasing SPI Flash: " + chunkErase + "% complete", ident);
+                            tbOutputAppendText(" Erasing SPI Flash: " + (int)(((float)chunkErase / chunkEraseTotal) * 100) + "% complete", ident);
                             break;
 
                         default:

@@ -89,10 +89,21 @@ namespace USDKDemo
             if (Controls.NGA_RG.SelectedItem == 1)
                 isNGA = true;
 
+            int timeout = 0;
+            try
+            {
+                timeout = Convert.ToInt32(Controls.tbTimout.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Timeout\r\n", ident);
+                return;
+            }
+
             IDT_Device.calcNextITP(isITP, ident);
             IDT_Device.calcNextNGA(isNGA, ident);
             RETURN_CODE rt = IDT_Device.SharedController.device_sendDataCommand_ext(command, (isITP || isNGA), ref resp,
-                Convert.ToInt32(Controls.tbTimout.Text.ToString()), Controls.cbNoResponse.Checked, ident);
+                timeout, Controls.cbNoResponse.Checked, ident);
             if (rt != RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Send Command Fail Error Code: 0x" + string.Format("{0:X}", (ushort)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", ident, color_error);
@@ -417,6 +428,7 @@ namespace USDKDemo
             }
             catch
             {
+                tbOutputAppendText("Invalid Clear Pan Digits\r\n", ident);
                 return;
             }
 

@@ -1377,7 +1377,7 @@ namespace USDKDemo
                 };
                 RightPane.Add(btnCancel);
 
-                return dialogText.ToString();
+                return dialogText.Text.ToString();
             }
 
             /// <summary>

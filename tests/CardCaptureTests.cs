@@ -160,6 +160,8 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Enhanced Output Type: Swipe\nGet Output Type Failed Error Code: 0x3C", App.Result);
                 app.Run("Get Tracks");
                 Assert.Contains("Get Track failed Error Code: 0x3C", App.Result);
+                app.Run("Set PAN Clear Digits", "x");
+                Assert.EndsWith("Invalid Clear Pan Digits\n", App.Result);
 
                 app.Pick("AUGUSTA_B2002");
                 app.Run("Set Enc. Control");
@@ -178,6 +180,9 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("Set Masking");
                 app.Answer("9");
                 Assert.Contains("Invalid PrePan Value", App.Result);
+                app.Run("Set Masking");
+                app.Answer("262");
+                Assert.EndsWith("Invalid PrePan Value\nInvalid PrePan Value\n", App.Result);
                 app.Run("Set Masking");
                 app.Answer("2");
                 app.Answer("3");

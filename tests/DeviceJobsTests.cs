@@ -126,6 +126,9 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("Send Beep");
                 Assert.Contains("Beep  successful", App.Result);
                 Assert.Contains("[\"pin_sendBeep\",2000,150]", App.Log("K100_H8008"));
+                Controls.tbFrequency.Text = "high";
+                app.Run("Send Beep");
+                Assert.EndsWith("Invalid Parameters\n", App.Result);
 
                 app.Pick("VP6300_A1001");
                 app.Run("Enable Blue LED Sequence");

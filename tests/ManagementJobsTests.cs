@@ -112,6 +112,9 @@ namespace SDKuDemoTerminal.Tests
                 App.WaitFor(() => App.Result.Contains("Firmware Update Process Completed with Success"));
                 Assert.Equal(5000, (int)Calls(Neo, "device_updateFirmwareFromZip").Single()[2]);
                 App.WaitFor(() => shown.Any(t => t.EndsWith("app: 100%")));
+                // the reader reports erasing its SPI flash in chunks: block 1 of 4 is 25%
+                IDTechSDK.Sim.Post(IDTechSDK.Sim.Find(Neo), IDTechSDK.DeviceState.PROGRESS, new byte[] { 0, 1, 0, 4 }, null, null, IDTechSDK.RETURN_CODE.FIRMWARE_UPDATE_ERASING_SPI_FLASH);
+                App.WaitFor(() => App.Result.Contains(" Erasing SPI Flash: 25% complete"));
 
                 // the next update (Download Utility's SDK file) shows its own progress
                 app.Select("Download Utility");
@@ -261,6 +264,14 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("DUKPT Attribute");
                 app.Answer("2");
                 Assert.Contains("Get DUKPT Attribute Successful\nManagement = AES\nWorking Key = AES-128\nKey Usage = Encrypt\n", App.Result);
+
+                // a slot or key index that is not a number is refused, and the program goes on
+                app.Run("Set Data Key Slot", "one");
+                Assert.EndsWith("Invalid slot specified.  \n", App.Result);
+                app.Run("Set PIN Key Slot", "two");
+                Assert.EndsWith("Invalid slot specified.  \n", App.Result);
+                app.Run("Single Key Slot Info", "1", "first");
+                Assert.EndsWith("Invalid index or slot specified.  \n", App.Result);
             }
         }
 
@@ -367,6 +378,9 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("Send Data Command");
                 Assert.True(DateTime.Now - start >= TimeSpan.FromMilliseconds(300));
                 Assert.Contains("Send Command Fail Error Code: 0x", App.Result);
+                Controls.tbTimout.Text = "";
+                app.Run("Send Data Command");
+                Assert.EndsWith("Invalid Timeout\n", App.Result);
 
                 memory["DataCommand:510130"] = "06";
                 app.Run("Start Polling Data");

@@ -119,6 +119,12 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Unencrypted Tags: \n9F0206000000000250\n", Run(app, "Retrieve Tags"));
                 App.Memory(Neo)["device_ForToken"] = JArray.Parse("['01', '04A1B2C3']");
                 Assert.Contains("ISO 14443 Type A, Supports 14443-4\nSerial Number: 04A1B2C3", Run(app, "Poll For Token", "30"));
+
+                // a timeout outside 1 to 255 seconds is refused, not started or cut to a byte
+                app.Select("Activate Transaction");
+                Controls.tbActiveTimeout.Text = "0";
+                Assert.Equal("Timeout must be between 1 and 255 seconds  \n", Run(app, "Activate Transaction"));
+                Assert.Equal("Invalid timeout value\n", Run(app, "Poll For Token", "300"));
             }
         }
 

@@ -158,6 +158,14 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Equal("Display Image Success  \nBackground Image Success  \nSet Color Success  \nInvalid value specified. Must be a value between 0 and 100  \nSet Backlight Successful\n"
                     + "Start Slideshow Success  \nStart Screen Saver Success: \nStart Audio Success: \nCapture Signature started successful\n Signature\nStart Camera Success: \n"
                     + " Camera Event Data:\nHex Data: 414243\nASCII Data: ABC \nCommand not supported on terminal version of uDemo\n", App.Result);
+
+                // a delay or an image format that is not a number is refused before the reader is told anything
+                string before = App.Log(Vp);
+                app.Run("Start Slideshow", "ads", "three");
+                Assert.EndsWith("Invalid delay time specified.  \n", App.Result);
+                app.Run("Capture Signature", "png");
+                Assert.EndsWith("Invalid image format specified.  \n", App.Result);
+                Assert.Equal(before, App.Log(Vp));
             }
         }
 
