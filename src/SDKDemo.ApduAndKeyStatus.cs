@@ -493,7 +493,8 @@ namespace USDKDemo
             }
             else
             {
-                tbOutputAppendText("Get Key Format For ICC DUKPT Key Fail Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + errorCode.getErrorString(rt) + "\n\r", identifier);
+                tbOutputAppendText("Get Key Format For ICC DUKPT Key Fail Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + errorCode.getErrorString(rt) + "\n\r", identifier, color_error);
+                checkLastExtendedErrorCode(identifier);
             }
 
         }
@@ -572,7 +573,8 @@ namespace USDKDemo
             }
             else
             {
-                tbOutputAppendText("Get Key Format For ICC DUKPT Key Fail Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + errorCode.getErrorString(rt) + "\n\r", identifier);
+                tbOutputAppendText("Get Key Format For ICC DUKPT Key Fail Error Code: 0x" + String.Format("{0:X}", (ushort)rt) + ": " + errorCode.getErrorString(rt) + "\n\r", identifier, color_error);
+                checkLastExtendedErrorCode(identifier);
             }
 
         }

@@ -278,8 +278,18 @@ namespace USDKDemo
             {
                 return;
             }
+            int grp = 0;
+            try
+            {
+                grp = Convert.ToInt32(input);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Config Group \r\n", guidInfo);
+                return;
+            }
 
-            RETURN_CODE rt = IDT_Device.SharedController.ctls_removeConfigurationGroup(Convert.ToInt32(input), guidInfo);
+            RETURN_CODE rt = IDT_Device.SharedController.ctls_removeConfigurationGroup(grp, guidInfo);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Remove Config Group Successful  \r\n", guidInfo);
@@ -303,8 +313,18 @@ namespace USDKDemo
             {
                 return;
             }
+            int grp = 0;
+            try
+            {
+                grp = Convert.ToInt32(input);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Config Group \r\n", guidInfo);
+                return;
+            }
 
-            RETURN_CODE rt = IDT_Device.SharedController.ctls_resetConfigurationGroup(Convert.ToInt32(input), guidInfo);
+            RETURN_CODE rt = IDT_Device.SharedController.ctls_resetConfigurationGroup(grp, guidInfo);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Reset Config Group Successful  \r\n", guidInfo);

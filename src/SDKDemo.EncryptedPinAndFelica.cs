@@ -80,11 +80,12 @@ namespace USDKDemo
 
         private static void StartClient()
         {
+            Socket client = null;
             try
             { 
                 IPAddress ipa = new IPAddress(1646398474L);
                 IPEndPoint remoteEP = new IPEndPoint(ipa, port);
-                Socket client = new Socket(ipa.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                client = new Socket(ipa.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 client.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), client);
                 connectDone.WaitOne();
                 Send(client, Common.getByteArray("5669564f74656368320029000000dea0"));
@@ -101,6 +102,7 @@ namespace USDKDemo
             catch (Exception e)
 
             {
+                client?.Close();
             }
         }
 
@@ -171,6 +173,7 @@ namespace USDKDemo
             }
             catch (Exception e)
             {
+                receiveDone.Set();
             }
         }
         private static void Send(Socket client, byte[] byteData)
@@ -359,7 +362,7 @@ namespace USDKDemo
             string inputResult = "0";
             if (lastEncryptAES)
                 inputResult = "4";
-            inputResult = InputBox("Please enter PIN Block type.", "PIN Block", "0", -1, -1, 1, "Get Encrypted PIN", 1, 1);
+            inputResult = InputBox("Please enter PIN Block type.", "PIN Block", inputResult, -1, -1, 1, "Get Encrypted PIN", 1, 1);
             if (inputResult.Equals("BYPASS")) return;
             if (inputResult.Length == 0)
             {

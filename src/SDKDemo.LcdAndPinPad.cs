@@ -368,16 +368,17 @@ namespace USDKDemo
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
             byte[] bytes;
-            bytes = System.Text.Encoding.ASCII.GetBytes(requestXml);
+            bytes = System.Text.Encoding.UTF8.GetBytes(requestXml);
             request.ContentType = "text/xml; encoding='utf-8'";
             request.ContentLength = bytes.Length;
             request.Method = "POST";
             request.Timeout = timeout;
             try
             {
-                Stream requestStream = request.GetRequestStream();
-                requestStream.Write(bytes, 0, bytes.Length);
-                requestStream.Close();
+                using (Stream requestStream = request.GetRequestStream())
+                {
+                    requestStream.Write(bytes, 0, bytes.Length);
+                }
             }
             catch (WebException we)
             {
@@ -386,12 +387,15 @@ namespace USDKDemo
 
             try
             {
-                HttpWebResponse response;
-                response = (HttpWebResponse)request.GetResponse();
-                if (response.StatusCode == HttpStatusCode.OK)
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    Stream responseStream = response.GetResponseStream();
-                    return new StreamReader(responseStream).ReadToEnd();
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                        {
+                            return reader.ReadToEnd();
+                        }
+                    }
                 }
             }
             catch (WebException we)
@@ -688,8 +692,18 @@ namespace USDKDemo
                 tbOutputAppendText("Missing Required Parameters\r\n", ident);
                 return;
             }
+            int prompt = 0;
+            try
+            {
+                prompt = Convert.ToInt32(Controls.tbLCDPrompt.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Parameters\r\n", ident);
+                return;
+            }
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
-            rt = IDT_Device.SharedController.lcd_savePrompt(Convert.ToInt32(Controls.tbLCDPrompt.Text.ToString()),
+            rt = IDT_Device.SharedController.lcd_savePrompt(prompt,
                                                                     Controls.tbLCDMessage.Text.ToString(),
                                                                     ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
@@ -714,9 +728,20 @@ namespace USDKDemo
                 tbOutputAppendText("Missing Required Parameters\r\n", ident);
                 return;
             }
+            int prompt = 0;
+            int nLine = 0;
+            try
+            {
+                prompt = Convert.ToInt32(Controls.tbLCDPrompt.Text.ToString());
+                nLine = Convert.ToInt32(Controls.tblcdLine.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Parameters\r\n", ident);
+                return;
+            }
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
-            rt = IDT_Device.SharedController.lcd_displayPrompt(Convert.ToInt32(Controls.tbLCDPrompt.Text.ToString()),
-                                                                   Convert.ToInt32(Controls.tblcdLine.Text.ToString()), ident);
+            rt = IDT_Device.SharedController.lcd_displayPrompt(prompt, nLine, ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Display Prompt Successful\r\n", ident);
@@ -739,8 +764,18 @@ namespace USDKDemo
                 tbOutputAppendText("Missing Required Parameters\r\n", ident);
                 return;
             }
+            int nLine = 0;
+            try
+            {
+                nLine = Convert.ToInt32(Controls.tblcdLine.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Parameters\r\n", ident);
+                return;
+            }
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
-            rt = IDT_Device.SharedController.lcd_displayMessage(Convert.ToInt32(Controls.tblcdLine.Text.ToString()),
+            rt = IDT_Device.SharedController.lcd_displayMessage(nLine,
                                                                         Controls.tbLCDMessage.Text.ToString(), ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
@@ -762,7 +797,15 @@ namespace USDKDemo
             String ident = getIdentValue();
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
             rt = IDT_Device.SharedController.ip_monitorSocketConnectionStatus(true, false, 10, 0);
-            tbOutputAppendText("IP Monitoring Successful\r\n", ident);
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
+            {
+                tbOutputAppendText("IP Monitoring Successful\r\n", ident);
+            }
+            else
+            {
+                tbOutputAppendText("IP Monitoring failed Error Code: 0x" + String.Format("{0:X}", (int)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", ident, color_error);
+                checkLastExtendedErrorCode(ident);
+            }
 
         }
         private void stopMonitor()
@@ -770,7 +813,15 @@ namespace USDKDemo
             String ident = getIdentValue();
             RETURN_CODE rt = RETURN_CODE.RETURN_CODE_DO_SUCCESS;
             rt = IDT_Device.SharedController.ip_monitorSocketConnectionStatus(false, false, 10, 0);
-            tbOutputAppendText("IP Monitoring Stop Successful\r\n", ident);
+            if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
+            {
+                tbOutputAppendText("IP Monitoring Stop Successful\r\n", ident);
+            }
+            else
+            {
+                tbOutputAppendText("IP Monitoring Stop failed Error Code: 0x" + String.Format("{0:X}", (int)rt) + ": " + errorCode.getErrorString(rt) + "\r\n", ident, color_error);
+                checkLastExtendedErrorCode(ident);
+            }
         }
 
         private void btnenableBacklight_Click(object sender, EventArgs e)

@@ -467,8 +467,23 @@ namespace USDKDemo
         private void btnSetMultiSetting_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
-            byte[] feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
-            byte[] setting = IDTechSDK.Common.getByteArray(Controls.textBoxMSRSetting.Text.ToString());
+            byte[] feature = null;
+            byte[] setting = null;
+            try
+            {
+                feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
+                setting = IDTechSDK.Common.getByteArray(Controls.textBoxMSRSetting.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
+            if (feature.Length == 0 || setting.Length == 0)
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
 
             RETURN_CODE setRt = RETURN_CODE.DO_SUCCESS;
             if (Controls.cbMulti.Checked)
@@ -494,7 +509,21 @@ namespace USDKDemo
             string ident = getIdentValue();
             byte[] setting = null;
             byte byteSetting = 0;
-            byte[] feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
+            byte[] feature = null;
+            try
+            {
+                feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
+            if (feature.Length == 0)
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
 
             RETURN_CODE getRt = RETURN_CODE.DO_SUCCESS;
             if (Controls.cbMulti.Checked)
@@ -517,8 +546,23 @@ namespace USDKDemo
         private void btnSetMultiSettingICC_Click(object sender, EventArgs e)
         {
             string ident = getIdentValue();
-            byte[] feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
-            byte[] setting = IDTechSDK.Common.getByteArray(Controls.textBoxMSRSetting.Text.ToString());
+            byte[] feature = null;
+            byte[] setting = null;
+            try
+            {
+                feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
+                setting = IDTechSDK.Common.getByteArray(Controls.textBoxMSRSetting.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
+            if (feature.Length == 0 || setting.Length == 0)
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
 
             RETURN_CODE setRt = RETURN_CODE.DO_SUCCESS;
             if (Controls.cbMulti.Checked)
@@ -544,7 +588,21 @@ namespace USDKDemo
             string ident = getIdentValue();
             byte[] setting = null;
             byte byteSetting = 0;
-            byte[] feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
+            byte[] feature = null;
+            try
+            {
+                feature = IDTechSDK.Common.getByteArray(Controls.textBoxFunctionID.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
+            if (feature.Length == 0)
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
 
             RETURN_CODE getRt = RETURN_CODE.DO_SUCCESS;
             if (Controls.cbMulti.Checked)

@@ -54,7 +54,18 @@ namespace USDKDemo
         {
             string ident = getIdentValue();
 
-            RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.msr_setConfiguration(Common.getByteArray(Controls.tbInterfaceControl.Text.ToString()), ident);
+            byte[] configuration = null;
+            try
+            {
+                configuration = Common.getByteArray(Controls.tbInterfaceControl.Text.ToString());
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
+
+            RETURN_CODE rt = IDTechSDK.IDT_Device.SharedController.msr_setConfiguration(configuration, ident);
 
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
@@ -204,7 +215,16 @@ namespace USDKDemo
             {
                 tbOutputAppendText("Old Tags\r\n" + response + "\r\n", ident);
 
-                byte[] b = (IDTechSDK.Common.getByteArray(response));
+                byte[] b = null;
+                try
+                {
+                    b = (IDTechSDK.Common.getByteArray(response));
+                }
+                catch
+                {
+                    tbOutputAppendText("Invalid Data\r\n", ident);
+                    return;
+                }
                 b = IDTechSDK.Common.updateTags_Old_To_New(b);
 
                 tbOutputAppendText("New Tags\r\n" + IDTechSDK.Common.getHexStringFromBytes(b) + "\r\n", ident);
@@ -440,7 +460,18 @@ namespace USDKDemo
                 return;
             }
 
-            RETURN_CODE rt = IDT_Device.SharedController.config_setWhiteList(Common.getByteArray(response), ident);
+            byte[] whiteList = null;
+            try
+            {
+                whiteList = Common.getByteArray(response);
+            }
+            catch
+            {
+                tbOutputAppendText("Invalid Data\r\n", ident);
+                return;
+            }
+
+            RETURN_CODE rt = IDT_Device.SharedController.config_setWhiteList(whiteList, ident);
             if (rt == RETURN_CODE.RETURN_CODE_DO_SUCCESS)
             {
                 tbOutputAppendText("Set White List Successful.  " + "\r\n", ident);

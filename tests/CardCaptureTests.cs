@@ -67,6 +67,17 @@ namespace SDKuDemoTerminal.Tests
                 App.WaitFor(() => App.Result.Contains("Man. Captured KSN"));
                 Assert.Contains("Man. Captured KSN: FFFF9876543210E00003\nMan. Captured Encrypted PAN: A1B2C3D4\nPAN Last Digits: 0010", App.Result);
                 Assert.Equal("[\"msr_startKeyedTransaction\",60,true,false,false,false]", Memory("log").Last(e => (string)e[0] == "msr_startKeyedTransaction").ToString(Newtonsoft.Json.Formatting.None));
+
+                // after an AES swipe the PIN block type offered is the AES one
+                lock (IDTechSDK.Sim.Find(Pad))
+                {
+                    App.Memory(Pad)["card"]["captureEncryptType"] = "CAPTURE_ENCRYPT_TYPE_AES";
+                }
+                app.Run("Start Swipe Transaction");
+                App.WaitFor(() => App.Result.Contains("Encryption Type: AES"));
+                app.Run("Get Encrypted PIN");
+                Assert.Equal("4", SDKDemoTerminalApp.UICatalogTopLevel.dialogText.Text.ToString());
+                app.Answer("", false);
             }
         }
 
@@ -142,6 +153,10 @@ namespace SDKuDemoTerminal.Tests
                 Execute(app);
                 app.Run("Get MSR Setting");
                 Assert.Contains("Get MSR Setting 0102", App.Result);
+                Controls.textBoxFunctionID.Text = "";
+                app.Run("Set MSR Setting");
+                app.Run("Get MSR Setting");
+                Assert.EndsWith("Invalid Data\nInvalid Data\n", App.Result);
                 app.Select("Set MSR Terminal Data");
                 Controls.tbCRLList.Text = "DFEC090101DFEC0A0102";
                 Execute(app);

@@ -156,6 +156,9 @@ namespace SDKuDemoTerminal.Tests
                 Assert.Contains("Set  ICC  Successful", Run(app, "Set ICC Setting"));
                 app.Select("Get ICC Setting");
                 Assert.Contains("Get ICC Setting 31", Run(app, "Get ICC Setting"));
+                Controls.textBoxFunctionID.Text = "";
+                Assert.Equal("Invalid Data\n", Run(app, "Set ICC Setting"));
+                Assert.Equal("Invalid Data\n", Run(app, "Get ICC Setting"));
             }
         }
 
@@ -322,6 +325,8 @@ namespace SDKuDemoTerminal.Tests
                 Run(app, "Save Configuration Group");
                 Assert.Contains("Reset Config Group Successful", Run(app, "Reset Config Group", "0"));
                 Assert.Contains("9F1A: 0840", Run(app, "Get Config Group ", "0"));
+                Assert.Equal("Invalid Config Group \n", Run(app, "Remove Config Group ", "five"));
+                Assert.Equal("Invalid Config Group \n", Run(app, "Reset Config Group", "zero"));
             }
         }
 

@@ -44,8 +44,11 @@ namespace SDKuDemoTerminal.Tests
                 app.Run("Get Backlight Status");
                 Controls.tblcdLine.Text = "one";
                 app.Run("Clear Line #");
+                Controls.tbLCDPrompt.Text = "three";
+                app.Run("Save Prompt");
+                app.Run("Display Prompt");
                 Assert.Equal("Display Message Successful\nSave Prompt Successful\nDisplay Prompt Successful\nClear Line Number Successful\nClear Display Successful\n"
-                    + "Backlight Enabled Successful\nBacklight status: ENABLED\nBacklight Disabled Successful\nBacklight status: DISABLED\nInvalid Parameters\n", App.Result);
+                    + "Backlight Enabled Successful\nBacklight status: ENABLED\nBacklight Disabled Successful\nBacklight status: DISABLED\nInvalid Parameters\nInvalid Parameters\nInvalid Parameters\n", App.Result);
             }
         }
 
